@@ -1,0 +1,311 @@
+// Part of the stand-in for the engine (UnityEngine): GameObject, Component, Behaviour.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+
+    public sealed class GameObject : Object
+    {
+        internal static int s_suspendActivation;
+        internal readonly List<Component> m_components = new List<Component>();
+        internal bool m_activeSelf = true;
+        internal bool m_keepOnLoad;
+        Transform m_transform;
+        string m_tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, false) { }
+        public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
+        {
+            foreach (Type t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
+        }
+        internal GameObject(string name, bool rect)
+        {
+            this.name = name;
+            m_transform = rect ? new RectTransform() : new Transform();
+            AttachComponent(m_transform);
+            EngineHost.s_roots.Add(this);
+        }
+
+        public GameObject gameObject { get { return this; } }
+        public Transform transform { get { return m_transform; } }
+        public int layer { get; set; }
+        public string tag { get { return m_tag; } set { m_tag = value ?? "Untagged"; } }
+        public bool activeSelf { get { return m_activeSelf; } }
+        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = m_transform; t != null; t = t.m_parent)
+                    if (!t.gameObject.m_activeSelf) return false;
+                return !m_destroyed;
+            }
+        }
+        public bool isStatic { get; set; }
+        public Scene scene { get { return SceneManager.GetActiveScene(); } }
+        public bool CompareTag(string t) { return m_tag == t; }
+
+        public void SetActive(bool value)
+        {
+            if (m_activeSelf == value) return;
+            m_activeSelf = value;
+            RefreshActive();
+        }
+        public void SetActiveRecursively(bool value)
+        {
+            m_activeSelf = value;
+            foreach (Transform c in m_transform.m_children) c.gameObject.m_activeSelf = value;
+            RefreshActive();
+        }
+
+        internal void RefreshActive()
+        {
+            if (s_suspendActivation > 0 || m_destroyed || m_isAsset) return;
+            foreach (Component c in m_components.ToArray())
+                if (c is MonoBehaviour mb) mb.SyncState();
+            foreach (Transform ch in m_transform.m_children.ToArray()) ch.gameObject.RefreshActive();
+        }
+
+        internal void AttachComponent(Component c)
+        {
+            c.m_gameObject = this;
+            m_components.Add(c);
+            if (c is MonoBehaviour mb) FrameLoop.Register(mb);
+        }
+
+        public static GameObject CreatePrimitive(PrimitiveType type) { var go = new GameObject(type.ToString()); return go; }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        public Component AddComponent(Type type)
+        {
+            if (m_transform != null && typeof(Transform).IsAssignableFrom(type))
+            {
+                if (type == typeof(RectTransform) && !(m_transform is RectTransform)) { ReplaceTransform(new RectTransform()); return m_transform; }
+                return m_transform;
+            }
+            var c = (Component)Activator.CreateInstance(type, true);
+            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+            AttachComponent(c);
+            if (c is MonoBehaviour mb && s_suspendActivation == 0 && !m_isAsset) mb.SyncState();
+            return c;
+        }
+
+        void ReplaceTransform(Transform nt)
+        {
+            Transform old = m_transform;
+            old.CopyTo(nt);
+            nt.m_parent = old.m_parent;
+            nt.m_children.AddRange(old.m_children);
+            foreach (Transform ch in nt.m_children) ch.m_parent = nt;
+            if (old.m_parent != null) old.m_parent.m_children[old.m_parent.m_children.IndexOf(old)] = nt;
+            nt.m_gameObject = this;
+            m_components[m_components.IndexOf(old)] = nt;
+            m_transform = nt;
+        }
+
+        internal static bool Matches(Component c, Type type) { return !c.m_destroyed && type.IsInstanceOfType(c); }
+        internal static Type TypeByName(string name)
+        {
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type t = a.GetType(name, false) ?? a.GetType("UnityEngine." + name, false) ?? a.GetType("UnityEngine.UI." + name, false);
+                if (t != null) return t;
+            }
+            return null;
+        }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in m_components) if (Matches(c, type)) return c;
+            return null;
+        }
+        public Component GetComponent(string type) { Type t = TypeByName(type); return t == null ? null : GetComponent(t); }
+        public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
+        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
+        public Component[] GetComponents(Type type) { return m_components.FindAll(c => Matches(c, type)).ToArray(); }
+
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
+        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            foreach (Component c in Collect(type, includeInactive, true)) return c;
+            return null;
+        }
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect(typeof(T), includeInactive, false).ConvertAll(c => (T)(object)c).ToArray(); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
+        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Collect(type, includeInactive, false).ToArray(); }
+
+        List<Component> Collect(Type type, bool includeInactive, bool first)
+        {
+            var res = new List<Component>();
+            CollectInto(this, type, includeInactive, first, res);
+            return res;
+        }
+        static void CollectInto(GameObject go, Type type, bool includeInactive, bool first, List<Component> res)
+        {
+            if (!includeInactive && !go.activeInHierarchy) return;
+            foreach (Component c in go.m_components)
+                if (Matches(c, type)) { res.Add(c); if (first) return; }
+            foreach (Transform ch in go.m_transform.m_children)
+            {
+                CollectInto(ch.gameObject, type, includeInactive, first, res);
+                if (first && res.Count > 0) return;
+            }
+        }
+
+        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
+        public Component GetComponentInParent(Type type)
+        {
+            for (Transform t = m_transform; t != null; t = t.m_parent)
+                if (t.gameObject.activeInHierarchy) { Component c = t.gameObject.GetComponent(type); if (c != null) return c; }
+            return null;
+        }
+        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
+        public T[] GetComponentsInParent<T>(bool includeInactive)
+        {
+            var res = new List<T>();
+            for (Transform t = m_transform; t != null; t = t.m_parent)
+                if (includeInactive || t.gameObject.activeInHierarchy) res.AddRange(t.gameObject.GetComponents<T>());
+            return res.ToArray();
+        }
+
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool any = false;
+            if (!activeInHierarchy) return;
+            foreach (Component c in m_components.ToArray())
+                if (c is MonoBehaviour mb && !mb.m_destroyed && FrameLoop.CallMessage(mb, methodName, value)) any = true;
+            if (!any && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            for (Transform t = m_transform; t != null; t = t.m_parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+        }
+        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        {
+            if (!activeInHierarchy) return;
+            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+            foreach (Transform ch in m_transform.m_children.ToArray()) ch.gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+        }
+
+        // "a/b" finds b under any active object named a; a leading '/' starts at the roots.
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            bool fromRoot = name.StartsWith("/");
+            string path = name.TrimStart('/');
+            int slash = path.IndexOf('/');
+            string first = slash >= 0 ? path.Substring(0, slash) : path;
+            foreach (GameObject go in fromRoot ? (IEnumerable<GameObject>)EngineHost.Roots : EngineHost.AllObjects(false))
+            {
+                if (go.name != first || !go.activeInHierarchy) continue;
+                if (slash < 0) return go;
+                Transform t = go.transform.Find(path.Substring(slash + 1));
+                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+            }
+            return null;
+        }
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (GameObject go in EngineHost.AllObjects(false)) if (go.m_tag == tag) return go;
+            return null;
+        }
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            var res = new List<GameObject>();
+            foreach (GameObject go in EngineHost.AllObjects(false)) if (go.m_tag == tag) res.Add(go);
+            return res.ToArray();
+        }
+
+        internal override void DestroyNow()
+        {
+            if (m_destroyed) return;
+            foreach (Transform ch in m_transform.m_children.ToArray()) ch.gameObject.DestroyNow();
+            foreach (Component c in m_components.ToArray()) if (!(c is Transform)) c.DestroyNow();
+            m_transform.m_destroyed = true;
+            m_destroyed = true;
+            if (m_transform.m_parent != null) m_transform.m_parent.m_children.Remove(m_transform);
+            EngineHost.s_roots.Remove(this);
+        }
+    }
+
+    public class Component : Object
+    {
+        internal GameObject m_gameObject;
+        public GameObject gameObject { get { return m_gameObject; } }
+        public Transform transform { get { return m_gameObject?.transform; } }
+        public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
+        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
+        public bool CompareTag(string t) { return m_gameObject.CompareTag(t); }
+        internal virtual void ResetEngineState() { m_gameObject = null; }
+
+        public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
+        public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
+        public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
+        public void GetComponents<T>(List<T> results) { m_gameObject.GetComponents(results); }
+        public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
+        public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
+        public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
+        public Component GetComponentInChildren(Type type, bool includeInactive) { return m_gameObject.GetComponentInChildren(type, includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_gameObject.GetComponentsInChildren(includeInactive, results); }
+        public Component[] GetComponentsInChildren(Type type) { return m_gameObject.GetComponentsInChildren(type); }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_gameObject.GetComponentsInChildren(type, includeInactive); }
+        public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
+        public Component GetComponentInParent(Type type) { return m_gameObject.GetComponentInParent(type); }
+        public T[] GetComponentsInParent<T>() { return m_gameObject.GetComponentsInParent<T>(); }
+        public T[] GetComponentsInParent<T>(bool includeInactive) { return m_gameObject.GetComponentsInParent<T>(includeInactive); }
+        public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
+        public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_gameObject.SendMessageUpwards(methodName, value, options); }
+        public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName); }
+        public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, options); }
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
+
+        internal override void DestroyNow()
+        {
+            if (m_destroyed) return;
+            if (this is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
+            if (this is MonoBehaviour mb) mb.Teardown();
+            m_destroyed = true;
+            m_gameObject?.m_components.Remove(this);
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool m_enabled = true;
+        public bool enabled
+        {
+            get { return m_enabled; }
+            set { if (m_enabled == value) return; m_enabled = value; if (this is MonoBehaviour mb) mb.SyncState(); }
+        }
+        public bool isActiveAndEnabled { get { return m_enabled && m_gameObject != null && m_gameObject.activeInHierarchy; } }
+    }
+}
