@@ -76,7 +76,7 @@ namespace Player
             string arg = w.Length > 1 ? w[1] : "";
             switch (w[0])
             {
-                case "click": Send(arg, "OnClick", null); Frames(1); break;
+                case "click": Send(arg, "OnPress", true); Send(arg, "OnPress", false); Send(arg, "OnClick", null); Frames(1); break;
                 case "press": Send(arg, "OnPress", true); Frames(1); break;
                 case "release": Send(arg, "OnPress", false); Frames(1); break;
                 case "type":
@@ -155,9 +155,8 @@ namespace Player
                     if (c == null) continue;
                     foreach (string member in new[] { "text", "value", "spriteName" })
                     {
-                        PropertyInfo p = c.GetType().GetProperty(member, BindingFlags.Public | BindingFlags.Instance);
-                        if (p == null || p.PropertyType != typeof(string) || p.GetIndexParameters().Length > 0) continue;
-                        string s = p.GetValue(c) as string;
+                        MemberInfo m = c.GetType().GetMember(member, BindingFlags.Public | BindingFlags.Instance).FirstOrDefault();
+                        string s = m is PropertyInfo p && p.GetIndexParameters().Length == 0 ? p.GetValue(c) as string : m is FieldInfo f ? f.GetValue(c) as string : null;
                         if (!string.IsNullOrEmpty(s)) sb.Append(member == "spriteName" ? " <" + s + ">" : " \"" + s.Replace("\n", "\\n") + "\"");
                     }
                     foreach (string member in new[] { "sprite" })

@@ -7,11 +7,9 @@ using UnityEngine.SceneManagement;
 using LanvaNix.Game;
 using LanvaNix.Network;
 using lannelio;
-using belrofen;
 using System;
 using System.Linq;
 using VELLAVEL;
-using GameSpace;
 
 /// <summary>
 /// Singleton that receives IUserClient callbacks and passes them on to the lobby, GameEngine and
@@ -80,6 +78,7 @@ public class ClientNetwork : IUserClientCallbacks
     {
 		DebugConsole.Log(" IUserClientCallbacks::OnConnectFailed");
 
+        HandleLoginFinished(false);
         Reset();
     }
 
@@ -120,6 +119,7 @@ public class ClientNetwork : IUserClientCallbacks
                                                   TopViewModel.MessageUI_BtnType.OnlyConfirm, 
                                                   strMsg,
                                                   new TopViewModel.TopMenuEventDelegate(OnReturnLogin));
+            HandleLoginFinished(false);
             IG_ErrorMessageUI.Instance().ShowUI(false);
             ClientNetwork.Instance.m_iDoReconnect = 0;
             ClientNetwork.Instance.reLoginCount = 0;

@@ -303,7 +303,7 @@ namespace Bralefen
 				return;
 			}
 			
-			this.m_buffer.Position = beginPosition;
+			this.m_buffer.SetLength( beginPosition );
 			SendPiece( false );
 			
 			AddFirstItemInPiece( item );
@@ -389,7 +389,7 @@ namespace Bralefen
 					isNeededPushEmptyPiece = false;
 					this.m_writtenLength = this.m_buffer.Position;
 				} else {
-					this.m_buffer.Position = extendsBegin;
+					this.m_buffer.SetLength( extendsBegin );
 				}
 				
 				// Rewriting the header in place relies on it serializing to the same size as the

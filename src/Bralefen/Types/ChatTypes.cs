@@ -244,12 +244,12 @@ namespace Bralefen.Types
 		
 		public override bool Equals(System.Object obj)
 		{
-			return base.Equals(obj);
+			return obj is ChannelId && this == (ChannelId)obj;
 		}
 		
 		public override System.Int32 GetHashCode()
 		{
-			return base.GetHashCode();
+			return (int)(id ^ ((uint)type << 24));
 		}
 		
 		public void GetObjectData(SerializationInfo info)

@@ -252,7 +252,7 @@ namespace Bralefen.User.Detail
       m_userClient.SendCommandToService(serviceType, command);
     }
 
-    public INotification chatroomModel
+    public ChatroomSdkModel chatroomModel
     {
       get { return m_chatroom; }
     }
@@ -345,7 +345,7 @@ namespace Bralefen.User.Detail
         return;
       }
       expelReason = reason;
-      m_userClient.LeaveGame(this, reason);
+      m_userClient.LeaveGame(this, UserDisconnectReason.USER_CALL_DISCONNECT);
       Tracer.WriteInfo("expelled by " + reason);
     }
 

@@ -3,7 +3,6 @@ namespace Bralefen.User.Transceiver
     using Bralefen.Common;
     using Bralefen.Types;
     using Ishtar;
-    using Names;
     using Types;
 
     /// <summary>

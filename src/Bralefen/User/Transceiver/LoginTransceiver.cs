@@ -4,7 +4,6 @@ namespace Bralefen.User.Transceiver
     using Bralefen.Protocols;
     using Bralefen.Types;
     using Ishtar;
-    using Names;
     using System.Net;
     using Types;
 

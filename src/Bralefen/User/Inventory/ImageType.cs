@@ -1,0 +1,7 @@
+namespace Bralefen.User.Inventory
+{
+    public enum ImageType
+    {
+        UNKNOWN,
+    }
+}

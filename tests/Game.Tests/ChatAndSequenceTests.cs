@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using Bralefen;
+using Bralefen.Common;
+using Bralefen.Types;
+using Bralefen.User;
+using Bralefen.User.Chatroom;
+using Bralefen.User.Finance;
+using Xunit;
+
+// J16: the chatroom's local checks; J18: a long list split into pieces and joined again.
+public class ChatAndSequenceTests
+{
+	static string Take(ChatroomSdkModel chat)
+	{
+		ChannelThemeChat message;
+		Assert.True(chat.TakeChatMessage(out message));
+		return message.chatMessage.message;
+	}
+
+	[Fact]
+	public void ChatMessageIsRefusedByItsLocalRules()
+	{
+		IUserClient user = UserClientFactory.CreateUserClient(null);
+		ChatroomSdkModel chat = user.CreateGameClient(null).chatroomModel;
+		chat.EnableChatroom();
+
+		// 128 CJK characters count 256 bytes: too long, and the refusal starts no rate window.
+		chat.SendMessage(Color.WHITE, 0, new string('中', 128));
+		Assert.Equal("您的發言過長，請減少發言字數。", Take(chat));
+		string longest = new string('a', 255);
+		chat.SendMessage(Color.WHITE, 0, longest);
+		Assert.Equal(longest, Take(chat));
+		chat.SendMessage(Color.WHITE, 0, longest);
+		Assert.Equal("請勿快速發話。", Take(chat));
+		ChannelThemeChat none;
+		Assert.False(chat.TakeChatMessage(out none));
+	}
+
+	[Fact]
+	public void LongListIsSplitIntoBoundedPiecesAndJoined()
+	{
+		List<RemovePrizeResult> items = new List<RemovePrizeResult>();
+		for (uint i = 0; i < 600; ++i)
+		{
+			items.Add(new RemovePrizeResult { prizeId = i, isSuccess = 0 == i % 3 });
+		}
+		List<Command> pieces = new List<Command>();
+		SequenceCommandSender<RemovePrizeResult, AttainIcoin> sender = new SequenceCommandSender<RemovePrizeResult, AttainIcoin>(pieces.Add, 77);
+		sender.Send(items, new AttainIcoin { totalIcoin = 600, count = 7 });
+		List<Command> stale = new List<Command>(pieces);
+		pieces.Clear();
+		sender.Send(items.GetRange(0, 2));
+
+		Assert.True(2 < stale.Count);
+		SequenceCommandReceiver<RemovePrizeResult, AttainIcoin> receiver = new SequenceCommandReceiver<RemovePrizeResult, AttainIcoin>();
+		for (int i = 0; i < stale.Count; ++i)
+		{
+			Assert.Equal(77, stale[i].type);
+			Assert.True(stale[i].contentLength < 1024, "piece " + i + " is " + stale[i].contentLength + " bytes");
+			Assert.Equal(i == stale.Count - 1, receiver.Receive(stale[i]));
+		}
+		List<RemovePrizeResult> joined = new List<RemovePrizeResult>();
+		receiver.AssignTo(joined);
+		Assert.Equal(600, joined.Count);
+		Assert.Equal(599u, joined[599].prizeId);
+		Assert.True(joined[597].isSuccess);
+		Assert.False(joined[598].isSuccess);
+		Assert.Equal(7, receiver.GetExtends().count);
+
+		// A newer sequence replaces the list; a piece of the older one is then ignored.
+		Assert.True(receiver.Receive(pieces[0]));
+		Assert.False(receiver.Receive(new Command(77, stale[0].contentData)));
+		Assert.Equal(2, receiver.GetCount());
+	}
+}
