@@ -12,7 +12,7 @@ namespace Player
 {
     public static class Program
     {
-        const string Help = "click NAME | press NAME | release NAME | type NAME TEXT | touch X Y | frames N | wait SECONDS | dump | labels | scene | quit";
+        const string Help = "click NAME | press NAME | release NAME | type NAME TEXT | touch X Y | key KEY | frames N | wait SECONDS | dump | labels | scene | quit";
 
         public static int Main(string[] args)
         {
@@ -30,6 +30,8 @@ namespace Player
             Directory.CreateDirectory(persistent);
             EngineHost.SetPaths(src, Path.Combine(src, "StreamingAssets"), Path.Combine(src, "Resources"), persistent);
             EngineHost.SceneBuilder = Build;
+            // src/ is the project's asset folder, read in place as the editor reads it.
+            EngineHost.Platform = RuntimePlatform.LinuxEditor;
             EngineHost.LoadFirstScene(scene);
         }
 
@@ -74,11 +76,17 @@ namespace Player
         static void Do(string[] w, TextWriter output)
         {
             string arg = w.Length > 1 ? w[1] : "";
+            string rest = w[0] == "type" || w.Length < 3 ? arg : arg + " " + w[2];
             switch (w[0])
             {
-                case "click": Send(arg, "OnPress", true); Send(arg, "OnPress", false); Send(arg, "OnClick", null); Frames(1); break;
-                case "press": Send(arg, "OnPress", true); Frames(1); break;
-                case "release": Send(arg, "OnPress", false); Frames(1); break;
+                case "click": Send(rest, "OnPress", true); Send(rest, "OnPress", false); Send(rest, "OnClick", null); Frames(1); break;
+                case "press": Send(rest, "OnPress", true); Frames(1); break;
+                case "release": Send(rest, "OnPress", false); Frames(1); break;
+                case "key":
+                    KeyCode key = Enum.Parse<KeyCode>(arg, true);
+                    EngineHost.SetKey(key, true); Frames(1);
+                    EngineHost.SetKey(key, false); Frames(1);
+                    break;
                 case "type":
                     Component input = Find(arg).GetComponents<Component>().First(c => c.GetType().GetProperty("value") != null || c.GetType().GetProperty("text") != null && c.GetType().Name.Contains("Input"));
                     PropertyInfo p = input.GetType().GetProperty("value") ?? input.GetType().GetProperty("text");
@@ -133,8 +141,6 @@ namespace Player
             GameObject go = Find(name);
             if (value == null) go.SendMessage(message, SendMessageOptions.DontRequireReceiver);
             else go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
-            foreach (UnityEngine.UI.Button b in go.GetComponents<UnityEngine.UI.Button>())
-                if (value == null) b.onClick.Invoke();
         }
 
         static string PathOf(GameObject go)

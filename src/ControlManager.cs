@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Xml;
 using System.IO;
+using System.Runtime.CompilerServices;
 using lannelio;
 
 /// <summary>
@@ -172,6 +173,7 @@ public class ControlManager : MonoBehaviour {
     /// Registers the DrawGizmos paths of m_GroupList[indexName] and returns indexName. Returns -1
     /// when the index is out of range.
     /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
     private int GetLineData(int indexName)
     {
         for (int i = 0; i < m_GroupList.Count; ++i)
@@ -573,6 +575,9 @@ public class ControlManager : MonoBehaviour {
     /// time when too short and is never shrunk. Callers must stop at the entry whose SerialID is
     /// -1, because slots after it keep stale data from earlier calls.
     /// </summary>
+    // Locked, as are SetPlay, Clear and GetLineData(int), because OK2_FishPathWorker calls it
+    // from its own thread.
+    [MethodImpl(MethodImplOptions.Synchronized)]
     public void GetFish(ref sFishStatus[] array, float fTime) 
 	{
         int j = 0;
@@ -730,6 +735,7 @@ public class ControlManager : MonoBehaviour {
     /// one containing fTime + m_fEndTime. Example with 40-second buckets: start 50, end time 100
     /// gives 150, so buckets 1, 2 and 3.
     /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
     public void SetPlay(int indexName, float fTime)
     {
         for (int i = 0; i < LineListScript.Count; ++i)
@@ -891,6 +897,7 @@ public class ControlManager : MonoBehaviour {
     /// Destroys every scheduled group and the main group, and empties the path list, the buckets
     /// and the ID map. After this call, fish IDs start again at 0.
     /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
     public void Clear()
     {
 		int iSize = m_GroupList.Count;
@@ -2130,6 +2137,8 @@ public class ControlManager : MonoBehaviour {
 		if(iG_cmdSender.Instance.isLocalMode)
 		{
 			tarObj = UnityEngine.Resources.Load(path) as T;
+			// The path prefabs don't ship: a blank one is filled from the tables.
+			PathPrefab.Fill(tarObj as GameObject, p => _loadResource<TextAsset>(p));
 			if(beInstantiate)
 			{
 				tarObj = UnityEngine.Object.Instantiate(tarObj as UnityEngine.Object) as T;
@@ -2138,6 +2147,7 @@ public class ControlManager : MonoBehaviour {
 		}
 		
 		tarObj = iG_ResABLoad.Instance.ResourcesLoad<T>(GameNameforOK2, path);
+		PathPrefab.Fill(tarObj as GameObject, p => _loadResource<TextAsset>(p));
 		if(!GameConfig_IG.instance.IsUseAssetbundle())
 		{
 			if(beInstantiate)

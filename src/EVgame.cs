@@ -40,7 +40,7 @@ public class EVGame : MonoBehaviour {
     void Start()
     {
         Create(true, ClientNetwork.Instance.m_userClient.userName);
-        topBar.SetMoneyNow((double)ClientNetwork.Instance.m_userClient.money);
+        topBar.SetMoneyNow(ClientNetwork.Instance.m_userClient.money);
 
         EVloadingBg.SetActive(false);
     }
@@ -198,12 +198,12 @@ public class EVGame : MonoBehaviour {
     public void closeEV()
     {
         Create(true, ClientNetwork.Instance.m_userClient.userName);
-        topBar.SetMoneyNow((double)ClientNetwork.Instance.m_userClient.money);
+        topBar.SetMoneyNow(ClientNetwork.Instance.m_userClient.money);
     }
 
     public void Create(bool EDB, string playerAccount)
     {
-        if (((XmlDocument)CategoryEverRun.Icon_xml).SelectSingleNode(m_sConfigUrl) != null)//SelectSingleNode 选择语句
+        if (CategoryEverRun.Icon_xml != null && ((XmlDocument)CategoryEverRun.Icon_xml).SelectSingleNode(m_sConfigUrl) != null)//SelectSingleNode 选择语句
         {
 
             XmlNode node_TempXMLNode = ((XmlDocument)CategoryEverRun.Icon_xml).SelectSingleNode(m_sConfigUrl);
@@ -255,7 +255,7 @@ public class EVGame : MonoBehaviour {
         else
         {
             Debug.Log("After money transfer ,Money: " + ClientNetwork.Instance.m_userClient.money);
-            topBar.SetMoneyNow((double)ClientNetwork.Instance.m_userClient.money);
+            topBar.SetMoneyNow(ClientNetwork.Instance.m_userClient.money);
         }
     }
 

@@ -20,6 +20,9 @@ public class GameS4RAnimation : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // Nothing to show until the first S4R values have come.
+        if (ClientNetwork.Instance.getS4R() == null)
+            return;
          if (S4r[3] == 0)
         {
             Debug.Log("???");
@@ -30,6 +33,7 @@ public class GameS4RAnimation : MonoBehaviour
 
         if (IG_NTopBar.m_bS4R_OnRolling)
         {
+            S4r = ClientNetwork.Instance.getS4R();//OnS4RJP hands out a new array
             coinAnim.SetActive(true);
             
             anim.SetRollingTime(50);

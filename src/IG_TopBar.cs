@@ -1,9 +1,6 @@
 using UnityEngine;
 using lannelio;
 
-public delegate void FinishRollingCB();
-public delegate void HomeBtnClickedCB();
-public delegate void InfoBtnClickedCB();
 /// <summary>
 /// Top bar for the lobby (m_iMode 0) and for a game (m_iMode 1). Settingclick opens a menu only for
 /// these two values; any other mode leaves the menu untouched.

@@ -62,6 +62,7 @@ public class LobbyFreePlayBtn : MonoBehaviour
         if (www.error != null)	 // is there an error?
         {
             DebugConsole.Log("Can't get Account");
+            LobbyLoginBtn.m_bLoginBtnClick = false;
         }
         else
         {

@@ -1,10 +1,11 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
 
 /// <summary>
-/// Singleton that runs path computation on a background thread about every 30 ms. It writes into
-/// one fixed 3000-entry array, and the main thread reads that same array through GetData.
+/// Singleton that runs path computation on a background thread about every 30 ms. It fills its own
+/// 3000-entry array and hands the main thread, through GetData, a new copy of the valid entries.
 /// </summary>
 public class OK2_FishPathWorker
 {
@@ -21,7 +22,9 @@ public class OK2_FishPathWorker
 
 	private EnumState m_state;
 
-	private Thread m_thread;
+	private volatile Thread m_thread;
+
+	private ControlManager.sFishStatus[] m_workArray;
 
 	private ControlManager.sFishStatus[] m_dataArray;
 
@@ -54,28 +57,28 @@ public class OK2_FishPathWorker
 		}
 	}
 
+	[MethodImpl(MethodImplOptions.Synchronized)]
 	public void Release()
 	{
 		Log("Release.");
 		ClearDataQueue();
 		m_state = EnumState.enumRelease;
 		m_threadDiedCount = 0;
-		if (m_thread != null)
-		{
-			m_thread.Abort();
-		}
+		// The thread ends at its next pass once it is no longer m_thread.
+		m_thread = null;
 	}
 
 	public void ClearDataQueue()
 	{
 		int i = 0;
 		m_updateTime = (m_lastUpdateTime = 0f);
-		if (m_dataArray != null)
+		ControlManager.sFishStatus[] data = m_dataArray;
+		if (data != null)
 		{
-			for (; i < 3000; i++)
+			for (; i < data.Length; i++)
 			{
 				// SerialID -1 marks a slot as empty.
-				m_dataArray[i].SerialID = -1;
+				data[i].SerialID = -1;
 			}
 		}
 	}
@@ -83,8 +86,8 @@ public class OK2_FishPathWorker
 	public bool Init(ControlManager pathMgr)
 	{
 		bool result = false;
-		// Starts only from the released state, so calling Init again while running returns false.
-		if (m_state == EnumState.enumRelease && IsEnable)
+		// Starts only when no thread runs, so calling Init again while running returns false.
+		if (m_thread == null && IsEnable)
 		{
 			Log("Init.");
 			m_state = EnumState.enumInit;
@@ -93,14 +96,12 @@ public class OK2_FishPathWorker
 			if (m_dataArray == null)
 			{
 				m_dataArray = new ControlManager.sFishStatus[3000];
+				m_workArray = new ControlManager.sFishStatus[3000];
 			}
 			ClearDataQueue();
-			if (m_thread != null)
-			{
-				m_thread.Abort();
-				m_thread = null;
-			}
 			m_thread = new Thread(Run);
+			// Like the engine's, the thread doesn't keep the program from quitting.
+			m_thread.IsBackground = true;
 			m_thread.Start();
 			result = true;
 		}
@@ -128,8 +129,8 @@ public class OK2_FishPathWorker
 	{
 		try
 		{
-			// Loops until the state is enumRelease (value 0).
-			while (m_state != 0)
+			// Loops until Release or a new Init replaces this thread.
+			while (m_thread == Thread.CurrentThread)
 			{
 				m_state = EnumState.enumRunning;
 				float updateTime = m_updateTime;
@@ -138,7 +139,11 @@ public class OK2_FishPathWorker
 				{
 					try
 					{
-						m_pathMgr.GetFish(ref m_dataArray, updateTime);
+						m_pathMgr.GetFish(ref m_workArray, updateTime);
+						ControlManager.sFishStatus[] data = new ControlManager.sFishStatus[Array.FindIndex(m_workArray, d => d.SerialID == -1) + 1];
+						Array.Copy(m_workArray, data, data.Length);
+						// Under Release's lock, so a released thread hands nothing on.
+						lock (this) { if (m_thread == Thread.CurrentThread) { m_dataArray = data; } }
 						m_state = EnumState.enumGetFish;
 					}
 					catch (Exception ex)
@@ -163,7 +168,10 @@ public class OK2_FishPathWorker
 			Log(ex2.ToString());
 		}
 		// Going back to the released state lets a later Init start a new thread.
-		Release();
+		if (m_thread == Thread.CurrentThread)
+		{
+			Release();
+		}
 	}
 
 	private void Log(string message)

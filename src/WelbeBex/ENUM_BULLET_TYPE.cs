@@ -19,5 +19,13 @@ namespace WelbeBex
         /// Equals the count of entries above it, 13; new types go above it.
         /// </summary>
         BULLET_MAX,
+
+        /// <summary>
+        /// Other names: the fort's own bullets end at BULLET_TARGETED (the ones after it come from
+        /// bonuses), and the flame's type.
+        /// </summary>
+        BULLET_TWO_BULLETS = BULLET_TARGETED,
+        BULLET_TYPE_LARGE = BULLET_TARGETED,
+        BULLET_TYPE_FLAME = BULLET_FLAME,
     }
 }

@@ -119,5 +119,41 @@ namespace WelbeBex
         FLAME_BONUS_GET,
         FLAME_BONUS_RET,
         FLAME_GUN_CHANGED,
+
+        MANTARAY_VOICE_1,
+        MANTARAY_VOICE_2,
+        MANTARAY_VOICE_3,
+
+        MATH_MINUS_1BET,
+        MATH_MINUS_30BETS,
+        MATH_COUNTING,
+        MATH_30BETS,
+        MATH_SUM,
+        MATH_SUM_1,
+        MATH_COUNT_JACKPOT,
+        MATH_COUNT_PAY,
+
+        AWARD_PAYOUT,
+        AWARD_PAYOUT_2,
+        AWARD_PAYOUT_3,
+        GIRL_01_ANALSYT,
+        GIRL_02_ANALSYT,
+        GIRL_03_ANALSYT,
+
+        /// <summary>
+        /// Other names for the values above, last so that they number nothing after them. A voice
+        /// set is picked with Random.Range(first, end), whose end is left out: each _N past a set's
+        /// last voice is the value after it, and SFX_VOC_FISH_ID_59 to _81 are the sound table's
+        /// numbers of the nemo, butterfly, puffer, shark and killer whale voices and their end.
+        /// </summary>
+        OCTOPUS_VOICE_4 = OCTOPUS_VOICE_3 + 1,
+        ANGLEFISH_VOICE_5 = ANGLEFISH_VOICE_4 + 1,
+        SEATURTLE_VOICE_4 = SEATURTLE_VOICE_2 + 1,
+        SFX_VOC_FISH_ID_59 = NEMO_VOICE_1,
+        SFX_VOC_FISH_ID_63 = BUTTERFLY_VOICE_1,
+        SFX_VOC_FISH_ID_67 = PUFFERFISH_VOICE_1,
+        SFX_VOC_FISH_ID_70 = SHARK_VOICE_1,
+        SFX_VOC_FISH_ID_77 = KILLERWHALE_VOICE_1,
+        SFX_VOC_FISH_ID_81 = KILLERWHALE_VOICE_4 + 1,
     }
 }

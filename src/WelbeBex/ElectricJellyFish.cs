@@ -1,5 +1,4 @@
 using DG.Tweening;
-using WelbeBex.BonusNotification;
 using WelbeBex.Effect;
 using UnityEngine;
 using Utility;

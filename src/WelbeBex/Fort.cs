@@ -521,7 +521,7 @@ namespace WelbeBex
 			}
 			catch
 			{
-				WelbeBex.Utility.Debug.Log("Failed to change cannon: " + cannon, WelbeBex.Utility.Debug.ENUM_LOG_MODE.ERROR);
+				Utility.Debug.Log("Failed to change cannon: " + cannon, Utility.Debug.ENUM_LOG_MODE.ERROR);
 			}
 		}
 		#endregion State Methods

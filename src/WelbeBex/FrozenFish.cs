@@ -1,6 +1,5 @@
 using DG.Tweening;
 using WelbeBex.Award;
-using WelbeBex.BonusNotification;
 using WelbeBex.UI;
 using UnityEngine;
 using Utility;

@@ -1,6 +1,4 @@
 using DG.Tweening;
-using WelbeBex.BonusNotification;
-using WelbeBex.CannonBullet;
 using UnityEngine;
 using Utility;
 

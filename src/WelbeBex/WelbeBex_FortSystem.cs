@@ -389,8 +389,9 @@ namespace WelbeBex {
         }
 
         public BulletBase SpawnLocalFlameBullet(Vector2 position) {
-            var bulletId = BulletHelper.Code(m_LocalUser.ID, (int)ENUM_CANNON_TYPE.CANNON_FLAME, (int)ENUM_CANNON_TYPE.CANNON_FLAME, this.m_FlameBonusCtrl.GetBulletCode(m_LocalUser.ID));
-            // A negative code from the flame controller returns null before any shoot request is
+            var serial = this.m_FlameBonusCtrl.GetBulletCode(m_LocalUser.ID);
+            var bulletId = serial < 0 ? serial : BulletHelper.Code(m_LocalUser.ID, (int)ENUM_CANNON_TYPE.CANNON_FLAME, (int)ENUM_CANNON_TYPE.CANNON_FLAME, serial);
+            // A negative serial from the flame controller returns null before any shoot request is
             // sent, so callers must handle null.
             if (bulletId < 0) {
                 Utility.Debug.Log("FortSystem - the flame bullet id is error: "+ bulletId, Utility.Debug.ENUM_LOG_MODE.WARNING);

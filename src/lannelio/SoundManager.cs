@@ -89,7 +89,7 @@ namespace lannelio
 		/* ==================================================================================
 								PlaySoundByOrder
 		================================================================================== */
-		public int PlaySoundByOrder (AudioClip audioClip, float volume_offset, bool bLoop)
+		public int PlaySoundByOrder (AudioClip audioClip, float volume_offset = 0f, bool bLoop = false)
 		{
 			if (null != m_SoundControl) {
 				return m_SoundControl.PlaySound (audioClip, volume_offset, bLoop);		

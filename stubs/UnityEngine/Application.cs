@@ -108,7 +108,7 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static ThreadPriority backgroundLoadingPriority { get; set; }
-        public static void Quit() { Debug.Log("Application.Quit"); EngineHost.s_quit = true; }
+        public static void Quit() { Debug.Log("Application.Quit"); PlayerPrefs.Save(); EngineHost.s_quit = true; }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
         public static void ExternalCall(string functionName, params object[] args) { Debug.Log("Application.ExternalCall: " + functionName); }
 
@@ -128,9 +128,11 @@ namespace UnityEngine
         static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
 
+        static bool s_fileBacked;
         internal static void LoadFile()
         {
             s_values.Clear();
+            s_fileBacked = true;
             try
             {
                 if (!File.Exists(FilePath)) return;
@@ -146,6 +148,7 @@ namespace UnityEngine
         }
         public static void Save()
         {
+            if (!s_fileBacked) return;
             try
             {
                 var sb = new StringBuilder();

@@ -26,7 +26,7 @@ namespace UnityEngine
             Resources.s_path = resourcesPath; Application.s_persistentDataPath = persistentDataPath;
             PlayerPrefs.LoadFile();
         }
-        public static void LoadFirstScene(string name) { SceneManager.LoadNow(name, LoadSceneMode.Single); }
+        public static void LoadFirstScene(string name) { s_quit = false; SceneManager.LoadNow(name, LoadSceneMode.Single); }
         public static void RunFrame(float deltaTime = 1f / 30f) { FrameLoop.Run(deltaTime); }
         public static IEnumerable<GameObject> AllObjects(bool includeInactive)
         {
@@ -42,6 +42,7 @@ namespace UnityEngine
         }
         public static void SetMouse(Vector3 screenPos, bool buttonDown) { Input.Feed(screenPos, buttonDown); }
         public static void ClearInput() { Input.Clear(); }
+        public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
     }
 
     public static class Time
@@ -59,7 +60,16 @@ namespace UnityEngine
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
+        // Wall-clock time, but each frame moves it on by at least the frame's own length, so frames that the
+        // player runs faster than real time still see real time pass.
+        public static float realtimeSinceStartup { get { return (float)(s_clock.Elapsed.TotalSeconds + s_realOffset); } }
+        static double s_realOffset, s_lastWall;
+        internal static void AdvanceReal(float dt)
+        {
+            double now = s_clock.Elapsed.TotalSeconds, since = now - s_lastWall;
+            if (dt > since) s_realOffset += dt - since;
+            s_lastWall = now;
+        }
     }
 
     internal static class FrameLoop
@@ -83,6 +93,7 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.unscaledDeltaTime = dt; Time.unscaledTime += dt;
+            Time.AdvanceReal(dt);
             Time.deltaTime = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
             Time.time += Time.deltaTime;
             s_behaviours.RemoveAll(b => b.m_destroyed);
@@ -198,6 +209,7 @@ namespace UnityEngine
         static bool Ready(Coroutine co, int phase)
         {
             object w = co.m_wait;
+            if (phase == 0 && Time.frameCount <= co.m_waitFrame && !(w is Coroutine)) return false;
             switch (w)
             {
                 case WaitForEndOfFrame _: return phase == 2;
@@ -207,7 +219,7 @@ namespace UnityEngine
                 case Coroutine c: return phase == 0 && c.m_done;
                 case AsyncOperation op: return phase == 0 && op.isDone;
                 case CustomYieldInstruction cy: return phase == 0 && !cy.keepWaiting;
-                default: return phase == 0 && Time.frameCount > co.m_waitFrame;
+                default: return phase == 0;
             }
         }
 

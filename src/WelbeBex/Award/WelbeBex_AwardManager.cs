@@ -226,8 +226,8 @@ namespace WelbeBex.Award
 
         private void OnCoinFinished(BlastData data)
         {
-	        // No tip or credit for null data or for bullet types ordered after HOOK.
-	        if (data == null || data.BulletType > ENUM_FISH_BULLET_TYPE.HOOK)
+	        // No tip or credit for null data or for bullet types ordered after BULLET_TYPE_LARGE.
+	        if (data == null || data.BulletType > ENUM_BULLET_TYPE.BULLET_TYPE_LARGE)
 		        return;
 
 

@@ -98,6 +98,7 @@ namespace WelbeBex.Effect
             Transform tBubble = _pool.Spawn("bubble");
             tBubble.transform.position = position;
             tBubble.transform.rotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(0f, 360f));
+            StartCoroutine(RecycleInternal(tBubble, 2.0f));
         }
 
         /// <summary>

@@ -176,8 +176,8 @@ namespace WelbeBex.FSM
         }
 
         /// <summary>
-        /// A failed kill returns at once. Later entries and the flame bonus check below are then
-        /// not processed.
+        /// A failed kill (the fish is not on screen) is paid at once and skipped; the later entries
+        /// and the flame bonus check below still run.
         /// </summary>
         private void kill_fishes(int[] bulletDatas, BlastResultInfo blast, bool isLocal)
         {          
@@ -204,7 +204,7 @@ namespace WelbeBex.FSM
 
                     Utility.Debug.Log("Failed to kill fish: " + dieResultList[i].m_FishSID,
                             Utility.Debug.ENUM_LOG_MODE.ERROR);
-                    return;
+                    continue;
                 }
 
                 if (isLocal)

@@ -34,7 +34,7 @@ namespace WelbeBex.Network
 
 		public void Connect()
 		{
-			Command cmd = new Command((byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_CONNECT_RESP);
+			Command cmd = new Command((byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_JOIN_LOBBY_COMPLETE);
 			cmd.WriteInt32(0);
 
 			ThemeSetting config = new ThemeSetting();
@@ -88,7 +88,7 @@ namespace WelbeBex.Network
 
         private void resp_leave_room_req(Command cmd)
         {
-			Command c = new Command((byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_LEAVE_ROOM_RESP);
+			Command c = new Command((byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_LEAVE_ROOM_ACK);
 			c.WriteInt32(0);
 			Send(c);
 		}
@@ -108,7 +108,7 @@ namespace WelbeBex.Network
 				vec.Add(info);
 			}
 
-			Command c = new Command((byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_ROOM_LIST_RESP);
+			Command c = new Command((byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_ROOM_LIST_ACK);
 			c.WriteInt32(0); // 0 = OK, NO-0 = FAIL
 			c.WriteVector(vec);
 			Send(c);
@@ -153,7 +153,7 @@ namespace WelbeBex.Network
 			result_info.m_BulletY = info.m_BulletY;
 			result_info.m_PlayerState = 0;
 
-			Command c = new Command((byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_BLAST_RESP);
+			Command c = new Command((byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_BLAST_ACK);
 			c.WriteInt32(0); // 0 = OK, NO-0 = FAIL
 			c.WriteObject(result_info);
 			Send(c);
@@ -189,7 +189,7 @@ namespace WelbeBex.Network
 				playerList.Add(pInfo);
 			}
 
-			Command c = new Command((byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_GAME_INFO_RESP);
+			Command c = new Command((byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_GAME_INFO_ACK);
 			c.WriteInt32(0); // 0 = OK, NO-0 = FAIL
 
 			GameInfo info = new GameInfo();
@@ -205,7 +205,7 @@ namespace WelbeBex.Network
 			Send(c);
 		}
 
-		IEnumerator SupplyFishes()
+		public IEnumerator SupplyFishes()
 		{
 			yield return new WaitForSeconds(5);
 
@@ -244,7 +244,7 @@ namespace WelbeBex.Network
 				// after 32767, which takes about 68 hours at one fish every 10 seconds.
 				++sid;
 
-				Command cmd = new Command((byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_IN_SUPPLY_FISH_BRO);
+				Command cmd = new Command((byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_SUPPLY_FISH);
 				cmd.WriteInt32(0); // 0 = OK, NO-0 = FAIL
 				cmd.WriteObject(info);
 				Send(cmd);

@@ -131,6 +131,7 @@ namespace WelbeBex.UI
 
             // 還原顯示位置
             this.m_rectTransform.anchoredPosition = m_startPos;
+            this.m_show = false;
 
             m_beating = false;
             this.m_rtCredit.localScale = Vector3.one;

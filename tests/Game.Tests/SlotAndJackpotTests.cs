@@ -1,0 +1,214 @@
+// The controls made for slot games (JOBS.md J31-J35), run on the example's slot screen
+// (examples/Slot) through the player's input lines.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Slot;
+using Player;
+
+[Collection("Engine")]
+public class SlotAndJackpotTests : IDisposable
+{
+    readonly List<string> m_errors = new List<string>();
+    readonly SlotGame m_game;
+
+    public SlotAndJackpotTests()
+    {
+        Application.logMessageReceived += OnLog;
+        Slot.Program.Start();
+        Run("frames 2");
+        m_game = UnityEngine.Object.FindObjectOfType<SlotGame>();
+    }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        Assert.Empty(m_errors);
+    }
+
+    void OnLog(string condition, string stack, LogType type)
+    {
+        if (type == LogType.Exception || type == LogType.Error) m_errors.Add(condition);
+    }
+
+    static void Run(params string[] lines)
+    {
+        StringWriter output = new StringWriter();
+        Player.Program.RunInput(new StringReader(string.Join("\n", lines)), output);
+        Assert.DoesNotContain("Exception", output.ToString());
+    }
+
+    static string Text(string name) { return Player.Program.Find(name).GetComponent<UILabel>().text; }
+    static bool Shown(string name) { return EngineHost.AllObjects(false).Any(o => o.name == name); }
+
+    [Fact]
+    public void J31_BetStepsAndWrapsAndRefusesABetTheMoneyDoesNotCover()
+    {
+        // Levels 1, 2, 5, 10, 20 on 9 lines, money 2000.
+        Run("click Play/Positive", "click Play/Positive");
+        Assert.Equal("5", Text("Play/Label"));
+        Assert.Equal("45", Text("TotalPlay/Label"));
+        Run("click Play/Positive", "click Play/Positive", "click Play/Positive");
+        Assert.Equal("1", Text("Play/Label"));
+        Run("click Play/Negative");
+        Assert.Equal("20", Text("Play/Label"));
+
+        bool bEnough;
+        m_game.m_bar.SetMoney(100, out bEnough);
+        Assert.Equal("10", Text("Play/Label"));
+        Run("click Play/Positive");
+        Assert.Equal("1", Text("Play/Label"));
+        Run("click Play/Negative");
+        Assert.Equal("10", Text("Play/Label"));
+    }
+
+    [Fact]
+    public void J31_SpinCallsTheGameButNotWithoutTheMoney()
+    {
+        Run("press SpinBtn", "click SpinBtn");
+        Assert.Equal(1, m_game.m_iSpins);
+        Run("frames 60");
+        Assert.Equal(m_game.m_server.m_iMoney.ToString(), Text("Credit/Number"));
+
+        bool bEnough;
+        m_game.m_bar.SetMoney(5, out bEnough);
+        Assert.False(bEnough);
+        Run("press SpinBtn", "click SpinBtn", "frames 30");
+        Assert.Equal(1, m_game.m_iSpins);
+    }
+
+    [Fact]
+    public void J31_HoldingSpinOpensAutoSpinAndItCountsDown()
+    {
+        Run("press SpinBtn", "frames 35", "release SpinBtn");
+        Assert.True(Shown("AutoSpinPanel"));
+        Run("click Spin1Btn");
+        Assert.Equal(1, m_game.m_iSpins);
+        Assert.Equal("9", Text("AutoSpinBtn/Label"));
+        Run("frames 400");
+        Assert.Equal(10, m_game.m_iSpins);
+        Assert.True(Shown("SpinBtn"));
+        Assert.False(Shown("AutoSpinBtn"));
+    }
+
+    [Fact]
+    public void J32_ChestGameStartPickTimeOutRevealSettleWinTake()
+    {
+        S4R_GameData data = S4R_GameData.Instance;
+        S4R_TreasureMgr treasure = m_game.m_jp.m_TreasureMgr;
+        Run("click CheatBtn", "click JpItem", "press SpinBtn", "click SpinBtn", "frames 150");
+        Assert.Equal("3", treasure.m_txtSelectCount.text);
+        Assert.Equal("/50", Text("Goal/Goal"));
+
+        Run("click Chest4", "frames 90");
+        Assert.Equal(data.m_iThisJPScores.ToString(), Text("Chest4/Score"));
+        Assert.Equal("2", treasure.m_txtSelectCount.text);
+
+        // No pick in time: the countdown (wall-clock seconds) picks a closed chest.
+        Player.Program.Wait(6.5);
+        Run("frames 60");
+        Assert.Equal(2, treasure.m_vecSymbolHnd.Count(s => s.status == S4R_UISymbolHnd.Status.OPENED));
+
+        // The level's last pick shows what every chest held.
+        Run("click " + treasure.m_vecSymbolHnd.First(s => s.status == S4R_UISymbolHnd.Status.CAN_CLICK).name, "frames 90");
+        for (int i = 0; i < SlotServer.CHESTS; i++)
+            Assert.Equal(data.m_vecCurLvJPScoresMap[i].ToString(), Text("Chest" + i + "/Score"));
+
+        int iMoney = m_game.m_server.m_iMoney;
+        bool bTaken = false;
+        for (int i = 0; i < 300 && !m_game.m_jp.IsJpGameFinish; i++)
+        {
+            S4R_UISymbolHnd closed = treasure.m_vecSymbolHnd.FirstOrDefault(s => s.status == S4R_UISymbolHnd.Status.CAN_CLICK);
+            if (closed != null) Run("click " + closed.name);
+            else if (data.m_iFinalJPWin > 0 && m_game.m_jp.m_JpTitleMgr.m_numAniWin.GetNumber() == data.m_iFinalJPWin)
+            {
+                Run("frames 2", "click TakeBtn");
+                bTaken = true;
+            }
+            Run("frames 10");
+        }
+        Assert.True(bTaken);
+        Assert.True(m_game.m_jp.IsJpGameFinish);
+        Assert.Equal(iMoney + data.m_iFinalJPWin, m_game.m_server.m_iMoney);
+        Run("frames 40");
+        Assert.False(Shown("JpMain"));
+        Assert.True(Shown("SpinBtn"));
+        Assert.Equal(m_game.m_server.m_iMoney.ToString(), Text("Credit/Number"));
+    }
+
+    [Fact]
+    public void J33_BoardRollsToNewValuesByTheBet()
+    {
+        S4R_JpBoardMgr board = m_game.m_board;
+        Assert.Equal(0, board.Grand);
+        Run("click Play/Positive", "click Play/Positive", "click Play/Positive", "frames 30");
+        Assert.Equal("50000", board.m_labGrand.text);
+
+        m_game.m_server.m_vecPool[3] += 20000;
+        board.SetJpValues(m_game.m_server.m_vecPool);
+        Run("frames 10");
+        Assert.InRange(board.Grand, 50001, 59999);
+        Run("frames 200");
+        Assert.Equal(60000, board.Grand);
+    }
+
+    [Fact]
+    public void J33_PoolCounterWaitsForTheS4RValuesThenRolls()
+    {
+        typeof(ClientNetwork).GetField("jp", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ClientNetwork.Instance, null);
+        GameObject go = Kit.Go("PoolCounter", typeof(UILabel), typeof(IG_NumberAnimation), typeof(GameS4RAnimation));
+        go.GetComponent<GameS4RAnimation>().coinAnim = Kit.Off("PoolCounter/Coin");
+        Kit.Done();
+        Run("frames 3");
+        ClientNetwork.Instance.BoardS4RJP(1, 2, 3, 5000);
+        Run("frames 2");
+        Assert.Equal("5000", Text("PoolCounter"));
+
+        ClientNetwork.Instance.OnS4RJP(1, 2, 3, 6000);
+        IG_NTopBar.m_bS4R_OnRolling = true;
+        Run("frames 30");
+        Assert.True(Shown("Coin"));
+        Assert.InRange(int.Parse(Text("PoolCounter")), 5001, 5999);
+    }
+
+    [Fact]
+    public void J34_TopBarShowsCreditMutesOpensSettingsAndHistory()
+    {
+        Assert.Equal("2000", Text("Credit/Number"));
+        Run("click Setting");
+        Assert.True(Shown("History") && Shown("Close") && Shown("OnBtn"));
+        Assert.False(Player.Program.Find("Setting").GetComponent<UIButton>().isEnabled);
+
+        Run("click OnBtn");
+        Assert.True(lannelio.SoundManager.Instance().GetSoundIsMute() && lannelio.SoundManager.Instance().GetMusicIsMute());
+        Assert.True(Shown("OffBtn"));
+        Run("click OffBtn");
+        Assert.False(lannelio.SoundManager.Instance().GetSoundIsMute());
+
+        List<string> logs = new List<string>();
+        Application.LogCallback keep = (c, s, t) => logs.Add(c);
+        Application.logMessageReceived += keep;
+        Run("click History");
+        Application.logMessageReceived -= keep;
+        Assert.Contains(logs, l => l.IndexOf("webview", StringComparison.OrdinalIgnoreCase) >= 0);
+
+        Run("click Close");
+        Assert.False(Shown("History"));
+        Assert.True(Player.Program.Find("Setting").GetComponent<UIButton>().isEnabled);
+    }
+
+    [Fact]
+    public void J35_CheatButtonReachesItsPanelAndItsItemTheGame()
+    {
+        Assert.False(Shown("JpItem"));
+        Run("click CheatBtn");
+        Assert.Equal("JP game", Text("JpItem/Label"));
+        Run("click JpItem");
+        Assert.Equal("JP", m_game.m_server.m_sCheat);
+        Assert.False(Shown("JpItem"));
+    }
+}
