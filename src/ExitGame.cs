@@ -54,7 +54,8 @@ public class ExitGame : MonoBehaviour
             iG_ResABLoad.Assetbundles = null;
         }
 
-        LobbyDownloader.m_bundle.Unload(true);
+        if (LobbyDownloader.m_bundle != null)
+            LobbyDownloader.m_bundle.Unload(true);
         LobbyDownloader.m_bundle = null;
         
         Resources.UnloadUnusedAssets();

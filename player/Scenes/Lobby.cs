@@ -1,5 +1,6 @@
 // The Lobby scene: the lobby controller with its top bar (credit, settings, logout), user name,
-// agreement page and the panels that the lobby's other parts fill.
+// agreement page and the panels that the lobby's other parts fill: the category bar, the game
+// tiles, the live casino, the bottom bar with news, the password, telephone and help pages.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -45,10 +45,12 @@ namespace Player
                 Kit.Go(fort + "/electric").SetActive(false);
             }
 
+            // The entry first: leaving the scene, it lets go of the game while the managers are there.
+            Kit.Add<WelbeBex_MainGame>("Game/Managers");
             WelbeBex_EffectManager effects = Kit.Add<WelbeBex_EffectManager>("Game/Managers");
             effects._LightMaskGO = Kit.Go("Game/LightMask", typeof(SpriteRenderer));
             effects._LightMaskGO.SetActive(false);
-            Kit.Go("Game/Managers", typeof(WelbeBex_MainGame), typeof(WelbeBex_InputManager), typeof(WelbeBex_SoundManager),
+            Kit.Go("Game/Managers", typeof(WelbeBex_InputManager), typeof(WelbeBex_SoundManager),
                 typeof(WelbeBex_GameData), typeof(WelbeBex_AssetsLoader), typeof(WelbeBex_AnimationDatabase), typeof(WelbeBex_AwardManager),
                 typeof(GameNotifier));
             WelbeBex_CameraManager cameraManager = Kit.Add<WelbeBex_CameraManager>("Game/Managers");

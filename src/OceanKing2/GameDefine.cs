@@ -84,6 +84,8 @@ namespace OceanKing2
 
         public enum ScriptStatusID
         {
+            // no king: the normal stage
+            NONE = 0,
             Normal = 0,
             Taco,
             Crab,

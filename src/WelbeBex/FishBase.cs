@@ -84,14 +84,16 @@ namespace WelbeBex
 
             /// <summary>
             /// Other names. The big fish run from the giant nemo up to, not including, the krakens.
-            /// The layer names follow the kinds in order; the three boss layers are the lobster
-            /// general, the tiger shark and the laser jellyfish, whose levels come in that order.
+            /// The layer names follow the kinds in order; the four that share the top band are the
+            /// four bonus fish, and the three boss layers are the lobster general, the tiger shark
+            /// and the laser jellyfish, whose levels come in that order.
             /// </summary>
             ORG_BUFFALO_FISH = FISH_GIANT_NEMO,
             TREE_BLUE_FISH = FISH_KRAKEN_TACO,
             Fish_JM = 0, Fish_CC, Fish_XC, Fish_HB, Fish_SZ, Fish_BM, Fish_CY, Fish_QY, Fish_ZY, Fish_DL,
             Fish_HG, Fish_HWZ, Fish_LQ, Fish_LY, Fish_QJ, Fish_KJ, Fish_WG, Fish_FW, Fish_GLW, Fish_MGY,
-            Fish_BL, Fish_BETA, Fish_XM, Fish_XinX, Fish_BS, Fish_ZX, Fish_BOOMCRAB, Fish_FTRIAL,
+            Fish_BL, Fish_BETA, Fish_XM, Fish_XinX,
+            Fish_BS = FISH_BONUS_BOMB_CRAB, Fish_ZX, Fish_BOOMCRAB, Fish_FTRIAL,
             Fish_KT = FISH_KRAKEN_LOBSTERGENERAL, Fish_Q, Fish_Boss3,
         }
 

@@ -240,8 +240,9 @@ namespace WelbeBex.Effect
         /// <param name="pos"></param>
         public void SetLightMask(string propertyName, Vector3 pos, float intensity = 0.3f)
         {
-            // Positions sent while the mask is hidden are dropped, not queued.
-            if (!_LightMaskGO.activeSelf) return;
+            // Positions sent while the mask is hidden (or gone with the scene) are dropped, not
+            // queued.
+            if (_LightMaskGO == null || !_LightMaskGO.activeSelf) return;
 
             // The z component carries the intensity, so any z already in pos is discarded.
             pos.z = intensity;
