@@ -168,6 +168,8 @@ public class OK2_AllFishMgr : MonoBehaviour
     public void fishSwim()
     {
         long curTime = System.DateTime.Now.Ticks;
+        // The first call only starts the clock.
+        if (this.m_lBefUpdTime == 0) { this.m_lBefUpdTime = curTime; }
         // Ticks are 100 ns, so multiplying by 1e-7 gives seconds.
         float deltaTime = (float)((curTime - this.m_lBefUpdTime) * 0.0000001);
         // Calls closer than 30 ms are skipped without moving m_lBefUpdTime. The elapsed time
@@ -1124,7 +1126,7 @@ public class OK2_AllFishMgr : MonoBehaviour
 			Transform tagEfftTF = OK2_PoolMgr.Instance.CreateCoinEfft(1.0f);
 			tagEfftTF.localPosition = this.m_vecDrgnEfftPos[i];
             iG_UISpriteAnimation tagAniSpt = tagEfftTF.GetComponent<iG_UISpriteAnimation>();
-			tagAniSpt.ResetToBeginning();
+			tagAniSpt.ResetToBeginning(false);
             // Only the first effect gets the finish callback, and that callback releases all of
             // them. They are all created with the same 1.0f argument and started together.
             if (i == 0)

@@ -20,8 +20,14 @@ public class OK2_AwardMsgCtrl : MonoBehaviour
         Crab = 7,
         Lantern = 8,
         Crocodile = 9,
-        Dragon = 10
+        Dragon = 10,
+        // message lists only, no banner: the chain's (the lightning's), the fire storm's wins by
+        // odds and the kings' wins at the fort
+        ChainLightning = Lightning,
+        FireWin2 = 11, FireWin3, FireWin5, FireWin7, FireWin10, FortWin
     }
+
+    public enum MsgArrIndex { win = (int)AwardMsgType.FortWin }
 
     public delegate void cbFunc();
 

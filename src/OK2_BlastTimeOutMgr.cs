@@ -27,7 +27,7 @@ public class OK2_BlastTimeOutMgr : MonoBehaviour
 	/// </summary>
 	private readonly float DEF_CD_TIME = 60f;
 
-	private readonly int DEF_ERR_CODE = lannelio.GameErrorCode.SERVER_TOOLONG_NOT_RESPONSE_CLIENT;
+	private readonly int DEF_ERR_CODE = (int)lannelio.GameErrorCode.SERVER_TOOLONG_NOT_RESPONSE_CLIENT;
 
 	private void Awake()
 	{

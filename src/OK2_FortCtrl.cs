@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using OceanKing2;
 using lannelio;
 using OK2;
-using OceanKing2.GameDefine;
-using OK2.Utils;
+using static OceanKing2.GameDefine;
 
 public class OK2_FortCtrl : MonoBehaviour {
 	#region ===[[[[[ inner enum variable ]]]]]===
@@ -682,7 +681,9 @@ public class OK2_FortCtrl : MonoBehaviour {
 	public void saveWindBlastFish(int SID, int FishTypeID, List<ControlManager.sFishStatus> vecTypeFish) {
 		// The stored request uses bullet ID 0 and the WIND type, and lists every other hittable
 		// fish of the same ID but not the wind fish itself. A later call for the same SID
-		// overwrites the entry.
+		// overwrites the entry. The other wind fish listed store no requests of their own.
+		if(m_bSavingWind) return;
+		m_bSavingWind = true;
 		BlastReqInfo blastInfo = new BlastReqInfo();
 		blastInfo.m_iBulletID = 0;
 		blastInfo.m_cBulletType = BulletTypeID.WIND;
@@ -702,7 +703,9 @@ public class OK2_FortCtrl : MonoBehaviour {
 		info.BlastInfo = blastInfo;
 		if(m_dicWindBlastFish.ContainsKey(SID)) m_dicWindBlastFish[SID]=info;
 		else m_dicWindBlastFish.Add(SID, info);
+		m_bSavingWind = false;
 	}
+	private bool m_bSavingWind;
 
 	/// <summary>
 	/// 當風爆炸後，以另外的格式送出碰撞包

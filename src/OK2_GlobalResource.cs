@@ -9,6 +9,10 @@ using UnityEngine;
 /// </summary>
 public class OK2_GlobalResource : MonoBehaviour
 {
+	public enum sFishKind { Normal = 0, Lightning = (int)DrawGizmos.eFishKind.Flash_Fish, Wind = (int)DrawGizmos.eFishKind.Wind_Fish }
+
+	public enum eMSG_IDX { AALL_BIG = (int)OK2_AwardMsgCtrl.AwardMsgType.WaleKing }
+
 	public int LocalTestScriptID = 1;
 
 	public GameDefine.ScriptStatusID LocalTestNowBg;

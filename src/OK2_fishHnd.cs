@@ -348,7 +348,7 @@ public class OK2_fishHnd : MonoBehaviour
         enabled = false; // 把 Start 關掉,等到放掉再讓 Update 執行。
     }
 
-    public ControlManager.sFishStatus m_fishInfo = null;
+    public ControlManager.sFishStatus m_fishInfo;
     public float m_fBefUpdTime = 0;
     /// <summary>
     /// Prepares a pooled fish for reuse. Coroutines and the pending setCanClear from an earlier

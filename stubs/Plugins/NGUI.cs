@@ -115,6 +115,7 @@ public class UIButton : UIButtonColor
 {
 	public static UIButton current;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
+	public string normalSprite, hoverSprite, pressedSprite, disabledSprite;
 
 	/// Enabled when the component is, and its 2D collider (if any) is.
 	public bool isEnabled

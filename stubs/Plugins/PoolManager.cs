@@ -210,7 +210,7 @@ namespace PathologicalGames
 		{
 			for (int i = m_delayed.Count - 1; i >= 0; i--)
 			{
-				if (Time.time < m_delayed[i].Value) continue;
+				if (i >= m_delayed.Count || Time.time < m_delayed[i].Value) continue;
 				Transform inst = m_delayed[i].Key;
 				m_delayed.RemoveAt(i);
 				if (inst != null) Despawn(inst);

@@ -10,6 +10,11 @@ using Xunit;
 // J16: the chatroom's local checks; J18: a long list split into pieces and joined again.
 public class ChatAndSequenceTests
 {
+	public ChatAndSequenceTests()
+	{
+		EngineReset.Clean();
+	}
+
 	static string Take(ChatroomSdkModel chat)
 	{
 		ChannelThemeChat message;

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -10,16 +9,11 @@ using Xunit;
 public class OK2PathTests : IDisposable
 {
 	GameObject m_root;
-	bool m_bLocalMode;
 	ControlManager m_mgr;
 
 	public OK2PathTests()
 	{
-		string root = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
-		string src = Path.Combine(root, "src");
-		EngineHost.SetPaths(src, Path.Combine(src, "StreamingAssets"), Path.Combine(src, "Resources"), Path.GetTempPath());
-		m_bLocalMode = iG_cmdSender.Instance.isLocalMode;
+		EngineReset.Clean();
 		iG_cmdSender.Instance.isLocalMode = true;
 		m_root = new GameObject("UI Root");
 		GameObject camera = new GameObject("Camera");
@@ -37,7 +31,6 @@ public class OK2PathTests : IDisposable
 		m_mgr.Clear();
 		UnityEngine.Object.DestroyImmediate(m_mgr.gameObject);
 		UnityEngine.Object.DestroyImmediate(m_root);
-		iG_cmdSender.Instance.isLocalMode = m_bLocalMode;
 	}
 
 	static ControlManager.sFishStatus? Fish(ControlManager.sFishStatus[] arr, int serial)

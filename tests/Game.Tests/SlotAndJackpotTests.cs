@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Slot;
@@ -18,6 +17,7 @@ public class SlotAndJackpotTests : IDisposable
 
     public SlotAndJackpotTests()
     {
+        EngineReset.Clean();
         Application.logMessageReceived += OnLog;
         Slot.Program.Start();
         Run("frames 2");
@@ -108,10 +108,12 @@ public class SlotAndJackpotTests : IDisposable
         Assert.Equal(data.m_iThisJPScores.ToString(), Text("Chest4/Score"));
         Assert.Equal("2", treasure.m_txtSelectCount.text);
 
-        // No pick in time: the countdown (wall-clock seconds) picks a closed chest.
-        Player.Program.Wait(6.5);
-        Run("frames 60");
-        Assert.Equal(2, treasure.m_vecSymbolHnd.Count(s => s.status == S4R_UISymbolHnd.Status.OPENED));
+        // No pick in time: the countdown (wall-clock seconds) picks a closed chest; once it is shown
+        // the chests open for the next pick.
+        Func<int> opened = () => treasure.m_vecSymbolHnd.Count(s => s.status == S4R_UISymbolHnd.Status.OPENED);
+        for (int i = 0; i < 100 && opened() < 2; i++) Player.Program.Wait(0.1);
+        for (int i = 0; i < 300 && !treasure.m_vecSymbolHnd.Any(s => s.status == S4R_UISymbolHnd.Status.CAN_CLICK); i++) Run("frames 1");
+        Assert.Equal(2, opened());
 
         // The level's last pick shows what every chest held.
         Run("click " + treasure.m_vecSymbolHnd.First(s => s.status == S4R_UISymbolHnd.Status.CAN_CLICK).name, "frames 90");
@@ -159,7 +161,6 @@ public class SlotAndJackpotTests : IDisposable
     [Fact]
     public void J33_PoolCounterWaitsForTheS4RValuesThenRolls()
     {
-        typeof(ClientNetwork).GetField("jp", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ClientNetwork.Instance, null);
         GameObject go = Kit.Go("PoolCounter", typeof(UILabel), typeof(IG_NumberAnimation), typeof(GameS4RAnimation));
         go.GetComponent<GameS4RAnimation>().coinAnim = Kit.Off("PoolCounter/Coin");
         Kit.Done();

@@ -12,6 +12,11 @@ using Xunit;
 // J14: protocol classes written by Serializer/Command/Jsonlization and read back, byte for byte.
 public class WireFormatTests
 {
+	public WireFormatTests()
+	{
+		EngineReset.Clean();
+	}
+
 	static byte[] Bytes(params int[] values)
 	{
 		return Array.ConvertAll(values, v => (byte)v);

@@ -6,6 +6,11 @@ namespace Game.Tests
     // J6: the downloaded game package is unpacked through ZipUtil (the device's zipper).
     public class ZipUtilTests
     {
+        public ZipUtilTests()
+        {
+            EngineReset.Clean();
+        }
+
         [Fact]
         public void ZipThenUnzipGivesBackTheFiles()
         {

@@ -1,0 +1,55 @@
+// The tests share one process, so each test class calls EngineReset.Clean() at its start: the engine
+// stand-in and the game's singletons go back to how the program finds them when it starts.
+using System.IO;
+using System.Reflection;
+using Bralefen.Serialization;
+using DG.Tweening;
+using PathologicalGames;
+using UnityEngine;
+using VELLAVEL;
+
+static class EngineReset
+{
+    const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
+
+    public static void Clean()
+    {
+        // Paths and platform first: GameConfig_IG reads config.xml by the platform when first used.
+        string src = Path.Combine(Player.Program.FindRoot(), "src");
+        EngineHost.SetPaths(src, Path.Combine(src, "StreamingAssets"), Path.Combine(src, "Resources"), Path.Combine(Path.GetTempPath(), "game-player"));
+        EngineHost.Platform = RuntimePlatform.LinuxEditor;
+
+        // Logged out and disconnected; the Login scene that this asks for builds nothing.
+        EngineHost.SceneBuilder = null;
+        if (ClientNetwork.IsInstanceExist())
+            ClientNetwork.Instance.OnReturnLogin();
+
+        // Every root goes, kept ones too; what an OnDestroy makes on the way goes in the next round.
+        PoolManager.Pools.DestroyAll();
+        for (int i = 0; i < 10 && EngineHost.Roots.Count > 0; i++)
+            foreach (GameObject root in EngineHost.Roots)
+                Object.DestroyImmediate(root);
+        DOTween.KillAll();
+        EngineHost.ClearInput();
+        Time.timeScale = 1f;
+        EngineHost.RunFrame();
+        // No scene and no quit request, as at the start.
+        EngineHost.LoadFirstScene("");
+
+        // What the program sets but never sets back.
+        GameStateManager.Instance.NextState = GameState.GS_LOGIN;
+        GameStateManager.Instance.Update();
+        GameApp.m_bCheckNetwork = false;
+        GameApp.m_bGameDownloading = false;
+        GameApp.m_bGameInLoading = false;
+        Serializer.stringEncoding = SerializationStringEncoding.UNSPECIFIED;
+        iG_cmdSender.Instance.isLocalMode = false;
+        iG_cmdSender.Instance.onServerCommand = null;
+        iG_cmdSender.Instance.onClientCommand = null;
+
+        // Never reset by the program at all: the network singleton (DestroyInstance keeps it) and
+        // the boot object's flag that destroys a second boot object.
+        typeof(ClientNetwork).GetField("_Instance", Static).SetValue(null, null);
+        typeof(DontDestroy_Fix).GetField("isCreate", Static).SetValue(null, false);
+    }
+}
