@@ -2,6 +2,7 @@
 // stand-in and the game's singletons go back to how the program finds them when it starts.
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Bralefen.Serialization;
 using DG.Tweening;
 using PathologicalGames;
@@ -12,12 +13,21 @@ static class EngineReset
 {
     const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
 
-    public static void Clean()
+    /// <summary>
+    /// Paths and platform as the player sets them, before any test runs: GameConfig_IG reads
+    /// config.xml once, by the platform, when it is first used.
+    /// </summary>
+    [ModuleInitializer]
+    internal static void SetPaths()
     {
-        // Paths and platform first: GameConfig_IG reads config.xml by the platform when first used.
         string src = Path.Combine(Player.Program.FindRoot(), "src");
         EngineHost.SetPaths(src, Path.Combine(src, "StreamingAssets"), Path.Combine(src, "Resources"), Path.Combine(Path.GetTempPath(), "game-player"));
         EngineHost.Platform = RuntimePlatform.LinuxEditor;
+    }
+
+    public static void Clean()
+    {
+        SetPaths();
 
         // Logged out and disconnected; the Login scene that this asks for builds nothing.
         EngineHost.SceneBuilder = null;
@@ -36,12 +46,15 @@ static class EngineReset
         // No scene and no quit request, as at the start.
         EngineHost.LoadFirstScene("");
 
-        // What the program sets but never sets back.
+        // Flags and settings that outlive the objects, as they are at the start.
         GameStateManager.Instance.NextState = GameState.GS_LOGIN;
         GameStateManager.Instance.Update();
         GameApp.m_bCheckNetwork = false;
         GameApp.m_bGameDownloading = false;
         GameApp.m_bGameInLoading = false;
+        CheckVersion.m_bCheckVersionSuccess = false;
+        LoginStage.m_bFreePlayLogin = false;
+        IG_NTopBar.m_bS4R_OnRolling = false;
         Serializer.stringEncoding = SerializationStringEncoding.UNSPECIFIED;
         iG_cmdSender.Instance.isLocalMode = false;
         iG_cmdSender.Instance.onServerCommand = null;

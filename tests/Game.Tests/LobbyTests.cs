@@ -1,0 +1,376 @@
+// The lobby (JOBS.md J5-J8, J12): category tabs and icons, launching a game, change password, news
+// and the live casino, through the player's scenes against the server stand-in started in this
+// process on free ports.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Xml;
+using lannelio;
+using Server;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[Collection("Engine")]
+public class LobbyTests : IClassFixture<LobbyTests.ServerFixture>
+{
+    public sealed class ServerFixture : IDisposable
+    {
+        public readonly StandIn Server;
+        public readonly List<string> Log = new List<string>();
+
+        public ServerFixture()
+        {
+            StandIn.Log = (text) => { lock (Log) Log.Add(text); };
+            Server = StandIn.Start(0, 0);
+        }
+
+        public bool Logged(string text)
+        {
+            lock (Log) return Log.Any(line => line.Contains(text));
+        }
+
+        /// <summary>Also takes away what the downloads left under the data folder.</summary>
+        public void Dispose()
+        {
+            Server.Stop();
+            StandIn.Log = null;
+            string downloads = Application.dataPath + "/Downloads";
+            if (Directory.Exists(downloads + "/WelbeBex"))
+                Directory.Delete(downloads + "/WelbeBex", true);
+            if (Directory.Exists(downloads) && !Directory.EnumerateFileSystemEntries(downloads).Any())
+                Directory.Delete(downloads);
+        }
+    }
+
+    readonly ServerFixture m_fixture;
+
+    public LobbyTests(ServerFixture fixture)
+    {
+        m_fixture = fixture;
+    }
+
+    /// <summary>
+    /// Logs in from a fresh Login scene (booting once) and waits until the lobby has laid out its
+    /// icons from the server's XML.
+    /// </summary>
+    void EnterLobby(string user, string password)
+    {
+        lock (m_fixture.Log) m_fixture.Log.Clear();
+        if (ClientNetwork.Instance.m_userClient != null)
+            ClientNetwork.Instance.OnReturnLogin();
+        if (GameEngine.Instance() == null)
+        {
+            EngineHost.Platform = RuntimePlatform.LinuxEditor;
+            Player.Program.Start("Boot");
+            WaitFor(() => EngineHost.ActiveScene == "Login");
+        }
+        XmlDocument config = GameConfig_IG.instance.GetData();
+        config.SelectSingleNode("/GameConfig/Server[@Name='Login']/Port").InnerText = m_fixture.Server.TcpPort.ToString();
+        foreach (string port in new[] { "/GameConfig/Assetbundle/Port", "/GameConfig/TraceLog/Port" })
+            config.SelectSingleNode(port).InnerText = m_fixture.Server.HttpPort.ToString();
+        config.SelectSingleNode("/GameConfig/ChangePW/AsmxURL").InnerText = "http://127.0.0.1:" + m_fixture.Server.HttpPort + "/ChangePW.asmx";
+        EngineHost.SceneBuilder = Player.Program.Build;
+        TopViewModel.Instance().ShowHideMessageUI(false);
+        DontDestroy.LobbyMode = -1;
+        CheckVersion.m_bCheckVersionSuccess = false;
+        SceneManager.LoadScene("Login");
+        WaitFor(() => EngineHost.ActiveScene == "Login" && CheckVersion.m_bCheckVersionSuccess);
+        Find("Login/UserID").GetComponent<UIInput>().value = user;
+        Find("Login/Password").GetComponent<UIInput>().value = password;
+        Click("LoginBtn");
+        WaitFor(() => EngineHost.ActiveScene == "Lobby");
+        WaitFor(() => Shown("Grid/OceanKing2/Name"));
+        Frames(2);
+    }
+
+    static void WaitFor(Func<bool> condition, double seconds = 10)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!condition())
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+            Thread.Sleep(2);
+            EngineHost.RunFrame();
+        }
+    }
+
+    static void Frames(int n)
+    {
+        for (int i = 0; i < n; i++) EngineHost.RunFrame();
+    }
+
+    static GameObject Find(string name) { return Player.Program.Find(name); }
+    static bool Shown(string name) { return EngineHost.AllObjects(false).Any(o => o.name == name || Path(o).EndsWith("/" + name)); }
+    static string Text(string name) { return Find(name).GetComponent<UILabel>().text; }
+    static string Message() { return Shown("MessageUI") ? Text("MessageUI/Message") : null; }
+
+    static string Path(GameObject go)
+    {
+        string path = go.name;
+        for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+        return path;
+    }
+
+    static void Click(string name)
+    {
+        Find(name).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        Frames(1);
+    }
+
+    static void Type(string name, string text)
+    {
+        Find(name).GetComponent<UIInput>().value = text;
+    }
+
+    static bool TileShown(string name)
+    {
+        GameObject tile = Find("Grid/" + name);
+        return tile.GetComponent<UISprite>().enabled && tile.GetComponent<BoxCollider2D>().enabled;
+    }
+
+    static string Downloads(string scene)
+    {
+        return Application.dataPath + "/Downloads/" + scene;
+    }
+
+    [Fact]
+    public void J5_CategoryTabsAndIconsComeFromTheServersXml()
+    {
+        EnterLobby("demo", "demo1234");
+        // Fishing 1 and Multi 2 are large, Single (Arcade) 3 and Live (Casino) 4 small; no slot game.
+        Assert.True(Shown("Large/Label_Fishing") && Shown("Large/Label_Multi"));
+        Assert.True(Shown("Small/Label_Single") && Shown("Small/Label_Live"));
+        Assert.False(Shown("Label_Slot") || Shown("Large/Label_Live") || Shown("Small/Label_Fishing"));
+        Assert.True(TileShown("OceanKing2") && TileShown("WelbeBex") && TileShown("99_EV"));
+        Assert.Equal("Ocean King 2", Text("Grid/OceanKing2/Name"));
+
+        Click("Large/Label_Fishing");
+        WaitFor(() => Shown("BackLobbyBtn"));
+        Assert.True(TileShown("OceanKing2") && TileShown("WelbeBex"));
+        Assert.False(TileShown("99_EV"));
+        Assert.False(Shown("LabelBoard/Labels"));
+
+        Click("BackLobbyBtn");
+        WaitFor(() => Shown("LabelBoard/Labels"));
+        Assert.True(TileShown("99_EV"));
+    }
+
+    [Fact]
+    public void J6_AGameIsDownloadedCheckedJoinedInTheChosenThemeAndBackLeadsToTheLobby()
+    {
+        if (Directory.Exists(Downloads("WelbeBex")))
+            Directory.Delete(Downloads("WelbeBex"), true);
+        EnterLobby("demo", "demo1234");
+        Click("Grid/WelbeBex");
+        WaitFor(() => EngineHost.ActiveScene == "LoadingGame");
+        Assert.True(File.Exists(Downloads("WelbeBex") + "/WelbeBex_0.bin") && File.Exists(Downloads("WelbeBex") + "/WelbeBex_info.bin"));
+        Assert.NotNull(LobbyDownloader.m_bundle);
+
+        // The server has two themes: two buttons, the third hidden.
+        WaitFor(() => Shown("Themes/High"));
+        Assert.Equal("Classic", Text("Themes/Classic/Label"));
+        Assert.False(Shown("Themes/Super"));
+        Assert.True(EngineHost.AllObjects(true).Any(o => o.GetComponent<WelbeBex.WelbeBex_MainGame>() != null));
+        Click("Themes/High");
+        WaitFor(() => WelbeBex.WelbeBex_Client.Instance.IsJoined);
+        Assert.True(m_fixture.Logged("demo joins IG_WelbeBex_Room_01"));
+
+        // The game's way back: leave the theme and go to game choice, which is the lobby again.
+        ClientNetwork.Instance.LeaveCurrentGame();
+        ClientNetwork.Instance.OnReturnSelectGame();
+        WaitFor(() => EngineHost.ActiveScene == "ExitGame");
+        WaitFor(() => !Shown("UIRoot_ExitGame") && Shown("Grid/WelbeBex/Name"));
+        Assert.True(Shown("Panel/TopBar") && Shown("Large/Label_Fishing"));
+        // The local copy now matches the server's CRC list: neither the download nor the update badge.
+        Assert.False(Shown("Grid/WelbeBex/Download"), "download");
+        Assert.False(Shown("Grid/WelbeBex/Update"), "update");
+    }
+
+    [Fact]
+    public void J6_ALocalSplitFileThatFailsItsCrcIsFetchedAgainAlone()
+    {
+        EnterLobby("demo", "demo1234");
+        Click("Grid/WelbeBex");
+        WaitFor(() => EngineHost.ActiveScene == "LoadingGame");
+        File.WriteAllBytes(Downloads("WelbeBex") + "/WelbeBex_1.bin", new byte[] { 1, 2, 3 });
+
+        EnterLobby("demo", "demo1234");
+        Click("Grid/WelbeBex");
+        WaitFor(() => EngineHost.ActiveScene == "LoadingGame");
+        Assert.True(m_fixture.Logged("WelbeBex/WelbeBex_1.bin -> 200"));
+        Assert.False(m_fixture.Logged("WelbeBex_0.bin") || m_fixture.Logged("WelbeBex_2.bin"));
+        Assert.Equal(4096, new FileInfo(Downloads("WelbeBex") + "/WelbeBex_1.bin").Length);
+    }
+
+    [Fact]
+    public void J6_WithoutBundlesTheGameOpensAtOnceAndBackStillLeadsToTheLobby()
+    {
+        EnterLobby("demo", "demo1234");
+        XmlNode use = GameConfig_IG.instance.GetData().SelectSingleNode("/GameConfig/Assetbundle/IsUse");
+        use.InnerText = "0";
+        try
+        {
+            Click("Grid/WelbeBex");
+            Frames(1);
+            Assert.Equal("LoadingGame", EngineHost.ActiveScene);
+            Assert.False(m_fixture.Logged("WelbeBex_version.bin"));
+            ClientNetwork.Instance.OnReturnSelectGame();
+            WaitFor(() => EngineHost.ActiveScene == "ExitGame");
+            Frames(1);
+            Assert.Equal(CommonStringTable.instance.GetMsg(CommonStringTable.LOBBY_LOADING_TEXT), Text("Panel/LoadingText"));
+            WaitFor(() => !Shown("UIRoot_ExitGame") && Shown("Grid/WelbeBex/Name"));
+        }
+        finally
+        {
+            use.InnerText = "1";
+        }
+    }
+
+    [Fact]
+    public void J6_OnlyOneGameDownloadsAtATime()
+    {
+        EnterLobby("demo", "demo1234");
+        Click("Grid/WelbeBex");
+        Click("Grid/OceanKing2");
+        Assert.Equal(GameErrorCode.instance.GetMsg(GameErrorCode.LOBBY_GAME_DOWNLOADING), Message());
+        WaitFor(() => EngineHost.ActiveScene == "LoadingGame");
+        Assert.Equal("WelbeBex", LoadingBar.m_sLoadingSceneName);
+    }
+
+    [Fact]
+    public void J7_ThePasswordIsChangedAndAWrongOldPasswordIsToldAsSuch()
+    {
+        EnterLobby("player1", "pass1");
+        Click("TopBar/Setting");
+        Click("Speaker/Password");
+        Assert.Equal("player1", Text("MainView/Account"));
+        Type("MainView/Current", "wrong");
+        Type("MainView/New", "fresh1");
+        Type("MainView/NewConfirm", "fresh1");
+        Click("MainView/SubmitBtn");
+        WaitFor(() => Shown("MsgView"));
+        Assert.True(Shown("MsgView/OriginalError") && Shown("MsgView/FailureSymbol"));
+        Assert.Equal("pass1", m_fixture.Server.FindAccount("player1").Password);
+
+        // Closing the message empties the fields.
+        Click("MsgView/ConfirmBtn");
+        Type("MainView/Current", "pass1");
+        Type("MainView/New", "fresh1");
+        Type("MainView/NewConfirm", "fresh1");
+        Click("MainView/SubmitBtn");
+        WaitFor(() => Shown("MsgView"));
+        try
+        {
+            Assert.True(Shown("MsgView/Success"));
+            Assert.Equal("fresh1", m_fixture.Server.FindAccount("player1").Password);
+            Click("MsgView/ConfirmBtn");
+            Assert.False(Shown("PWPage/MainView"));
+        }
+        finally
+        {
+            m_fixture.Server.FindAccount("player1").Password = "pass1";
+        }
+    }
+
+    [Fact]
+    public void J7_InAGameTheDialogTellsAWrongOldPasswordAndChangesIt()
+    {
+        EnterLobby("player2", "pass2");
+        // What a game's top bar holds: the password button and the dialog's prefab (made after
+        // the bar, so the bar copies it before the prefab's own Start hides it).
+        IG_ChangePW_Top top = Player.Kit.Add<IG_ChangePW_Top>("GameTop");
+        top.ChpwBtn = Player.Kit.Add<UIButton>("GameTop/ChpwBtn");
+        IG_ChangePW dialog = Player.Kit.Add<IG_ChangePW>("GamePW");
+        dialog.MainView = Player.Kit.Go("GamePW/MainView");
+        dialog.MainMsg = Player.Kit.Add<UILabel>("GamePW/MainView/Msg");
+        dialog.PWInput_Current = Player.Kit.Add<UIInput>("GamePW/MainView/Current");
+        dialog.PWInput_New = Player.Kit.Add<UIInput>("GamePW/MainView/New");
+        dialog.PWInput_NewConfirm = Player.Kit.Add<UIInput>("GamePW/MainView/Confirm");
+        dialog.CloseBtn = Player.Kit.Add<UIButton>("GamePW/MainView/CloseBtn");
+        dialog.SubmitBtn = Player.Kit.Add<UIButton>("GamePW/MainView/SubmitBtn");
+        dialog.SuccessView = Player.Kit.Go("GamePW/SuccessView");
+        dialog.ChangePwlabel = Enumerable.Range(0, 6).Select(i => Player.Kit.Go("GamePW/MainView/Label" + i, typeof(UILabel))).ToArray();
+        dialog.Successlabel = Enumerable.Range(0, 2).Select(i => Player.Kit.Go("GamePW/SuccessView/Label" + i, typeof(UILabel))).ToArray();
+        top.ChpwPrefab = dialog.gameObject;
+        Player.Kit.Done();
+        Frames(2);
+
+        Click("ChpwBtn");
+        Type("GamePW(Clone)/MainView/Current", "wrong");
+        Type("GamePW(Clone)/MainView/New", "fresh2");
+        Type("GamePW(Clone)/MainView/Confirm", "fresh2");
+        Click("GamePW(Clone)/MainView/SubmitBtn");
+        WaitFor(() => Text("GamePW(Clone)/MainView/Msg") == "[b]Old password incorrect (2100)");
+        Assert.Equal("Change password", Text("GamePW(Clone)/MainView/Label0"));
+
+        Type("GamePW(Clone)/MainView/Current", "pass2");
+        Click("GamePW(Clone)/MainView/SubmitBtn");
+        try
+        {
+            WaitFor(() => Shown("GamePW(Clone)/SuccessView"));
+            Assert.Equal("fresh2", m_fixture.Server.FindAccount("player2").Password);
+        }
+        finally
+        {
+            m_fixture.Server.FindAccount("player2").Password = "pass2";
+        }
+    }
+
+    [Fact]
+    public void J7_AConfirmationThatDiffersIsRefusedWithoutARequest()
+    {
+        EnterLobby("player1", "pass1");
+        Click("TopBar/Setting");
+        Click("Speaker/Password");
+        Type("MainView/Current", "pass1");
+        Type("MainView/New", "fresh1");
+        Type("MainView/NewConfirm", "fresh2");
+        Click("MainView/SubmitBtn");
+        Frames(30);
+        Assert.True(Shown("MsgView/InterDifferently"));
+        Assert.False(m_fixture.Logged("change password of player1"));
+    }
+
+    [Fact]
+    public void J8_NewsFillsItsList()
+    {
+        EnterLobby("demo", "demo1234");
+        Click("BottomBar/NewsBtn");
+        Assert.True(Shown("NewsPage"));
+        WaitFor(() => Find("NewsPage/CancelBtn").GetComponent<BoxCollider2D>().enabled);
+        string[] rows = EngineHost.AllObjects(false).Where(o => Path(o).Contains("NewsPage/Scroll View/Grid/")).Select(o => o.GetComponent<UILabel>().text).Where(t => t.Length > 0).ToArray();
+        Assert.Equal(new[] { "Welcome to the lobby.", "Two fish games are open: catch the bonus fish for the big prizes." }, rows);
+        Click("NewsPage/CancelBtn");
+        Assert.False(Shown("NewsPage"));
+    }
+
+    [Fact]
+    public void J12_TheLiveCasinoButtonGoesThroughItsCalls()
+    {
+        CallWebview.inEV = CallWebview.getEvProvider = CallWebview.EVProvider = false;
+        EnterLobby("demo", "demo1234");
+        WaitFor(() => CallWebview.getEvProvider && m_fixture.Logged("POST /EV/cashier/balance -> 200"));
+        Assert.True(m_fixture.Logged("POST /EV/cashier/create -> 200") && m_fixture.Logged("POST /Live/entity/config -> 200"));
+        Assert.True(CallWebview.EVProvider);
+
+        Click("Grid/99_EV");
+        Assert.True(CallWebview.inEV && Shown("BtnMask") && Shown("EVGame/LoadingBg"));
+        WaitFor(() => CallWebview.EVLobbyUrl.Contains("/EV/lobby?category=baccarat&player=demo"));
+        Assert.True(m_fixture.Logged("POST /EV/player/login -> 200"));
+        CallWebview.inEV = false;
+    }
+
+    [Fact]
+    public void J5_LabelsAreOrderedByTheirSortNumbers()
+    {
+        listMenu menu = new listMenu();
+        menu.Add("Live", 3);
+        menu.Add("Fishing", 1);
+        menu.Add("Slot", 2);
+        Assert.Equal(new[] { "Fishing", "Slot", "Live" }, Enumerable.Range(0, menu.lenght()).Select(menu.getNameByPos));
+    }
+}

@@ -1,0 +1,282 @@
+// The shell (JOBS.md J1-J4, J9-J11, J13): boot, version check, login, free play, sound, logout and
+// exit, lost connection and the debug-console taps, through the player's scenes against the server
+// stand-in started in this process on free ports.
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using System.Xml;
+using lannelio;
+using Server;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[Collection("Engine")]
+public class ShellTests : IClassFixture<ShellTests.ServerFixture>
+{
+    public sealed class ServerFixture : IDisposable
+    {
+        public StandIn Server;
+
+        public ServerFixture()
+        {
+            StandIn.Log = null;
+            Server = StandIn.Start(0, 0);
+        }
+
+        public void Dispose()
+        {
+            Server.Stop();
+        }
+    }
+
+    readonly ServerFixture m_fixture;
+
+    /// <summary>
+    /// Boots from a clean engine (Boot is the first scene, it opens Login), points config.xml's
+    /// ports at the stand-in, then opens Login afresh and waits for its version check.
+    /// </summary>
+    public ShellTests(ServerFixture fixture)
+    {
+        m_fixture = fixture;
+        EngineReset.Clean();
+        Player.Program.Start("Boot");
+        WaitFor(() => EngineHost.ActiveScene == "Login");
+        PointConfigAt(fixture.Server);
+        OpenLogin();
+    }
+
+    static void PointConfigAt(StandIn server)
+    {
+        XmlDocument config = GameConfig_IG.instance.GetData();
+        config.SelectSingleNode("/GameConfig/Server[@Name='Login']/Port").InnerText = server.TcpPort.ToString();
+        config.SelectSingleNode("/GameConfig/Assetbundle/Port").InnerText = server.HttpPort.ToString();
+        config.SelectSingleNode("/GameConfig/TraceLog/Port").InnerText = server.HttpPort.ToString();
+    }
+
+    static void OpenLogin()
+    {
+        EngineHost.SceneBuilder = Player.Program.Build;
+        TopViewModel.Instance().ShowHideMessageUI(false);
+        CheckVersion.m_bCheckVersionSuccess = false;
+        SceneManager.LoadScene("Login");
+        WaitFor(() => EngineHost.ActiveScene == "Login" && CheckVersion.m_bCheckVersionSuccess);
+    }
+
+    /// <summary>Runs frames until the condition holds; network replies come in real time.</summary>
+    static void WaitFor(Func<bool> condition, double seconds = 10)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!condition())
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+            Thread.Sleep(2);
+            EngineHost.RunFrame();
+        }
+    }
+
+    static void Frames(int n)
+    {
+        for (int i = 0; i < n; i++) EngineHost.RunFrame();
+    }
+
+    static GameObject Find(string name) { return Player.Program.Find(name); }
+    static bool Shown(string name) { return EngineHost.AllObjects(false).Any(o => o.name == name); }
+    static string Text(string name) { return Find(name).GetComponent<UILabel>().text; }
+    static string Message() { return Shown("MessageUI") ? Text("MessageUI/Message") : null; }
+
+    static void Click(string name)
+    {
+        Find(name).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        Frames(1);
+    }
+
+    static void Login(string user, string password)
+    {
+        Find("Login/UserID").GetComponent<UIInput>().value = user;
+        Find("Login/Password").GetComponent<UIInput>().value = password;
+        Click("LoginBtn");
+    }
+
+    static string Denied(Bralefen.Types.AccessDenyReason reason)
+    {
+        return GameErrorCode.instance.GetMsg((byte)reason);
+    }
+
+    [Fact]
+    public void J1_BootOpensLoginOnceConfigAndAgreementAreLoaded()
+    {
+        Assert.Equal("Login", EngineHost.ActiveScene);
+        Assert.Equal("127.0.0.1", GameConfig_IG.instance.GetLoginServerIP());
+        Assert.Contains("%AgentName", AgreementMsg.instance.GetAgreementMsgContent());
+        Assert.Equal("Classic", DownloadLabel.m_LoadingXml.SelectSingleNode("/LoadingLabel/MultiTheme/Classic").InnerText);
+        Assert.True(Shown("GameEngine"));
+    }
+
+    [Fact]
+    public void J2_AnotherVersionAsksToUpdateAndKeepsLoginClosed()
+    {
+        Assert.StartsWith("v" + lannelio.Version.MB_VERSION, Text("version_text"));
+        m_fixture.Server.Version = "9.0.0";
+        try
+        {
+            TopViewModel.Instance().ShowHideMessageUI(false);
+            CheckVersion.m_bCheckVersionSuccess = false;
+            SceneManager.LoadScene("Login");
+            WaitFor(() => Message() != null);
+            Assert.Equal(GameErrorCode.instance.GetMsg(GameErrorCode.LOBBY_NEW_VERSION_DETECTED), Message());
+            Assert.True(Shown("YesBtn") && Shown("NoBtn"));
+            Login("demo", "demo1234");
+            Frames(30);
+            Assert.False(LobbyLoginBtn.m_bLoginBtnClick);
+            Assert.Null(ClientNetwork.Instance.m_userClient);
+        }
+        finally
+        {
+            m_fixture.Server.Version = lannelio.Version.MB_VERSION;
+        }
+    }
+
+    [Fact]
+    public void J3_LoginReachesTheLobbyWithTheServersMoney()
+    {
+        m_fixture.Server.FindAccount("player1").Money = 43210;
+        Login("player1", "pass1");
+        WaitFor(() => EngineHost.ActiveScene == "Lobby");
+        Frames(2);
+        Assert.Equal("43210", Text("Credit/Number"));
+        Assert.Equal("ID : player1", Text("Panel/UserName"));
+        Assert.True(LobbyGameDef.Instance.IsGameOpenedByGameName("IG_OceanKing2"));
+        Assert.Equal("OceanKing2", LobbyGameDef.Instance.GetSceneNameByGameName("IG_OceanKing2"));
+    }
+
+    [Fact]
+    public void J3_WrongPasswordTellsAccessDeniedAndUnlocksTheButtons()
+    {
+        Login("demo", "wrong");
+        WaitFor(() => Message() != null);
+        Assert.Equal(Denied(Bralefen.Types.AccessDenyReason.PASSWORD_INCORRECT), Message());
+        Assert.False(LobbyLoginBtn.m_bLoginBtnClick);
+        Click("ConfirmBtn");
+        WaitFor(() => CheckVersion.m_bCheckVersionSuccess && Shown("LoginBtn"));
+        Login("demo", "demo1234");
+        WaitFor(() => EngineHost.ActiveScene == "Lobby");
+    }
+
+    [Fact]
+    public void J3_EmptyNameIsRefused()
+    {
+        Login("", "demo1234");
+        WaitFor(() => Message() != null);
+        Assert.Equal(Denied(Bralefen.Types.AccessDenyReason.USER_NAME_IS_EMPTY), Message());
+    }
+
+    [Fact]
+    public void J3_FailedConnectionUnlocksTheButtons()
+    {
+        GameConfig_IG.instance.GetData().SelectSingleNode("/GameConfig/Server[@Name='Login']/Port").InnerText = "1";
+        Login("demo", "demo1234");
+        WaitFor(() => !LobbyLoginBtn.m_bLoginBtnClick);
+        Assert.Equal("Login", EngineHost.ActiveScene);
+    }
+
+    [Fact]
+    public void J4_FreePlayGetsAnAccountOverHttpAndLogsIn()
+    {
+        Assert.True(Shown("FreePlay Button"));
+        Click("FreePlay Button");
+        WaitFor(() => EngineHost.ActiveScene == "Lobby");
+        Frames(2);
+        Assert.True(LoginStage.m_bFreePlayLogin);
+        Assert.StartsWith("FP", ClientNetwork.Instance.m_userClient.userName);
+        Assert.Equal(StandIn.FREE_PLAY_MONEY.ToString(), Text("Credit/Number"));
+        Assert.False(Shown("UserName"));
+    }
+
+    [Fact]
+    public void J4_FreePlayWithoutAnAccountUnlocksTheButtons()
+    {
+        GameConfig_IG.instance.m_sFreePlayUrl = "http://127.0.0.1:1";
+        Click("FreePlay Button");
+        Assert.True(LobbyLoginBtn.m_bLoginBtnClick);
+        WaitFor(() => !LobbyLoginBtn.m_bLoginBtnClick);
+        Assert.Equal("Login", EngineHost.ActiveScene);
+    }
+
+    [Fact]
+    public void J9_SoundPlaysOnChannelsWithVolumeAndMute()
+    {
+        // As at boot: the channels go to the boot object's listener (the lobby's went with its scene).
+        AudioListener listener = Find("GameEngine").GetComponent<AudioListener>();
+        GameEngine.Instance().SetSoundListener(listener);
+        SoundManager sound = SoundManager.Instance();
+        AudioClip loop = Resources.Load("Sounds/TestLoop") as AudioClip;
+        AudioClip click = sound.GetSoundFromDic(IG_ResourceLoad.SOUND_SYSTEM_DEF_BTN_CLICKED);
+        Assert.NotNull(click);
+        int first = sound.PlaySoundByOrder(loop, 0f, true);
+        int second = sound.PlaySoundByOrder(click);
+        Assert.NotEqual(first, second);
+        Assert.True(sound.GetSoundIsPlayingByOrder(first));
+
+        sound.SetSoundVolume(0.5f);
+        sound.SetSoundVolumeByOrder(first, 0.2f);
+        Assert.Equal(0.2f, sound.GetSoundVolumeByOrder(first), 3);
+        sound.SetSoundMute(true);
+        Assert.True(sound.GetSoundIsMute());
+        Assert.True(listener.GetComponents<AudioSource>().Single(s => s.clip == loop).mute);
+        sound.SetPause(true);
+        Assert.False(sound.GetSoundIsPlayingByOrder(first));
+        sound.SetPause(false);
+        sound.StopSoundbyOrder(first);
+        Assert.False(sound.GetSoundIsPlayingByOrder(first));
+        sound.SetSoundMute(false);
+        sound.SetSoundVolume(1f);
+    }
+
+    [Fact]
+    public void J10_LogoutReturnsToLoginAndExitQuits()
+    {
+        Login("demo", "demo1234");
+        WaitFor(() => EngineHost.ActiveScene == "Lobby");
+        Click("Logout");
+        WaitFor(() => EngineHost.ActiveScene == "Login");
+        Assert.Null(ClientNetwork.Instance.m_userClient);
+
+        // What the exit box's Yes does: the state manager moves to GS_EXIT, which quits (the next
+        // test's start takes the quit request back).
+        ClientNetwork.Instance.OnCloseExitBox();
+        WaitFor(() => EngineHost.QuitRequested);
+        Assert.Equal("LobbyExit", EngineHost.ActiveScene);
+    }
+
+    [Fact]
+    public void J11_LostConnectionLogsInAgain()
+    {
+        Login("player2", "pass2");
+        WaitFor(() => EngineHost.ActiveScene == "Lobby");
+        StandIn server = m_fixture.Server;
+        server.Stop();
+        m_fixture.Server = StandIn.Start(server.TcpPort, server.HttpPort);
+        WaitFor(() => Shown("ErrorMessageUI"));
+        WaitFor(() => !Shown("ErrorMessageUI") && ClientNetwork.Instance.m_userClient.IsConnected() && EngineHost.ActiveScene == "Lobby");
+        Assert.Equal("player2", ClientNetwork.Instance.m_userClient.userName);
+    }
+
+    [Fact]
+    public void J13_TapSequenceOpensTheLogConsole()
+    {
+        DebugConsole.IsOpen = false;
+        foreach (int i in new[] { 1, 2, 3, 4, 1, 2, 3 })
+            Click("DebugBtn" + i);
+        Assert.False(DebugConsole.IsOpen);
+        Click("DebugBtn4");
+        Assert.True(DebugConsole.IsOpen);
+        Click("DebugBtn4");
+        Assert.False(DebugConsole.IsOpen);
+
+        foreach (int i in new[] { 1, 2, 2, 3, 4, 1, 2, 3, 4 })
+            Click("DebugBtn" + i);
+        Assert.False(DebugConsole.IsOpen);
+    }
+}
