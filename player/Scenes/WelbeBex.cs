@@ -215,7 +215,9 @@ namespace Player
 
             WelbeBexPrefab(bulletPool, prefabs + "/bullet_01", typeof(SpriteRenderer), typeof(BulletBase));
             WelbeBexPrefab(bulletPool, prefabs + "/bullet_02", typeof(SpriteRenderer), typeof(BulletBase));
-            WelbeBexPrefab(bulletPool, prefabs + "/flameBullet", typeof(SpriteRenderer), typeof(BulletBase));
+            // A flame goes out when it has burnt nothing within its time.
+            Kit.Go(prefabs + "/flameBullet", typeof(SpriteRenderer), typeof(BulletBase)).GetComponent<BulletBase>().m_LifeTime = 1.2f;
+            WelbeBexPrefab(bulletPool, prefabs + "/flameBullet");
             WelbeBexPrefab(bulletPool, prefabs + "/focusedBullet_01", typeof(FocusedBullet));
             Kit.Add<Bomb>(prefabs + "/bomb").m_NetRadius = 250f;
             WelbeBexPrefab(bulletPool, prefabs + "/bomb");

@@ -9,7 +9,8 @@ namespace WelbeBex
     /// <summary>
     /// A bullet that flies straight along its up axis and bounces off the screen's edges. The first
     /// live fish it touches opens the net: every live fish within m_NetRadius of that point is hit
-    /// (onHit). Explode shows the net and hands the bullet back (onRecycle).
+    /// (onHit). Explode shows the net and hands the bullet back (onRecycle). A bullet with a life
+    /// time (the flame's) that touches nothing in it goes out (onError).
     /// </summary>
     public class BulletBase : MonoBehaviour, IBullet
     {
@@ -24,11 +25,13 @@ namespace WelbeBex
         public float m_Speed = 1000f;
         public float m_Radius = 10f;
         public float m_NetRadius = 60f;
+        public float m_LifeTime = 0f;
 
         protected int m_BulletCode;
         protected ENUM_CANNON_TYPE m_CannonType;
         protected ENUM_BULLET_TYPE m_BulletType;
         protected bool m_Moving;
+        protected float m_Age;
         protected Action<BulletBase> m_OnRecycle;
         protected Action<BulletBase, short[]> m_OnHit;
         protected Action<BulletBase> m_OnError;
@@ -53,6 +56,7 @@ namespace WelbeBex
         public virtual void Move()
         {
             m_Moving = true;
+            m_Age = 0f;
         }
 
         /// <summary>
@@ -98,6 +102,12 @@ namespace WelbeBex
         {
             if (!m_Moving)
                 return;
+            m_Age += Time.deltaTime;
+            if (m_LifeTime > 0f && m_Age > m_LifeTime)
+            {
+                Fail();
+                return;
+            }
 
             Vector2 pos = transform.position;
             Vector2 dir = transform.up;
