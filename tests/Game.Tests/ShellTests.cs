@@ -3,7 +3,9 @@
 // stand-in started in this process on free ports.
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Threading;
 using System.Xml;
 using lannelio;
@@ -136,6 +138,75 @@ public class ShellTests : IClassFixture<ShellTests.ServerFixture>
         {
             m_fixture.Server.Version = lannelio.Version.MB_VERSION;
         }
+    }
+
+    /// <summary>
+    /// Boots as on the device (streaming assets read through WWW by plain paths) with another version
+    /// on the server and a build that isn't free-play, lets <paramref name="before"/> see the APK's
+    /// download folder, confirms the update and waits for the installer's answer. Returns the APK
+    /// written and what the server serves: the pieces that its CRC list names, each stored reversed.
+    /// </summary>
+    byte[][] UpdateOnAndroid(Action<string> before)
+    {
+        EngineReset.Clean();
+        DownloadLabel.m_LoadingXml = null;
+        Player.Program.Start("Boot");
+        EngineHost.Platform = RuntimePlatform.Android;
+        WaitFor(() => EngineHost.ActiveScene == "Login" && DownloadLabel.m_LoadingXml != null);
+        StandIn server = m_fixture.Server;
+        string name = server.ApkName + "_9.0.0", apk = Application.persistentDataPath + "/" + server.ApkName + "_Update.apk";
+        string pieces = Application.persistentDataPath + "/Downloads/" + name;
+        XmlNode freePlayer = GameConfig_IG.instance.GetData().SelectSingleNode("/GameConfig/FreePlayer");
+        server.Version = "9.0.0";
+        freePlayer.InnerText = "0";
+        try
+        {
+            File.Delete(apk);
+            before?.Invoke(pieces);
+            PointConfigAt(server);
+            EngineHost.SceneBuilder = Player.Program.Build;
+            SceneManager.LoadScene("Login");
+            WaitFor(() => Message() != null);
+            Click("YesBtn");
+            WaitFor(() => File.Exists(apk) && Message() != null);
+            Console.WriteLine("J2 Android: " + apk + " " + new FileInfo(apk).Length + " bytes, " + Text("ProgressPanel/Percent") + ", installer: " + Message());
+            Assert.Equal("100%", Text("ProgressPanel/Percent"));
+            Assert.Equal("Installing an APK is not available on this device", Message());
+
+            using HttpClient http = new HttpClient();
+            string url = "http://127.0.0.1:" + server.HttpPort + "/" + GameConfig_IG.instance.GetAssetbundleFolder() + "/9.0.0/" + name + "/";
+            XmlDocument list = new XmlDocument();
+            list.LoadXml(IG_StringConvert.GetString(CLZF2.Decompress(http.GetByteArrayAsync(url + "apk_version.bin").Result)));
+            byte[] served = list.SelectNodes("//SplitFile").Cast<XmlNode>()
+                .SelectMany(piece => http.GetByteArrayAsync(url + piece.Attributes["file"].Value).Result.Reverse()).ToArray();
+            return new[] { File.ReadAllBytes(apk), served };
+        }
+        finally
+        {
+            server.Version = lannelio.Version.MB_VERSION;
+            freePlayer.InnerText = "1";
+            File.Delete(apk);
+            if (Directory.Exists(pieces))
+                Directory.Delete(pieces, true);
+        }
+    }
+
+    [Fact]
+    public void J2_OnAndroidTheUpdateFetchesChecksAndWritesTheApk()
+    {
+        byte[][] apk = UpdateOnAndroid(null);
+        Assert.Equal(apk[1], apk[0]);
+    }
+
+    [Fact]
+    public void J2_AnApkPieceLeftOnTheDeviceThatFailsItsCrcIsFetchedAgain()
+    {
+        byte[][] apk = UpdateOnAndroid(pieces =>
+        {
+            Directory.CreateDirectory(pieces);
+            File.WriteAllBytes(pieces + "/" + Path.GetFileName(pieces) + "_1.bin", new byte[] { 1, 2, 3 });
+        });
+        Assert.Equal(apk[1], apk[0]);
     }
 
     [Fact]
