@@ -1,13 +1,33 @@
 // The tests share one process, so each test class calls EngineReset.Clean() at its start: the engine
 // stand-in and the game's singletons go back to how the program finds them when it starts.
+// Also the helpers that several test classes share, and their server stand-in fixture.
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Bralefen.Serialization;
 using DG.Tweening;
 using PathologicalGames;
+using Server;
 using UnityEngine;
 using VELLAVEL;
+
+/// <summary>The server stand-in, on free ports and quiet, for one test class.</summary>
+public sealed class ServerFixture : System.IDisposable
+{
+    public StandIn Server;
+
+    public ServerFixture()
+    {
+        StandIn.Log = null;
+        Server = StandIn.Start(0, 0);
+    }
+
+    public void Dispose()
+    {
+        Server.Stop();
+    }
+}
 
 static class EngineReset
 {
@@ -64,5 +84,45 @@ static class EngineReset
         // the boot object's flag that destroys a second boot object.
         typeof(ClientNetwork).GetField("_Instance", Static).SetValue(null, null);
         typeof(DontDestroy_Fix).GetField("isCreate", Static).SetValue(null, false);
+    }
+
+    /// <summary>Runs frames until the condition holds; network replies come in real time.</summary>
+    public static void WaitFor(System.Func<bool> condition, double seconds = 10)
+    {
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition())
+        {
+            Xunit.Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+            System.Threading.Thread.Sleep(2);
+            EngineHost.RunFrame();
+        }
+    }
+
+    public static void Frames(int n)
+    {
+        for (int i = 0; i < n; i++) EngineHost.RunFrame();
+    }
+
+    /// <summary>A tap at a world point; frames runs the frames between (Frames if null).</summary>
+    public static void Touch(Vector2 world, System.Action<int> frames = null)
+    {
+        frames = frames ?? Frames;
+        Vector3 screen = new Vector3(world.x + 640f, world.y + 360f, 0f);
+        EngineHost.SetMouse(screen, true);
+        frames(1);
+        EngineHost.SetMouse(screen, false);
+        frames(1);
+        EngineHost.ClearInput();
+    }
+
+    public static GameObject Find(string name) { return Player.Program.Find(name); }
+    public static bool Shown(string name) { return EngineHost.AllObjects(false).Any(o => o.name == name); }
+    public static string Text(string name) { return Find(name).GetComponent<UILabel>().text; }
+    public static string Message() { return Shown("MessageUI") ? Text("MessageUI/Message") : null; }
+
+    public static void Click(string name)
+    {
+        Find(name).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        Frames(1);
     }
 }

@@ -3,16 +3,15 @@
 // process on free ports.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Xml;
 using lannelio;
 using Server;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static EngineReset;
 
 [Collection("Engine")]
 public class LobbyTests : IClassFixture<LobbyTests.ServerFixture>
@@ -87,38 +86,13 @@ public class LobbyTests : IClassFixture<LobbyTests.ServerFixture>
         Frames(2);
     }
 
-    static void WaitFor(Func<bool> condition, double seconds = 10)
-    {
-        Stopwatch clock = Stopwatch.StartNew();
-        while (!condition())
-        {
-            Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
-            Thread.Sleep(2);
-            EngineHost.RunFrame();
-        }
-    }
-
-    static void Frames(int n)
-    {
-        for (int i = 0; i < n; i++) EngineHost.RunFrame();
-    }
-
-    static GameObject Find(string name) { return Player.Program.Find(name); }
     static bool Shown(string name) { return EngineHost.AllObjects(false).Any(o => o.name == name || Path(o).EndsWith("/" + name)); }
-    static string Text(string name) { return Find(name).GetComponent<UILabel>().text; }
-    static string Message() { return Shown("MessageUI") ? Text("MessageUI/Message") : null; }
 
     static string Path(GameObject go)
     {
         string path = go.name;
         for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
         return path;
-    }
-
-    static void Click(string name)
-    {
-        Find(name).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-        Frames(1);
     }
 
     static void Type(string name, string text)

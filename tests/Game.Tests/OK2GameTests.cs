@@ -10,6 +10,7 @@ using Bralefen.Common;
 using OceanKing2;
 using UnityEngine;
 using Xunit;
+using static EngineReset;
 
 [Collection("Engine")]
 public class OK2GameTests
@@ -22,11 +23,6 @@ public class OK2GameTests
 	static OK2_GlobalResource Res { get { return OK2_GlobalResource.Instance; } }
 	static OK2_FortCtrl Fort { get { return Res.FortMgr.myFort; } }
 	static int Money() { return int.Parse(Fort.m_txtMoney.text); }
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++) EngineHost.RunFrame(1f / 30f);
-	}
 
 	// The fish's clock is the wall clock.
 	static void Wait(double seconds)

@@ -2,37 +2,20 @@
 // exit, lost connection and the debug-console taps, through the player's scenes against the server
 // stand-in started in this process on free ports.
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Threading;
 using System.Xml;
 using lannelio;
 using Server;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static EngineReset;
 
 [Collection("Engine")]
-public class ShellTests : IClassFixture<ShellTests.ServerFixture>
+public class ShellTests : IClassFixture<ServerFixture>
 {
-    public sealed class ServerFixture : IDisposable
-    {
-        public StandIn Server;
-
-        public ServerFixture()
-        {
-            StandIn.Log = null;
-            Server = StandIn.Start(0, 0);
-        }
-
-        public void Dispose()
-        {
-            Server.Stop();
-        }
-    }
-
     readonly ServerFixture m_fixture;
 
     /// <summary>
@@ -64,34 +47,6 @@ public class ShellTests : IClassFixture<ShellTests.ServerFixture>
         CheckVersion.m_bCheckVersionSuccess = false;
         SceneManager.LoadScene("Login");
         WaitFor(() => EngineHost.ActiveScene == "Login" && CheckVersion.m_bCheckVersionSuccess);
-    }
-
-    /// <summary>Runs frames until the condition holds; network replies come in real time.</summary>
-    static void WaitFor(Func<bool> condition, double seconds = 10)
-    {
-        Stopwatch clock = Stopwatch.StartNew();
-        while (!condition())
-        {
-            Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
-            Thread.Sleep(2);
-            EngineHost.RunFrame();
-        }
-    }
-
-    static void Frames(int n)
-    {
-        for (int i = 0; i < n; i++) EngineHost.RunFrame();
-    }
-
-    static GameObject Find(string name) { return Player.Program.Find(name); }
-    static bool Shown(string name) { return EngineHost.AllObjects(false).Any(o => o.name == name); }
-    static string Text(string name) { return Find(name).GetComponent<UILabel>().text; }
-    static string Message() { return Shown("MessageUI") ? Text("MessageUI/Message") : null; }
-
-    static void Click(string name)
-    {
-        Find(name).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-        Frames(1);
     }
 
     static void Login(string user, string password)

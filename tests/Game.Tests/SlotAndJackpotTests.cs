@@ -8,6 +8,7 @@ using UnityEngine;
 using Xunit;
 using Slot;
 using Player;
+using static EngineReset;
 
 [Collection("Engine")]
 public class SlotAndJackpotTests : IDisposable
@@ -41,9 +42,6 @@ public class SlotAndJackpotTests : IDisposable
         Player.Program.RunInput(new StringReader(string.Join("\n", lines)), output);
         Assert.DoesNotContain("Exception", output.ToString());
     }
-
-    static string Text(string name) { return Player.Program.Find(name).GetComponent<UILabel>().text; }
-    static bool Shown(string name) { return EngineHost.AllObjects(false).Any(o => o.name == name); }
 
     [Fact]
     public void J31_BetStepsAndWrapsAndRefusesABetTheMoneyDoesNotCover()

@@ -20,26 +20,11 @@ using WelbeBex;
 using WelbeBex.Data;
 using WelbeBex.Network;
 using Xunit;
+using static EngineReset;
 
 [Collection("Engine")]
-public class WelbeBexOnlineTests : IClassFixture<WelbeBexOnlineTests.ServerFixture>, IDisposable
+public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 {
-	public sealed class ServerFixture : IDisposable
-	{
-		public StandIn Server;
-
-		public ServerFixture()
-		{
-			StandIn.Log = null;
-			Server = StandIn.Start(0, 0);
-		}
-
-		public void Dispose()
-		{
-			Server.Stop();
-		}
-	}
-
 	/// <summary>Records the callbacks that it stands in for; a second seat's game commands.</summary>
 	public class Calls : DispatchProxy
 	{
@@ -126,24 +111,14 @@ public class WelbeBexOnlineTests : IClassFixture<WelbeBexOnlineTests.ServerFixtu
 	static string RoomId(int slot) { GameObject room = GameObject.Find(Room(slot)); return room != null ? room.transform.Find("id").GetComponent<Text>().text : null; }
 	static void Click(string path) { GameObject.Find(path).GetComponent<Button>().onClick.Invoke(); Frames(1); }
 
-	static void Touch(Vector2 world)
-	{
-		Vector3 screen = new Vector3(world.x + 640f, world.y + 360f, 0f);
-		EngineHost.SetMouse(screen, true);
-		Frames(1);
-		EngineHost.SetMouse(screen, false);
-		Frames(1);
-		EngineHost.ClearInput();
-	}
-
 	/// <summary>The targeted cannon locks the fish when it is well on screen and its beam kills it.</summary>
 	static void ShootWithTargetedCannon(int sid)
 	{
 		FishBase fish = null;
 		WaitFor(() => (fish = WelbeBex_FishSystem.Instance.FocusFish(sid)) != null && Mathf.Abs(fish.transform.position.x) < 500f);
 		if (WelbeBex_FortSystem.Instance.GetLocalFort().ActiveCannon != ENUM_CANNON_TYPE.CANNON_TARGETED)
-			Touch(new Vector2(-320f, -320f));
-		Touch(fish.transform.position);
+			Touch(new Vector2(-320f, -320f), Frames);
+		Touch(fish.transform.position, Frames);
 		WaitFor(() => !fish.isAlive);
 	}
 
@@ -201,7 +176,7 @@ public class WelbeBexOnlineTests : IClassFixture<WelbeBexOnlineTests.ServerFixtu
 		{
 			Frames(70);
 			foreach (Vector2 target in new[] { new Vector2(0f, 0f), new Vector2(-250f, 100f), new Vector2(250f, -100f) })
-				Touch(target);
+				Touch(target, Frames);
 			Assert.True(Shown("torpedo_down"));
 		}
 		// The bonus ends: the fort is free again with its own cannon, the notice has paid.

@@ -7,6 +7,7 @@ using WelbeBex;
 using WelbeBex.Data;
 using WelbeBex.PathScript;
 using Xunit;
+using static EngineReset;
 
 // J19-J21, J24: the WelbeBex fish game in local mode, played through the player's scene with
 // touches: enter, shoot and win, the targeted cannon and auto shoot, supply fish.
@@ -14,11 +15,6 @@ using Xunit;
 public class WelbeBexTests
 {
 	const float Frame = 1f / 30f;
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++) EngineHost.RunFrame(Frame);
-	}
 
 	public WelbeBexTests()
 	{
@@ -40,16 +36,6 @@ public class WelbeBexTests
 	static int Credit()
 	{
 		return int.Parse(Label("UI/Canvas/Players/0/uiPlayerInfo/credit/txtCredit"));
-	}
-
-	static void Touch(Vector2 world)
-	{
-		Vector3 screen = new Vector3(world.x + 640f, world.y + 360f, 0f);
-		EngineHost.SetMouse(screen, true);
-		Frames(1);
-		EngineHost.SetMouse(screen, false);
-		Frames(1);
-		EngineHost.ClearInput();
 	}
 
 	// Where the fish will be when a bullet from seat 0's cannon gets there.
