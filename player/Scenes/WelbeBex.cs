@@ -277,30 +277,9 @@ namespace Player
             bossToken.m_aniEfft = WelbeBexRect(token + "/effect", typeof(Image)).gameObject.AddComponent<iG_UImageAnimation>();
             bossToken.m_aniToken = WelbeBexRect(token + "/token", typeof(Image)).gameObject.AddComponent<iG_UImageAnimation>();
             WelbeBexPrefab(awardPool, token);
-            string notice = prefabs + "/bonusNotification";
-            BonusNotification bonus = WelbeBexRect(notice).gameObject.AddComponent<BonusNotification>();
-            bonus.rectTransform = (RectTransform)bonus.transform;
-            bonus.iconRectTransform = WelbeBexRect(notice + "/icon", typeof(Image));
-            bonus.icon = bonus.iconRectTransform.GetComponent<Image>();
-            bonus.rectTfNumAni = WelbeBexRect(notice + "/value", typeof(Text), typeof(IG_UNumberAnimation));
-            bonus.txtValue = bonus.rectTfNumAni.GetComponent<Text>();
-            bonus.numAnimation = bonus.rectTfNumAni.GetComponent<IG_UNumberAnimation>();
-            // No background effects: a saved scene holds an empty list here.
-            Kit.Set(bonus, "m_vecEffectBgInfo", Activator.CreateInstance(typeof(BonusNotification)
-                .GetField("m_vecEffectBgInfo", BindingFlags.Instance | BindingFlags.NonPublic).FieldType));
-            WelbeBexPrefab(awardPool, notice);
-            // Another seat's bonus notice, pinned at its seat.
-            string syncNotice = prefabs + "/syncBonusNotification";
-            SyncBonusNotification sync = WelbeBexRect(syncNotice).gameObject.AddComponent<SyncBonusNotification>();
-            sync.rectTransform = (RectTransform)sync.transform;
-            sync.iconRectTransform = WelbeBexRect(syncNotice + "/icon", typeof(Image));
-            sync.icon = sync.iconRectTransform.GetComponent<Image>();
-            sync.rectTfNumAni = WelbeBexRect(syncNotice + "/value", typeof(Text), typeof(IG_UNumberAnimation));
-            sync.txtValue = sync.rectTfNumAni.GetComponent<Text>();
-            sync.numAnimation = sync.rectTfNumAni.GetComponent<IG_UNumberAnimation>();
-            Kit.Set(sync, "m_vecEffectBgInfo", Activator.CreateInstance(typeof(BonusNotification)
-                .GetField("m_vecEffectBgInfo", BindingFlags.Instance | BindingFlags.NonPublic).FieldType));
-            WelbeBexPrefab(awardPool, syncNotice);
+            // The local bonus notice, and another seat's, pinned at its seat.
+            WelbeBexBonusNotice<BonusNotification>(awardPool, prefabs + "/bonusNotification");
+            WelbeBexBonusNotice<SyncBonusNotification>(awardPool, prefabs + "/syncBonusNotification");
             // The flame's odds and time that fly to the flame menu.
             foreach (string item in new[] { "flameOdds", "flameTime" })
             {
@@ -344,6 +323,22 @@ namespace Player
         static void WelbeBexPrefab(SpawnPool pool, string path, params Type[] components)
         {
             pool._perPrefabPoolOptions.Add(new PrefabPool(Kit.Go(path, components).transform) { preloadAmount = 0 });
+        }
+
+        /// <summary>A bonus notice (icon and rolling value) as a prefab of the pool.</summary>
+        static void WelbeBexBonusNotice<T>(SpawnPool pool, string path) where T : BonusNotification
+        {
+            T notice = WelbeBexRect(path).gameObject.AddComponent<T>();
+            notice.rectTransform = (RectTransform)notice.transform;
+            notice.iconRectTransform = WelbeBexRect(path + "/icon", typeof(Image));
+            notice.icon = notice.iconRectTransform.GetComponent<Image>();
+            notice.rectTfNumAni = WelbeBexRect(path + "/value", typeof(Text), typeof(IG_UNumberAnimation));
+            notice.txtValue = notice.rectTfNumAni.GetComponent<Text>();
+            notice.numAnimation = notice.rectTfNumAni.GetComponent<IG_UNumberAnimation>();
+            // No background effects: a saved scene holds an empty list here.
+            Kit.Set(notice, "m_vecEffectBgInfo", Activator.CreateInstance(typeof(BonusNotification)
+                .GetField("m_vecEffectBgInfo", BindingFlags.Instance | BindingFlags.NonPublic).FieldType));
+            WelbeBexPrefab(pool, path);
         }
 
         /// <summary>Each level of the path as a UI object (RectTransform).</summary>
