@@ -5,9 +5,10 @@ using Bralefen.Types;
 using Bralefen.User;
 using Bralefen.User.Chatroom;
 using Bralefen.User.Finance;
+using Bralefen.User.Ranking;
 using Xunit;
 
-// J16: the chatroom's local checks; J18: a long list split into pieces and joined again.
+// J16: the chatroom's local checks; J17: ranking notices; J18: a long list split into pieces and joined again.
 public class ChatAndSequenceTests
 {
 	public ChatAndSequenceTests()
@@ -39,6 +40,32 @@ public class ChatAndSequenceTests
 		Assert.Equal("請勿快速發話。", Take(chat));
 		ChannelThemeChat none;
 		Assert.False(chat.TakeChatMessage(out none));
+	}
+
+	[Fact]
+	public void RankingCommandsAreKeptAndToldInTheChatroom()
+	{
+		IGameClient game = UserClientFactory.CreateUserClient(null).CreateGameClient(null);
+		RankingModel ranking = game.rankingModel;
+		ranking.OnCommand(new Command((byte)RankingToUserCommandType.HAVE_RANKING, new HaveRankingMsg { rankName = "Cup", beginMessage = "begins" }));
+		game.chatroomModel.EnableChatroom();
+		ranking.OnCommand(new Command((byte)RankingToUserCommandType.USER_CURRENT_SCORE, new ScoreWithDescription { score = 40 }));
+		ranking.OnCommand(new Command((byte)RankingToUserCommandType.WIN_SCORE, new ScoreWithDescription { score = 2, desc = "won 2" }));
+		ResultInfo result = new ResultInfo { message = "over" };
+		result.prizeMesssage[0] = "A";
+		result.prizeMesssage[2] = "C";
+		ranking.OnCommand(new Command((byte)RankingToUserCommandType.RESULT, result));
+
+		Assert.Equal("Cup", ranking.GetRankingName());
+		Assert.Equal(42u, ranking.currentScore);
+		Assert.False(ranking.HasRanking());
+		string note = null;
+		Assert.True(ranking.PopWinScoreMsg(ref note));
+		Assert.Equal("won 2", note);
+		// Only what came after EnableChatroom is told.
+		Assert.Equal("目前積分 : 40", Take(game.chatroomModel));
+		Assert.Equal("over", Take(game.chatroomModel));
+		Assert.Equal("A，C", Take(game.chatroomModel));
 	}
 
 	[Fact]

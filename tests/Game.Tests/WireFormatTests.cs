@@ -123,6 +123,20 @@ public class WireFormatTests
 			Assert.Equal("中文", user.nickname);
 			Assert.Equal(3u, user.accountId.id);
 			Assert.Equal(uint.MaxValue, AccountId.INVALID.id);
+
+			// J16: a whisper's length counts the bytes that go on the wire, so what follows stays aligned.
+			TalkData talk = new TalkData();
+			talk.content = "你好嗎";
+			MemoryStream stream = new MemoryStream();
+			talk.Serialize(stream);
+			stream.Serialize(7);
+			stream.Position = 0;
+			TalkData read = new TalkData();
+			read.Deserialize(stream);
+			int next = 0;
+			stream.Deserialize(ref next);
+			Assert.Equal("你好嗎", read.content);
+			Assert.Equal(7, next);
 		}
 		finally
 		{

@@ -32,9 +32,9 @@ namespace LanvaNix.Protocols
         public byte color { get; set; }
         public byte contentLength
         {
-            // Derived from m_content on every call, so it always tracks content; only the low byte
-            // of the length is kept.
-            get { return (byte)m_content.Length; }
+            // Derived from m_content on every call, so it always tracks content: the length in
+            // bytes as the text goes on the wire (narrow); only the low byte is kept.
+            get { return (byte)Serializer.narrowEncoding.GetByteCount(m_content); }
             private set { }
         }
         public String content
@@ -42,7 +42,7 @@ namespace LanvaNix.Protocols
             get { return m_content; }
             set
             {
-                contentLength = (byte)value.Length;
+                contentLength = (byte)Serializer.narrowEncoding.GetByteCount(value);
 
                 m_content = value;
             }
@@ -115,11 +115,12 @@ namespace LanvaNix.Protocols
             stream.AdjustGtAlignment(contentLength);
             stream.Deserialize(ref contentLength);
 
-            // A length of zero gives an empty buffer and therefore an empty content string.
+            // A length of zero gives an empty buffer and therefore an empty content string; the
+            // buffer holds the length in bytes, the decoded characters fill its start.
             char[] content = new char[contentLength];
             stream.AdjustGtAlignment(content);
             stream.Deserialize(ref content, StringType.NARROW);
-            this.content = new String(content);
+            this.content = new String(content).TrimEnd('\0');
         }
     }
 }
