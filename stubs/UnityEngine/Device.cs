@@ -28,10 +28,6 @@ namespace UnityEngine
                     Directory.CreateDirectory((string)args[1]);
                     ZipFile.ExtractToDirectory((string)args[0], (string)args[1], true);
                     return null;
-                case "com.tsw.zipper.zip":
-                    using (ZipArchive zip = ZipFile.Open((string)args[0], ZipArchiveMode.Create))
-                        foreach (string f in (string[])args[1]) zip.CreateEntryFromFile(f, Path.GetFileName(f));
-                    return null;
                 case "com.calculator.numberincreasing.InstallAPK.Installer3":
                     Debug.Log("Java " + m_className + "." + member + ": installing " + (args.Length > 0 ? args[0] : null));
                     return "Installing an APK is not available on this device";

@@ -12,20 +12,33 @@ using Server;
 using UnityEngine;
 using VELLAVEL;
 
-/// <summary>The server stand-in, on free ports and quiet, for one test class.</summary>
+/// <summary>The server stand-in on free ports for one test class, its log kept quietly.</summary>
 public sealed class ServerFixture : System.IDisposable
 {
     public StandIn Server;
+    public readonly System.Collections.Generic.List<string> Log = new System.Collections.Generic.List<string>();
 
     public ServerFixture()
     {
-        StandIn.Log = null;
+        StandIn.Log = (text) => { lock (Log) Log.Add(text); };
         Server = StandIn.Start(0, 0);
     }
 
+    public bool Logged(string text)
+    {
+        lock (Log) return Log.Any(line => line.Contains(text));
+    }
+
+    /// <summary>Also takes away what the downloads left under the data folder.</summary>
     public void Dispose()
     {
         Server.Stop();
+        StandIn.Log = null;
+        string downloads = Application.dataPath + "/Downloads";
+        if (Directory.Exists(downloads + "/WelbeBex"))
+            Directory.Delete(downloads + "/WelbeBex", true);
+        if (Directory.Exists(downloads) && !Directory.EnumerateFileSystemEntries(downloads).Any())
+            Directory.Delete(downloads);
     }
 }
 
@@ -45,9 +58,13 @@ static class EngineReset
         EngineHost.Platform = RuntimePlatform.LinuxEditor;
     }
 
+    /// <summary>A test class's own work after each frame (a client that no scene drives).</summary>
+    public static System.Action AfterFrame;
+
     public static void Clean()
     {
         SetPaths();
+        AfterFrame = null;
 
         // Logged out and disconnected; the Login scene that this asks for builds nothing.
         EngineHost.SceneBuilder = null;
@@ -87,20 +104,24 @@ static class EngineReset
     }
 
     /// <summary>Runs frames until the condition holds; network replies come in real time.</summary>
-    public static void WaitFor(System.Func<bool> condition, double seconds = 10)
+    public static void WaitFor(System.Func<bool> condition, double seconds = 20)
     {
         System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         while (!condition())
         {
             Xunit.Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
             System.Threading.Thread.Sleep(2);
-            EngineHost.RunFrame();
+            Frames(1);
         }
     }
 
     public static void Frames(int n)
     {
-        for (int i = 0; i < n; i++) EngineHost.RunFrame();
+        for (int i = 0; i < n; i++)
+        {
+            EngineHost.RunFrame();
+            AfterFrame?.Invoke();
+        }
     }
 
     /// <summary>A tap at a world point; frames runs the frames between (Frames if null).</summary>

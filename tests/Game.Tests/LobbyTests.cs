@@ -14,37 +14,8 @@ using Xunit;
 using static EngineReset;
 
 [Collection("Engine")]
-public class LobbyTests : IClassFixture<LobbyTests.ServerFixture>
+public class LobbyTests : IClassFixture<ServerFixture>
 {
-    public sealed class ServerFixture : IDisposable
-    {
-        public readonly StandIn Server;
-        public readonly List<string> Log = new List<string>();
-
-        public ServerFixture()
-        {
-            StandIn.Log = (text) => { lock (Log) Log.Add(text); };
-            Server = StandIn.Start(0, 0);
-        }
-
-        public bool Logged(string text)
-        {
-            lock (Log) return Log.Any(line => line.Contains(text));
-        }
-
-        /// <summary>Also takes away what the downloads left under the data folder.</summary>
-        public void Dispose()
-        {
-            Server.Stop();
-            StandIn.Log = null;
-            string downloads = Application.dataPath + "/Downloads";
-            if (Directory.Exists(downloads + "/WelbeBex"))
-                Directory.Delete(downloads + "/WelbeBex", true);
-            if (Directory.Exists(downloads) && !Directory.EnumerateFileSystemEntries(downloads).Any())
-                Directory.Delete(downloads);
-        }
-    }
-
     readonly ServerFixture m_fixture;
 
     public LobbyTests(ServerFixture fixture)

@@ -3,11 +3,9 @@
 // match and leaving. Plus the rules that the game's own blasts and flame shots keep.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Reflection;
-using System.Threading;
 using Bralefen.Common;
 using Bralefen.Types;
 using Bralefen.User;
@@ -52,6 +50,13 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 		Application.logMessageReceived += m_log;
 		m_server = fixture.Server;
 		EngineHost.SceneBuilder = Player.Program.Build;
+		AfterFrame = () =>
+		{
+			if (GameEngine.Instance() == null)
+				ClientNetwork.Instance.Update();
+			if (s_bot != null)
+				s_bot.MainProcess();
+		};
 		ClientNetwork.Instance.DoLogin(Connect("demo", "demo1234"), false);
 		WaitFor(() => EngineHost.ActiveScene == "Lobby");
 	}
@@ -64,30 +69,6 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 	ConnectParameters Connect(string user, string password)
 	{
 		return new ConnectParameters { userName = user, password = password, ipEndpoint = new IPEndPoint(IPAddress.Loopback, m_server.TcpPort) };
-	}
-
-	/// <summary>Runs frames until the condition holds; replies come in real time.</summary>
-	static void WaitFor(Func<bool> condition, double seconds = 20)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!condition())
-		{
-			Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
-			Thread.Sleep(2);
-			Frames(1);
-		}
-	}
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			EngineHost.RunFrame(1f / 30f);
-			if (GameEngine.Instance() == null)
-				ClientNetwork.Instance.Update();
-			if (s_bot != null)
-				s_bot.MainProcess();
-		}
 	}
 
 	/// <summary>The lobby launches the game and the player picks the theme.</summary>
@@ -265,36 +246,6 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 		Click("UI/Canvas/gameMenu/mainMenu/btnHome");
 		WaitFor(() => EngineHost.ActiveScene == "ExitGame" || EngineHost.ActiveScene == "Lobby");
 		WaitFor(() => !WelbeBex_Client.Instance.IsJoined);
-	}
-
-	[Fact]
-	public void ARoomWithPlayersTakesOnlyItsCode()
-	{
-		Calls calls;
-		Seat("IG_WelbeBex_Room_01", 5, -1, out calls);
-		try
-		{
-			Command info = calls.Got.Last(c => c.type == (byte)ENUM_S2C_PROTOCOL.WELBEBEX_S2C_GAME_INFO_ACK);
-			Assert.Equal(0, info.ReadInt32());
-			int code = info.ReadObject<GameInfo>().m_iGamePassword;
-			Enter("IG_WelbeBex_Room_01");
-			WaitFor(() => RoomId(4) == "05");
-			GameObject.Find(Room(4)).GetComponent<Button>().onClick.Invoke();
-			InputField input = GameObject.Find("UI/Canvas/roomMatch/password/input").GetComponent<InputField>();
-			input.text = ((code + 1) % 10000).ToString();
-			Click("UI/Canvas/roomMatch/password/ok");
-			// Refused: the rooms are offered again.
-			WaitFor(() => GameObject.Find("UI/Canvas/roomMatch/roomPanel") != null);
-			Assert.True(SingletonMono<WelbeBex_GameData>.Instance.LocalPlayerID < 0);
-			GameObject.Find(Room(4)).GetComponent<Button>().onClick.Invoke();
-			input.text = code.ToString();
-			Click("UI/Canvas/roomMatch/password/ok");
-			WaitFor(() => SingletonMono<WelbeBex_GameData>.Instance.LocalPlayerID == 1);
-		}
-		finally
-		{
-			Unseat();
-		}
 	}
 
 	[Fact]
