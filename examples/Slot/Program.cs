@@ -6,8 +6,10 @@
 //   press SpinBtn / click SpinBtn  a spin; a press held for `frames 35` opens the auto-spin counts
 //   click CheatBtn / click JpItem  the next spin starts the chest game: click Chest4 ... click TakeBtn
 //   click Setting / click OnBtn / click History / click Close, labels, wait 6
+//   click CreditBg                 the credit in the other currency (config.xml's Ratio) and back
+// `dotnet run --project examples/Slot -- USER PASSWORD` logs in first (then `wait 3`), for the password:
+//   click ChpwBtn / type ChangePW(Clone)/MainView/Current OLD ... / click SubmitBtn / wait 2
 using System;
-using System.IO;
 using UnityEngine;
 
 namespace Slot
@@ -17,22 +19,29 @@ namespace Slot
         public static int Main(string[] args)
         {
             Start();
+            if (args.Length == 2) Login(args[0], args[1]);
             Player.Program.RunInput(Console.In, Console.Out);
             return 0;
         }
 
-        /// <summary>Points the engine at src/ and loads the one scene, "Slot".</summary>
+        /// <summary>
+        /// Boots as the player does (paths, platform, the boot object that reads config.xml); every
+        /// scene that the code loads after Boot is the slot screen. Returns once it has started.
+        /// </summary>
         public static void Start()
         {
-            string src = Path.Combine(Player.Program.FindRoot(), "src");
-            string data = Path.Combine(Path.GetTempPath(), "game-slot");
-            Directory.CreateDirectory(data);
-            EngineHost.SetPaths(src, Path.Combine(src, "StreamingAssets"), Path.Combine(src, "Resources"), data);
+            Player.Program.Start("Boot");
             EngineHost.SceneBuilder = name => { SlotScene.Build(); Player.Kit.Done(); };
-            // A game runs after the lobby's log-in, so the network singleton is there (the top bar's
-            // mute reaches the sound manager only then).
-            if (!ClientNetwork.IsInstanceExist()) ClientNetwork.CreateInstance();
-            EngineHost.LoadFirstScene("Slot");
+            while (EngineHost.ActiveScene == "Boot") Player.Program.Wait(0.05);
+            Player.Program.Frames(1);
+        }
+
+        /// <summary>The lobby's log-in, which a game runs after; the lobby's scene is the slot screen again.</summary>
+        public static void Login(string user, string password)
+        {
+            LoginStage.m_sUserName = user;
+            LoginStage.m_sPasswd = password;
+            LoginStage.DoStartLogin();
         }
     }
 }

@@ -1,5 +1,6 @@
 // The slot game's part (SlotGame) and its server's (SlotServer): what a slot game does with the
 // slot bar, the top bar, the cheat panel, the jackpot board and the chest game. No reels.
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,7 +18,7 @@ namespace Slot
         public IG_TopBar m_top;
         public S4R_JpGameCtrl m_jp;
         public S4R_JpBoardMgr m_board;
-        public IG_CheatItemBtn m_cheatJp;
+        public IG_CheatItemBtn[] m_cheatJp;
         public SlotServer m_server = new SlotServer();
         public int m_iSpins;
 
@@ -36,17 +37,27 @@ namespace Slot
             m_bar.SetChangeAutoSpinStateCB(OnAutoSpin);
 
             m_jp.m_JpTitleMgr.setSlotBarUI(m_bar);
-            m_jp.m_sendStartReq = () => { m_server.JpStart(); m_jp.onRecvStartAck(); };
-            m_jp.m_sendSpinReq = index => { m_server.JpSpin(index); m_jp.onRecvSpinAck(); };
-            m_jp.m_sendSettleReq = () => { m_server.JpSettle(); m_jp.onRecvSettleAck(); };
+            m_jp.m_sendStartReq = () => StartCoroutine(Answer(() => { m_server.JpStart(); m_jp.onRecvStartAck(); }));
+            m_jp.m_sendSpinReq = index => StartCoroutine(Answer(() => { m_server.JpSpin(index); m_jp.onRecvSpinAck(); }));
+            m_jp.m_sendSettleReq = () => StartCoroutine(Answer(() => { m_server.JpSettle(); m_jp.onRecvSettleAck(); }));
 
             m_board.SetJpValues(m_server.m_vecPool, true);
             OnBetChanged();
 
-            m_cheatJp.SetCheatItemText("JP game");
-            m_cheatJp.SetCheatItemCBKey("JP");
-            m_cheatJp.SetCheatItemBtnClickedCB(key => m_server.m_sCheat = key);
+            foreach (IG_CheatItemBtn item in m_cheatJp)
+            {
+                item.SetCheatItemText("JP game");
+                item.SetCheatItemCBKey("JP");
+                item.SetCheatItemBtnClickedCB(key => m_server.m_sCheat = key);
+            }
             m_bar.SetSpinState(IG_SlotBar.SpinState.State_SpinFinish);
+        }
+
+        /// <summary>The server's answer comes on a later frame, as over the network.</summary>
+        IEnumerator Answer(System.Action answer)
+        {
+            yield return null;
+            answer();
         }
 
         void SetMoney(bool bNow)

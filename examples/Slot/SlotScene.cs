@@ -15,12 +15,6 @@ namespace Slot
 
         public static SlotGame Build()
         {
-            if (GameObject.Find("SoundManager") == null)
-            {
-                foreach (string name in new[] { "soundAudioSource", "musicAudioSource" })
-                    UnityEngine.Object.DontDestroyOnLoad(Kit.Go(name, typeof(AudioSource)));
-                Kit.Go("SoundManager", typeof(lannelio.SoundManager));
-            }
             UIAtlas atlas = Kit.Add<UIAtlas>("Atlas");
             for (int i = 0; i < 6; i++) atlas.spriteList.Add(new UISpriteData { name = "JpUpEfft_0" + i });
 
@@ -151,18 +145,42 @@ namespace Slot
             top.m_systemnewbtn = Kit.Off("TopBar/SystemNews");
             top.m_plus = Kit.Off("TopBar/Credit/Plus");
 
+            // A game's password button; the bar makes its dialog from the prefab, kept hidden.
+            IG_ChangePW_Top chpwTop = Kit.Add<IG_ChangePW_Top>("TopBar/ChangePW");
+            chpwTop.ChpwBtn = Btn("TopBar/ChangePW/ChpwBtn");
+            Kit.Off("Prefabs");
+            IG_ChangePW chpw = Kit.Add<IG_ChangePW>("Prefabs/ChangePW");
+            chpwTop.ChpwPrefab = chpw.gameObject;
+            chpw.MainView = Kit.Go("Prefabs/ChangePW/MainView");
+            chpw.MainMsg = Label("Prefabs/ChangePW/MainView/Msg");
+            chpw.PWInput_Current = Kit.Add<UIInput>("Prefabs/ChangePW/MainView/Current");
+            chpw.PWInput_New = Kit.Add<UIInput>("Prefabs/ChangePW/MainView/New");
+            chpw.PWInput_NewConfirm = Kit.Add<UIInput>("Prefabs/ChangePW/MainView/Confirm");
+            chpw.CloseBtn = Btn("Prefabs/ChangePW/MainView/CloseBtn");
+            chpw.SubmitBtn = Btn("Prefabs/ChangePW/MainView/SubmitBtn");
+            chpw.SuccessView = Kit.Go("Prefabs/ChangePW/SuccessView");
+            chpw.ChangePwlabel = new GameObject[6];
+            for (int i = 0; i < 6; i++) chpw.ChangePwlabel[i] = Label("Prefabs/ChangePW/MainView/Label" + i).gameObject;
+            chpw.Successlabel = new[] { Label("Prefabs/ChangePW/SuccessView/Label0").gameObject, Label("Prefabs/ChangePW/SuccessView/Label1").gameObject };
+
             Btn("CheatBtn", typeof(IG_CheatBtn));
             IG_CheatPanel cheat = Kit.Add<IG_CheatPanel>("CheatPanel");
             cheat.m_goItemList = Kit.Go("CheatPanel/List");
             IG_CheatItemBtn cheatJp = Btn("CheatPanel/List/JpItem", typeof(IG_CheatItemBtn)).GetComponent<IG_CheatItemBtn>();
             Label("CheatPanel/List/JpItem/Label");
+            // The panel for a long list: its items in a grid, laid out on each opening.
+            IG_CheatPanel_Scroll scroll = Kit.Add<IG_CheatPanel_Scroll>("CheatScroll");
+            scroll.m_goItemList = Kit.Go("CheatScroll/View");
+            scroll.m_Grid = Kit.Add<UIGrid>("CheatScroll/View/Grid");
+            IG_CheatItemBtn scrollJp = Btn("CheatScroll/View/Grid/JpScroll", typeof(IG_CheatItemBtn)).GetComponent<IG_CheatItemBtn>();
+            Label("CheatScroll/View/Grid/JpScroll/Label");
 
             SlotGame game = Kit.Add<SlotGame>("SlotGame");
             game.m_bar = bar;
             game.m_top = top;
             game.m_jp = jpGame;
             game.m_board = board;
-            game.m_cheatJp = cheatJp;
+            game.m_cheatJp = new[] { cheatJp, scrollJp };
             return game;
         }
     }

@@ -251,50 +251,6 @@ public class LobbyTests : IClassFixture<LobbyTests.ServerFixture>
     }
 
     [Fact]
-    public void J7_InAGameTheDialogTellsAWrongOldPasswordAndChangesIt()
-    {
-        EnterLobby("player2", "pass2");
-        // What a game's top bar holds: the password button and the dialog's prefab (made after
-        // the bar, so the bar copies it before the prefab's own Start hides it).
-        IG_ChangePW_Top top = Player.Kit.Add<IG_ChangePW_Top>("GameTop");
-        top.ChpwBtn = Player.Kit.Add<UIButton>("GameTop/ChpwBtn");
-        IG_ChangePW dialog = Player.Kit.Add<IG_ChangePW>("GamePW");
-        dialog.MainView = Player.Kit.Go("GamePW/MainView");
-        dialog.MainMsg = Player.Kit.Add<UILabel>("GamePW/MainView/Msg");
-        dialog.PWInput_Current = Player.Kit.Add<UIInput>("GamePW/MainView/Current");
-        dialog.PWInput_New = Player.Kit.Add<UIInput>("GamePW/MainView/New");
-        dialog.PWInput_NewConfirm = Player.Kit.Add<UIInput>("GamePW/MainView/Confirm");
-        dialog.CloseBtn = Player.Kit.Add<UIButton>("GamePW/MainView/CloseBtn");
-        dialog.SubmitBtn = Player.Kit.Add<UIButton>("GamePW/MainView/SubmitBtn");
-        dialog.SuccessView = Player.Kit.Go("GamePW/SuccessView");
-        dialog.ChangePwlabel = Enumerable.Range(0, 6).Select(i => Player.Kit.Go("GamePW/MainView/Label" + i, typeof(UILabel))).ToArray();
-        dialog.Successlabel = Enumerable.Range(0, 2).Select(i => Player.Kit.Go("GamePW/SuccessView/Label" + i, typeof(UILabel))).ToArray();
-        top.ChpwPrefab = dialog.gameObject;
-        Player.Kit.Done();
-        Frames(2);
-
-        Click("ChpwBtn");
-        Type("GamePW(Clone)/MainView/Current", "wrong");
-        Type("GamePW(Clone)/MainView/New", "fresh2");
-        Type("GamePW(Clone)/MainView/Confirm", "fresh2");
-        Click("GamePW(Clone)/MainView/SubmitBtn");
-        WaitFor(() => Text("GamePW(Clone)/MainView/Msg") == "[b]Old password incorrect (2100)");
-        Assert.Equal("Change password", Text("GamePW(Clone)/MainView/Label0"));
-
-        Type("GamePW(Clone)/MainView/Current", "pass2");
-        Click("GamePW(Clone)/MainView/SubmitBtn");
-        try
-        {
-            WaitFor(() => Shown("GamePW(Clone)/SuccessView"));
-            Assert.Equal("fresh2", m_fixture.Server.FindAccount("player2").Password);
-        }
-        finally
-        {
-            m_fixture.Server.FindAccount("player2").Password = "pass2";
-        }
-    }
-
-    [Fact]
     public void J7_AConfirmationThatDiffersIsRefusedWithoutARequest()
     {
         EnterLobby("player1", "pass1");

@@ -1,5 +1,5 @@
-// The controls made for slot games (JOBS.md J31-J35), run on the example's slot screen
-// (examples/Slot) through the player's input lines.
+// The controls made for slot games (JOBS.md J31-J35) and a game's password dialog (J7), run on the
+// example's slot screen (examples/Slot) through the player's input lines.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,13 +11,15 @@ using Player;
 using static EngineReset;
 
 [Collection("Engine")]
-public class SlotAndJackpotTests : IDisposable
+public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
 {
     readonly List<string> m_errors = new List<string>();
     readonly SlotGame m_game;
+    readonly Server.StandIn m_server;
 
-    public SlotAndJackpotTests()
+    public SlotAndJackpotTests(ServerFixture fixture)
     {
+        m_server = fixture.Server;
         EngineReset.Clean();
         Application.logMessageReceived += OnLog;
         Slot.Program.Start();
@@ -102,16 +104,18 @@ public class SlotAndJackpotTests : IDisposable
         Assert.Equal("3", treasure.m_txtSelectCount.text);
         Assert.Equal("/50", Text("Goal/Goal"));
 
-        Run("click Chest4", "frames 90");
-        Assert.Equal(data.m_iThisJPScores.ToString(), Text("Chest4/Score"));
-        Assert.Equal("2", treasure.m_txtSelectCount.text);
-
-        // No pick in time: the countdown (wall-clock seconds) picks a closed chest; once it is shown
-        // the chests open for the next pick.
+        // No pick in time, the level's first one too: the countdown (wall-clock seconds) picks a
+        // closed chest; once it is shown the chests open for the next pick.
         Func<int> opened = () => treasure.m_vecSymbolHnd.Count(s => s.status == S4R_UISymbolHnd.Status.OPENED);
-        for (int i = 0; i < 100 && opened() < 2; i++) Player.Program.Wait(0.1);
+        for (int i = 0; i < 100 && opened() < 1; i++) Player.Program.Wait(0.1);
         for (int i = 0; i < 300 && !treasure.m_vecSymbolHnd.Any(s => s.status == S4R_UISymbolHnd.Status.CAN_CLICK); i++) Run("frames 1");
-        Assert.Equal(2, opened());
+        Assert.Equal(1, opened());
+        Assert.Equal("2", treasure.m_txtSelectCount.text);
+        Assert.Equal(data.m_iThisJPScores.ToString(), Text(treasure.m_vecSymbolHnd.First(s => s.status == S4R_UISymbolHnd.Status.OPENED).name + "/Score"));
+
+        Run("click " + treasure.m_vecSymbolHnd.First(s => s.status == S4R_UISymbolHnd.Status.CAN_CLICK).name, "frames 90");
+        Assert.Equal("1", treasure.m_txtSelectCount.text);
+        for (int i = 0; i < 300 && !treasure.m_vecSymbolHnd.Any(s => s.status == S4R_UISymbolHnd.Status.CAN_CLICK); i++) Run("frames 1");
 
         // The level's last pick shows what every chest held.
         Run("click " + treasure.m_vecSymbolHnd.First(s => s.status == S4R_UISymbolHnd.Status.CAN_CLICK).name, "frames 90");
@@ -175,9 +179,17 @@ public class SlotAndJackpotTests : IDisposable
     }
 
     [Fact]
-    public void J34_TopBarShowsCreditMutesOpensSettingsAndHistory()
+    public void J34_TopBarShowsCreditSwitchesCurrencyMutesOpensSettingsAndHistory()
     {
         Assert.Equal("2000", Text("Credit/Number"));
+        // config.xml turns the switch on, at a ratio of 0.25.
+        Run("click CreditBg");
+        Assert.Equal("MYR", Text("Credit/Title"));
+        Assert.Equal("500.00", Text("Credit/Number"));
+        Run("click CreditBg");
+        Assert.Equal("Credit", Text("Credit/Title"));
+        Assert.Equal("2000", Text("Credit/Number"));
+
         Run("click Setting");
         Assert.True(Shown("History") && Shown("Close") && Shown("OnBtn"));
         Assert.False(Player.Program.Find("Setting").GetComponent<UIButton>().isEnabled);
@@ -201,13 +213,42 @@ public class SlotAndJackpotTests : IDisposable
     }
 
     [Fact]
-    public void J35_CheatButtonReachesItsPanelAndItsItemTheGame()
+    public void J35_CheatButtonReachesBothPanelsAndAnItemTheGame()
     {
-        Assert.False(Shown("JpItem"));
+        Assert.False(Shown("JpItem") || Shown("JpScroll"));
         Run("click CheatBtn");
         Assert.Equal("JP game", Text("JpItem/Label"));
-        Run("click JpItem");
+        Assert.Equal("JP game", Text("JpScroll/Label"));
+        Run("click JpScroll");
         Assert.Equal("JP", m_game.m_server.m_sCheat);
-        Assert.False(Shown("JpItem"));
+        Assert.False(Shown("JpItem") || Shown("JpScroll"));
+    }
+
+    [Fact]
+    public void J7_InAGameTheDialogTellsAWrongOldPasswordAndChangesItForTheNextLogin()
+    {
+        System.Xml.XmlDocument config = lannelio.GameConfig_IG.instance.GetData();
+        config.SelectSingleNode("/GameConfig/Server[@Name='Login']/Port").InnerText = m_server.TcpPort.ToString();
+        config.SelectSingleNode("/GameConfig/ChangePW/AsmxURL").InnerText = "http://127.0.0.1:" + m_server.HttpPort + "/ChangePW.asmx";
+        Slot.Program.Login("player2", "pass2");
+        WaitFor(() => EngineHost.ActiveScene == "Lobby");
+        const string pw = "ChangePW(Clone)/MainView/";
+        Run("frames 2", "click ChpwBtn", "type " + pw + "Current wrong", "type " + pw + "New fresh2", "type " + pw + "Confirm fresh2", "click " + pw + "SubmitBtn");
+        WaitFor(() => Text(pw + "Msg") == "[b]Old password incorrect (2100)");
+        Assert.Equal("Change password", Text(pw + "Label0"));
+
+        Run("type " + pw + "Current pass2", "click " + pw + "SubmitBtn");
+        try
+        {
+            WaitFor(() => Shown("SuccessView") && Find(pw + "CloseBtn").GetComponent<UIButton>().isEnabled);
+            Run("click " + pw + "CloseBtn");
+            WaitFor(() => EngineHost.ActiveScene == "Login");
+            Slot.Program.Login("player2", "fresh2");
+            WaitFor(() => EngineHost.ActiveScene == "Lobby");
+        }
+        finally
+        {
+            m_server.FindAccount("player2").Password = "pass2";
+        }
     }
 }
