@@ -16,13 +16,13 @@ namespace Player
 
         public static int Main(string[] args)
         {
-            Start(args.Length > 0 ? args[0] : "Boot");
+            Start(args.Length > 0 ? args[0] : "Boot", args.Length > 1 ? Enum.Parse<RuntimePlatform>(args[1], true) : RuntimePlatform.LinuxEditor);
             RunInput(Console.In, Console.Out);
             return 0;
         }
 
-        /// <summary>Sets the engine's paths and scene hook, then builds the first scene.</summary>
-        public static void Start(string scene)
+        /// <summary>Sets the engine's paths, platform and scene hook, then builds the first scene.</summary>
+        public static void Start(string scene, RuntimePlatform platform = RuntimePlatform.LinuxEditor)
         {
             string root = FindRoot();
             string src = Path.Combine(root, "src");
@@ -30,8 +30,8 @@ namespace Player
             Directory.CreateDirectory(persistent);
             EngineHost.SetPaths(src, Path.Combine(src, "StreamingAssets"), Path.Combine(src, "Resources"), persistent);
             EngineHost.SceneBuilder = Build;
-            // src/ is the project's asset folder, read in place as the editor reads it.
-            EngineHost.Platform = RuntimePlatform.LinuxEditor;
+            // src/ is the project's asset folder, read in place as the editor reads it (on a device platform too).
+            EngineHost.Platform = platform;
             EngineHost.LoadFirstScene(scene);
         }
 

@@ -198,10 +198,10 @@ public class UIInput : MonoBehaviour
 		set { if (value) selection = this; else if (selection == this) selection = null; }
 	}
 
-	/// Sets the value to the one saved under savedAs, or empty when nothing is saved.
+	/// Sets the value to the one saved under savedAs; with nothing saved the value stays.
 	public void LoadValue()
 	{
-		value = !string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs) ? PlayerPrefs.GetString(savedAs) : "";
+		if (!string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs)) value = PlayerPrefs.GetString(savedAs);
 	}
 
 	/// What pressing Enter does: saves the value under savedAs and fires onSubmit.

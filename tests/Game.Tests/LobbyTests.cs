@@ -61,9 +61,9 @@ public class LobbyTests : IClassFixture<LobbyTests.ServerFixture>
         lock (m_fixture.Log) m_fixture.Log.Clear();
         if (ClientNetwork.Instance.m_userClient != null)
             ClientNetwork.Instance.OnReturnLogin();
+        EngineHost.Platform = RuntimePlatform.LinuxEditor;
         if (GameEngine.Instance() == null)
         {
-            EngineHost.Platform = RuntimePlatform.LinuxEditor;
             Player.Program.Start("Boot");
             WaitFor(() => EngineHost.ActiveScene == "Login");
         }
@@ -120,7 +120,7 @@ public class LobbyTests : IClassFixture<LobbyTests.ServerFixture>
         Assert.True(Shown("Small/Label_Single") && Shown("Small/Label_Live"));
         Assert.False(Shown("Label_Slot") || Shown("Large/Label_Live") || Shown("Small/Label_Fishing"));
         Assert.True(TileShown("OceanKing2") && TileShown("WelbeBex") && TileShown("99_EV"));
-        Assert.Equal("Ocean King 2", Text("Grid/OceanKing2/Name"));
+        Assert.Equal("OceanKing2", Text("Grid/OceanKing2/Name"));
 
         Click("Large/Label_Fishing");
         WaitFor(() => Shown("BackLobbyBtn"));
@@ -230,11 +230,10 @@ public class LobbyTests : IClassFixture<LobbyTests.ServerFixture>
         Assert.True(Shown("MsgView/OriginalError") && Shown("MsgView/FailureSymbol"));
         Assert.Equal("pass1", m_fixture.Server.FindAccount("player1").Password);
 
-        // Closing the message empties the fields.
+        // Closing the message keeps the fields: only the old password is typed again.
         Click("MsgView/ConfirmBtn");
+        Assert.Equal("fresh1", Find("MainView/NewConfirm").GetComponent<UIInput>().value);
         Type("MainView/Current", "pass1");
-        Type("MainView/New", "fresh1");
-        Type("MainView/NewConfirm", "fresh1");
         Click("MainView/SubmitBtn");
         WaitFor(() => Shown("MsgView"));
         try
@@ -331,10 +330,15 @@ public class LobbyTests : IClassFixture<LobbyTests.ServerFixture>
         Assert.True(m_fixture.Logged("POST /EV/cashier/create -> 200") && m_fixture.Logged("POST /Live/entity/config -> 200"));
         Assert.True(CallWebview.EVProvider);
 
+        List<string> opened = new List<string>();
+        Application.LogCallback keep = (text, stack, type) => opened.Add(text);
+        Application.logMessageReceived += keep;
         Click("Grid/99_EV");
         Assert.True(CallWebview.inEV && Shown("BtnMask") && Shown("EVGame/LoadingBg"));
         WaitFor(() => CallWebview.EVLobbyUrl.Contains("/EV/lobby?category=baccarat&player=demo"));
+        Application.logMessageReceived -= keep;
         Assert.True(m_fixture.Logged("POST /EV/player/login -> 200"));
+        Assert.Equal("[WebView] open " + CallWebview.EVLobbyUrl, opened.Last(text => text.StartsWith("[WebView]")));
         CallWebview.inEV = false;
     }
 

@@ -105,8 +105,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     {
         EngineReset.Clean();
         DownloadLabel.m_LoadingXml = null;
-        Player.Program.Start("Boot");
-        EngineHost.Platform = RuntimePlatform.Android;
+        Player.Program.Start("Boot", RuntimePlatform.Android);
         WaitFor(() => EngineHost.ActiveScene == "Login" && DownloadLabel.m_LoadingXml != null);
         StandIn server = m_fixture.Server;
         string name = server.ApkName + "_9.0.0", apk = Application.persistentDataPath + "/" + server.ApkName + "_Update.apk";
