@@ -11,7 +11,7 @@ public class LobbyGameDef
     /// <summary>
     /// The lobby waits for GAME_NUM + 1 icons from the category XML before it lays them out.
     /// </summary>
-    public const int GAME_NUM = 3;
+    public const int GAME_NUM = 5;
 
     private class GameDef
     {

@@ -1,6 +1,6 @@
-// The Lobby scene: the lobby controller with its top bar (credit, settings, logout), user name,
-// agreement page and the panels that the lobby's other parts fill: the category bar, the game
-// tiles, the live casino, the bottom bar with news, the password, telephone and help pages.
+// The Lobby scene: the lobby controller with its top bar (credit, settings, logout), S4R pool
+// counter, user name, agreement page and the panels that the lobby's other parts fill: the category
+// bar, the game tiles, the live casino, the bottom bar with news, the password, telephone and help pages.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -21,6 +21,7 @@ namespace Player
             AgreementPageControl agreement = Kit.Add<AgreementPageControl>(panel + "/AgreementPage");
             Kit.Go(panel + "/AgreementPage/Scroll View", typeof(UIPanel), typeof(UIScrollView));
             agreement.m_agreementMsg = Kit.Go(panel + "/AgreementPage/Scroll View/Msg", typeof(UILabel));
+            Kit.Go(panel + "/AgreementPage/ExitBtn", typeof(PwExitBtn)).GetComponent<PwExitBtn>().m_PwPage = agreement.gameObject;
             Kit.Set(lobby, "m_agreement_page", agreement.gameObject);
 
             const string bar = panel + "/TopBar";
@@ -35,8 +36,8 @@ namespace Player
             topBar.m_settingBtn = Kit.Go(bar + "/Setting", typeof(UIButton));
             topBar.m_settingBtn.GetComponent<UIButton>().onClick.Add(new EventDelegate(topBar, "SettingButton"));
             topBar.m_speaker = Kit.Go(bar + "/Setting/Speaker");
-            Kit.Go(bar + "/Setting/Speaker/OnBtn", typeof(UIButton));
-            Kit.Go(bar + "/Setting/Speaker/OffBtn", typeof(UIButton));
+            foreach (string name in new[] { "OnBtn", "OffBtn" })
+                Kit.Add<UIButton>(bar + "/Setting/Speaker/" + name).onClick.Add(new EventDelegate(() => IG_TopBar.m_bSpeakerClicked = true));
             Kit.Off(bar + "/Setting/Close");
             topBar.m_closebutton = Kit.Go(bar + "/Setting/Close", typeof(UIButton));
             topBar.m_closebutton.GetComponent<UIButton>().onClick.Add(new EventDelegate(topBar, "CloseButton"));
@@ -46,6 +47,8 @@ namespace Player
             topBar.m_customerService = Kit.Go(bar + "/Setting/Speaker/CustomerService", typeof(UIButton));
             topBar.m_social = Kit.Go(bar + "/Setting/Speaker/Social", typeof(UIButton));
             Kit.Add<UIButton>(bar + "/Agreement").onClick.Add(new EventDelegate(topBar, "OnAgreementBtnClicked"));
+            // The S4R pool counter, which rolls when the top bar sets m_bS4R_OnRolling.
+            Kit.Go(panel + "/S4RPool", typeof(UILabel), typeof(IG_NumberAnimation), typeof(GameS4RAnimation)).GetComponent<GameS4RAnimation>().coinAnim = Kit.Off(panel + "/S4RPool/Coin");
 
             LobbyGames(panel, topBar);
             LobbyPages(panel, lobby, topBar, agreement.gameObject);
@@ -73,7 +76,10 @@ namespace Player
             ev.EVloadingBg = Kit.Off(panel + "/EVGame/LoadingBg");
             ev.btnMask = Kit.Off(panel + "/BtnMask");
 
-            string[][] games = { new[] { "OceanKing2", "IG_OceanKing2" }, new[] { "WelbeBex", "IG_WelbeBex" } };
+            // The jackpot games' tiles (a third entry) keep their S4R and jackpot overlays shown, as
+            // CategoryEverRun registers the numbers in them at its start.
+            string[][] games = { new[] { "OceanKing2", "IG_OceanKing2" }, new[] { "WelbeBex", "IG_WelbeBex" },
+                new[] { "Laura", "IG_Laura", "JP" }, new[] { "MagicPlus", "IG_MagicPlus", "JP" } };
             List<GameObject> tiles = new List<GameObject>();
             foreach (string[] game in games)
             {
@@ -86,6 +92,9 @@ namespace Player
                     Kit.Go(tile + "/" + part, typeof(UISprite));
                 Kit.Add<UISprite>(tile + "/LoadingBar").width = 200;
                 Kit.Add<UISprite>(tile + "/Mask").width = 400;
+                if (game.Length > 2)
+                    foreach (string part in new[] { "S4R", "JP" })
+                        Kit.Go(tile + "/" + part).SetActive(true);
             }
             GameObject live = LobbyTile(view + "/Grid/99_EV", typeof(UIButton));
             live.tag = "EV";
@@ -104,6 +113,9 @@ namespace Player
             category.grid = icons.m_machineIcon.GetComponent<UIGrid>();
             category.IconScroll2 = icons.m_machineIcon2;
             category.Icon = tiles.ToArray();
+            // The tiles' shrink and grow end in the tab's highlight.
+            foreach (GameObject tile in tiles)
+                tile.GetComponent<TweenScale>().onFinished.Add(new EventDelegate(category, "Shfit_Over"));
             category.Icon2 = new GameObject[0];
             category.Twink_object = Kit.Off(bar + "/Twink");
             category.CategoryOtherAll = new GameObject[5];
@@ -130,7 +142,7 @@ namespace Player
             }
         }
 
-        /// <summary>A game tile: its sprite, collider, tweens and the 19 overlays that iG_IconControl switches.</summary>
+        /// <summary>A game tile: its sprite, collider, tweens and the 21 overlays that iG_IconControl switches.</summary>
         static GameObject LobbyTile(string path, params System.Type[] components)
         {
             GameObject tile = Kit.Go(path, typeof(UISprite), typeof(BoxCollider2D), typeof(TweenScale), typeof(TweenAlpha), typeof(iG_IconControl));
@@ -140,7 +152,7 @@ namespace Player
             iG_IconControl control = tile.GetComponent<iG_IconControl>();
             control.Category_type = new List<string>();
             string[] overlays = { null, "Frame", "Light", "Logo", "Glow", "Title", "Disable", "Bottom", "Hot", "CommingSoon", "New",
-                "Downloading", "Progress", "Locked", "Name", "Download", "DownloadBar", "DownloadStar", "Update" };
+                "Downloading", "Progress", "Locked", "Name", "Download", "DownloadBar", "DownloadStar", "Update", "S4R", "JP" };
             control.Icon_list = new GameObject[overlays.Length];
             control.Icon_list[0] = tile;
             for (int i = 1; i < overlays.Length; i++)
@@ -149,6 +161,8 @@ namespace Player
             Kit.Add<UILabel>(path + "/Name");
             Kit.Add<TweenScale>(path + "/Download").enabled = false;
             Kit.Add<TweenScale>(path + "/Update").enabled = false;
+            foreach (string jp in new[] { "S4R", "JP" })
+                Kit.Go(path + "/" + jp + "/Number", typeof(UILabel), typeof(IG_NumberAnimation));
             return tile;
         }
 

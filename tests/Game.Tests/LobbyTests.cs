@@ -131,6 +131,25 @@ public class LobbyTests : IClassFixture<LobbyTests.ServerFixture>
         Click("BackLobbyBtn");
         WaitFor(() => Shown("LabelBoard/Labels"));
         Assert.True(TileShown("99_EV"));
+        Assert.True(Shown("Tabs/SingleTab") && !Shown("Tabs/FishTab"));
+        Assert.True(Shown("Laura/JP") && Shown("MagicPlus/S4R"));
+    }
+
+    [Fact]
+    public void J5_TheJackpotGamesTilesAndThePoolCounterRollToTheServersNewJackpots()
+    {
+        EnterLobby("demo", "demo1234");
+        Jackpots jackpots = m_fixture.Server.Jackpots;
+        int game = jackpots.Game(32010001, 0), pool = jackpots.S4R[3];
+        Assert.Equal(game.ToString(), Text("Laura/JP/Number"));
+        Assert.True(Shown("Laura/Locked") && Text("MagicPlus/S4R/Number") == pool.ToString() && Text("Panel/S4RPool") == pool.ToString());
+
+        jackpots.Contribute(32010001, 200000);
+        WaitFor(() => Text("Laura/JP/Number") != game.ToString() && Text("Panel/S4RPool") != pool.ToString());
+        Assert.InRange(int.Parse(Text("Laura/JP/Number")), game + 1, game + 1999);
+        WaitFor(() => Text("Laura/JP/Number") == (game + 2000).ToString() && Text("MagicPlus/S4R/Number") == (pool + 2000).ToString());
+        // The pool counter takes 50 seconds to roll.
+        Assert.InRange(int.Parse(Text("Panel/S4RPool")), pool + 1, pool + 1999);
     }
 
     [Fact]
@@ -313,6 +332,14 @@ public class LobbyTests : IClassFixture<LobbyTests.ServerFixture>
     public void J8_NewsFillsItsList()
     {
         EnterLobby("demo", "demo1234");
+        Click("AgreementPage/ExitBtn");
+        Assert.False(Shown("AgreementPage"));
+        List<string> logs = new List<string>();
+        Application.LogCallback keep = (c, s, t) => logs.Add(c);
+        Application.logMessageReceived += keep;
+        Click("BottomBar/HistoryBtn");
+        Application.logMessageReceived -= keep;
+        Assert.Contains(logs, l => l.Contains("http://127.0.0.1:17080/IGTransLog"));
         Click("BottomBar/NewsBtn");
         Assert.True(Shown("NewsPage"));
         WaitFor(() => Find("NewsPage/CancelBtn").GetComponent<BoxCollider2D>().enabled);

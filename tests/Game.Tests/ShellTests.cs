@@ -258,6 +258,16 @@ public class ShellTests : IClassFixture<ServerFixture>
         Assert.False(sound.GetSoundIsPlayingByOrder(first));
         sound.SetSoundMute(false);
         sound.SetSoundVolume(1f);
+
+        // The lobby's speaker mutes sound and music, and unmutes them.
+        Login("demo", "demo1234");
+        WaitFor(() => EngineHost.ActiveScene == "Lobby");
+        Frames(2);
+        Click("TopBar/Setting");
+        Click("Speaker/OnBtn");
+        Assert.True(sound.GetSoundIsMute() && sound.GetMusicIsMute());
+        Click("Speaker/OffBtn");
+        Assert.False(sound.GetSoundIsMute() || sound.GetMusicIsMute());
     }
 
     [Fact]
