@@ -56,6 +56,7 @@ namespace Server
         static readonly int[] s_s4rRate = { 4, 3, 2, 1 }; // per cent of a bet
 
         readonly int[] m_s4r = (int[])s_s4rBase.Clone();
+        readonly int[] m_s4rCents = new int[s_s4rBase.Length]; // what small bets fed, below a whole unit
         readonly Dictionary<long, int> m_game = new Dictionary<long, int>();
         internal readonly HashSet<long> m_changedGame = new HashSet<long>();
         internal bool m_changedS4R;
@@ -81,7 +82,9 @@ namespace Server
         {
             for (int i = 0; i < m_s4r.Length; i++)
             {
-                m_s4r[i] += bet * s_s4rRate[i] / 100;
+                m_s4rCents[i] += bet * s_s4rRate[i];
+                m_s4r[i] += m_s4rCents[i] / 100;
+                m_s4rCents[i] %= 100;
             }
             long key = (long)themeId << 8;
             m_game[key] = Game(themeId, 0) + bet / 100;
