@@ -15,8 +15,6 @@ public class OK2_Barrel_Elec : OK2_Barrel_Nor
 
 	private readonly float DEF_BEAM_END_TIME = 0.5f;
 
-	public bool isBeamShow { get { return m_goBeam != null && m_goBeam.activeSelf; } }
-
 	public override void clear()
 	{
 		base.clear();

@@ -39,7 +39,6 @@ public class OK2_FireUICtrl : MonoBehaviour
 	private readonly float DEF_RESULT_TIME = 3f;
 
 	public bool isNowShowFire { get { return m_bShowFire; } }
-	public bool isCounting { get { return m_fReady >= 0f || m_fLeft >= 0f; } }
 	public int Win { get { return m_iWin; } }
 	public int TimeLeft { get { return Mathf.CeilToInt(Mathf.Max(m_fLeft, 0f)); } }
 

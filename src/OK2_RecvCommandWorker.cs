@@ -31,8 +31,6 @@ public class OK2_RecvCommandWorker
 		}
 	}
 
-	public bool IsRunning { get { return m_thread != null; } }
-
 	/// <summary>
 	/// Starts the thread; false when it runs already or the worker is off.
 	/// </summary>

@@ -11,8 +11,6 @@ public class OK2_ShootTimeOut : MonoBehaviour
 
 	private float m_fLeft = -1f;
 
-	public bool isCounting { get { return m_fLeft >= 0f; } }
-
 	public void StartCD()
 	{
 		m_fLeft = DEF_TIME_OUT;

@@ -34,8 +34,6 @@ public class iG_ShakeEffect : MonoBehaviour
 		}
 	}
 
-	public bool isShaking { get { return m_tf != null; } }
-
 	private void Awake()
 	{
 		m_Instance = this;

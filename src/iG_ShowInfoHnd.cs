@@ -14,8 +14,6 @@ public class iG_ShowInfoHnd : MonoBehaviour
 
 	private int m_iPage;
 
-	public bool isShowing { get { return m_goInfo.activeSelf; } }
-
 	public int Page { get { return m_iPage; } }
 
 	private void Awake()

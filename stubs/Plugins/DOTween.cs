@@ -35,7 +35,6 @@ namespace DG.Tweening
 		/// One loop counted once even when the tween loops forever (as inside a sequence).
 		internal float Span { get { return Duration * Math.Max(m_loops, 1); } }
 
-		public bool IsActive() { return m_active; }
 		public bool IsPlaying() { return m_active && !m_complete; }
 
 		/// Stops the tween; with complete it jumps to its end first (firing OnComplete).
@@ -247,10 +246,6 @@ namespace DG.Tweening
 		public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
 		{
 			return Add(new ValueTweener<float>(getter, setter, endValue, duration, Mathf.LerpUnclamped), null);
-		}
-		public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
-		{
-			return Add(new ValueTweener<Vector3>(getter, setter, endValue, duration, Vector3.LerpUnclamped), null);
 		}
 		public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
 		{

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class DebugConsole
 {
-	public enum MessageType { NORMAL, WARNING, ERROR, SYSTEM, INPUT, OUTPUT }
+	public enum MessageType { NORMAL, WARNING, ERROR }
 
 	static bool s_open;
 

@@ -28,7 +28,6 @@ public class JSONObject
 	public JSONObject(bool v) { type = Type.BOOL; b = v; }
 	public JSONObject(double v) { type = Type.NUMBER; n = v; i = (long)v; }
 	public JSONObject(long v) { type = Type.NUMBER; i = v; n = v; useInt = true; }
-	public JSONObject(int v) : this((long)v) { }
 	/// Parses JSON text; an empty or broken text gives a NULL object.
 	public JSONObject(string json)
 	{
@@ -44,27 +43,8 @@ public class JSONObject
 		}
 	}
 
-	public static JSONObject obj { get { return new JSONObject(Type.OBJECT); } }
-	public static JSONObject arr { get { return new JSONObject(Type.ARRAY); } }
-	public static JSONObject nullJO { get { return new JSONObject(Type.NULL); } }
-
-	public static JSONObject Create() { return new JSONObject(); }
-	public static JSONObject Create(Type t) { return new JSONObject(t); }
-	public static JSONObject Create(bool v) { return new JSONObject(v); }
-	public static JSONObject Create(float v) { return new JSONObject((double)v); }
-	public static JSONObject Create(double v) { return new JSONObject(v); }
-	public static JSONObject Create(int v) { return new JSONObject((long)v); }
-	public static JSONObject Create(long v) { return new JSONObject(v); }
-	/// Parses JSON text.
-	public static JSONObject Create(string json) { return new JSONObject(json); }
 	public static JSONObject CreateStringObject(string v) { return new JSONObject { type = v == null ? Type.NULL : Type.STRING, str = v }; }
 
-	public bool IsNull { get { return type == Type.NULL; } }
-	public bool IsNumber { get { return type == Type.NUMBER; } }
-	public bool IsString { get { return type == Type.STRING; } }
-	public bool IsBool { get { return type == Type.BOOL; } }
-	public bool IsArray { get { return type == Type.ARRAY; } }
-	public bool IsObject { get { return type == Type.OBJECT; } }
 	public float f { get { return (float)n; } }
 	public int Count { get { return list == null ? 0 : list.Count; } }
 
@@ -114,38 +94,12 @@ public class JSONObject
 		list.Add(v ?? new JSONObject());
 		if (type == Type.OBJECT) keys.Add(list.Count.ToString(CultureInfo.InvariantCulture));
 	}
-	public void Add(bool v) { Add(new JSONObject(v)); }
-	public void Add(double v) { Add(new JSONObject(v)); }
-	public void Add(long v) { Add(new JSONObject(v)); }
-	public void Add(int v) { Add(new JSONObject((long)v)); }
-	public void Add(string v) { Add(CreateStringObject(v)); }
 
 	public void AddField(string name, JSONObject v)
 	{
 		MakeObject();
 		keys.Add(name);
 		list.Add(v ?? new JSONObject());
-	}
-	public void AddField(string name, bool v) { AddField(name, new JSONObject(v)); }
-	public void AddField(string name, float v) { AddField(name, new JSONObject((double)v)); }
-	public void AddField(string name, double v) { AddField(name, new JSONObject(v)); }
-	public void AddField(string name, int v) { AddField(name, new JSONObject((long)v)); }
-	public void AddField(string name, long v) { AddField(name, new JSONObject(v)); }
-	public void AddField(string name, string v) { AddField(name, CreateStringObject(v)); }
-
-	/// Replaces the named field, or adds it.
-	public void SetField(string name, JSONObject v)
-	{
-		int k = keys == null ? -1 : keys.IndexOf(name);
-		if (k >= 0 && type == Type.OBJECT) list[k] = v ?? new JSONObject();
-		else AddField(name, v);
-	}
-
-	public void RemoveField(string name)
-	{
-		int k = keys == null ? -1 : keys.IndexOf(name);
-		if (k < 0) return;
-		keys.RemoveAt(k); list.RemoveAt(k);
 	}
 
 	/// The named field of an OBJECT, or null.
@@ -156,27 +110,13 @@ public class JSONObject
 		return k < 0 ? null : list[k];
 	}
 
-	public bool HasField(string name) { return GetField(name) != null; }
-
 	public JSONObject this[int index]
 	{
 		get { return list != null && index >= 0 && index < list.Count ? list[index] : null; }
 		set { if (list != null && index >= 0 && index < list.Count) list[index] = value; }
 	}
 
-	public JSONObject this[string name]
-	{
-		get { return GetField(name); }
-		set { SetField(name, value); }
-	}
-
-	public void Clear()
-	{
-		type = Type.NULL; list = null; keys = null; str = null; n = 0; i = 0; b = false; useInt = false;
-	}
-
 	public override string ToString() { return Print(false); }
-	public string ToString(bool pretty) { return Print(pretty); }
 
 	/// Writes the tree as JSON text, indented with tabs when pretty.
 	public string Print(bool pretty = false)

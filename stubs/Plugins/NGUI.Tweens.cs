@@ -24,9 +24,6 @@ public abstract class UITweener : MonoBehaviour
 	float m_factor;
 	int m_direction = 1;
 
-	/// Where the tween stands, 0 (from) .. 1 (to).
-	public float tweenFactor { get { return m_factor; } set { m_factor = Mathf.Clamp01(value); } }
-
 	void Update()
 	{
 		float now = ignoreTimeScale ? Time.unscaledTime : Time.time;
@@ -103,7 +100,6 @@ public abstract class UITweener : MonoBehaviour
 
 	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
 	public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
-	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
 	public void RemoveOnFinished(EventDelegate del) { EventDelegate.Remove(onFinished, del); }
 

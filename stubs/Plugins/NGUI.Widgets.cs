@@ -176,13 +176,4 @@ public class UISpriteAnimation : MonoBehaviour
 
 	public void Play() { m_active = true; }
 	public void Pause() { m_active = false; }
-
-	public void ResetToBeginning()
-	{
-		m_active = true;
-		m_index = 0;
-		m_delta = 0f;
-		RebuildSpriteList();
-		ShowFrame();
-	}
 }

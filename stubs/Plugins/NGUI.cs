@@ -20,10 +20,6 @@ public class EventDelegate
 	public EventDelegate(Callback call) { m_callback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { m_target = target; m_methodName = methodName; }
 
-	public MonoBehaviour target { get { return m_target; } }
-	public string methodName { get { return m_methodName; } }
-	public bool isValid { get { return m_callback != null || (m_target != null && !string.IsNullOrEmpty(m_methodName)); } }
-
 	/// Runs the callback; false when there is nothing (left) to call.
 	public bool Execute()
 	{
@@ -66,11 +62,6 @@ public class EventDelegate
 		}
 	}
 
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
-	{
-		return Add(list, new EventDelegate(callback), oneShot);
-	}
 	public static EventDelegate Add(List<EventDelegate> list, EventDelegate ev) { return Add(list, ev, ev != null && ev.oneShot); }
 	/// Adds the delegate unless an equal one is already in the list; returns the one in the list.
 	public static EventDelegate Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
@@ -91,7 +82,6 @@ public class EventDelegate
 		if (ev != null) list.Add(ev);
 	}
 
-	public static bool Remove(List<EventDelegate> list, Callback callback) { return Remove(list, new EventDelegate(callback)); }
 	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
 	{
 		if (list == null || ev == null) return false;
@@ -234,7 +224,7 @@ public class UIPanel : UIRect
 /// Lays out its (active) children in cells, left to right and top to bottom, maxPerLine to a line.
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
+	public enum Arrangement { Horizontal }
 
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public int maxPerLine;
@@ -346,8 +336,6 @@ public class UIRoot : MonoBehaviour
 
 public static class NGUITools
 {
-	/// A new empty child under the parent, on the parent's layer.
-	public static GameObject AddChild(GameObject parent) { return AddChild(parent, true); }
 	public static GameObject AddChild(GameObject parent, bool undo)
 	{
 		GameObject go = new GameObject();

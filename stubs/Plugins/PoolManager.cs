@@ -46,9 +46,7 @@ namespace PathologicalGames
 			return false;
 		}
 
-		public bool ContainsKey(string poolName) { SpawnPool p; return TryGetValue(poolName, out p); }
 		public int Count { get { return m_pools.Count; } }
-		public ICollection<string> Keys { get { return m_pools.Keys; } }
 		public ICollection<SpawnPool> Values { get { return m_pools.Values; } }
 
 		public bool Destroy(string poolName)
@@ -106,7 +104,6 @@ namespace PathologicalGames
 		public PrefabPool(Transform prefab) { this.prefab = prefab; }
 
 		public List<Transform> spawned { get { return m_spawned; } }
-		public List<Transform> despawned { get { return m_despawned; } }
 		public int totalCount { get { return m_spawned.Count + m_despawned.Count; } }
 
 		internal Transform NewInstance()
@@ -236,11 +233,6 @@ namespace PathologicalGames
 		}
 
 		public Transform Spawn(Transform prefab) { return Spawn(prefab, Vector3.zero, Quaternion.identity, null); }
-		public Transform Spawn(Transform prefab, Transform parent) { return Spawn(prefab, Vector3.zero, Quaternion.identity, parent); }
-		public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) { return Spawn(prefab, pos, rot, null); }
-		public Transform Spawn(GameObject prefab) { return prefab == null ? null : Spawn(prefab.transform); }
-		public Transform Spawn(string prefabName) { return Spawn(prefabs[prefabName]); }
-		public Transform Spawn(string prefabName, Transform parent) { return Spawn(prefabs[prefabName], parent); }
 
 		/// An active copy of the prefab at the given world position under the parent (else the pool); null at a hard limit.
 		public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent)

@@ -63,17 +63,6 @@ namespace Server
         public readonly List<Seat> Seats = new List<Seat>();
         public IGameHandler Handler { get; internal set; }
 
-        public void Broadcast(Command command, Seat except = null)
-        {
-            foreach (Seat seat in Seats.ToArray())
-            {
-                if (seat != except)
-                {
-                    seat.Send(command);
-                }
-            }
-        }
-
         internal int FreeNumber()
         {
             for (int i = 0; ; i++)

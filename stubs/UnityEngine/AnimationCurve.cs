@@ -4,14 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+    public enum WrapMode { Loop = 2, PingPong = 4, ClampForever = 8 }
 
     [Serializable]
     public struct Keyframe
     {
         public float time, value, inTangent, outTangent;
         public int tangentMode;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; tangentMode = 0; }
         public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; tangentMode = 0; }
     }
 
@@ -27,7 +26,6 @@ namespace UnityEngine
         public int length { get { return m_keys.Count; } }
         public Keyframe this[int index] { get { return m_keys[index]; } }
 
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
         public int AddKey(Keyframe key)
         {
             if (m_keys.Exists(k => k.time == key.time)) return -1;
@@ -36,8 +34,6 @@ namespace UnityEngine
             m_keys.Insert(i, key);
             return i;
         }
-        public int MoveKey(int index, Keyframe key) { m_keys.RemoveAt(index); return AddKey(key); }
-        public void RemoveKey(int index) { m_keys.RemoveAt(index); }
 
         public float Evaluate(float time)
         {
@@ -68,14 +64,6 @@ namespace UnityEngine
         {
             float tangent = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
         }
     }
 }

@@ -7,21 +7,16 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5, WindowsEditor = 7,
-        IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, WSAPlayerX86 = 18, WSAPlayerX64 = 19, WSAPlayerARM = 20
+        OSXEditor = 0, OSXPlayer = 1, OSXWebPlayer = 3, WindowsWebPlayer = 5, WindowsEditor = 7,
+        IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16
     }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Korean = 23, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-        public static bool developerConsoleVisible { get; set; }
         public static readonly Logger unityLogger = new Logger();
         static void Write(LogType type, object message, Object context, string stack = "")
         {
@@ -33,13 +28,8 @@ namespace UnityEngine
         }
         public static void Log(object message) { Write(LogType.Log, message, null); }
         public static void Log(object message, Object context) { Write(LogType.Log, message, context); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null); }
         public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message, context); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args), null); }
         public static void LogError(object message) { Write(LogType.Error, message, null); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message, context); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args), null); }
         public static void LogException(Exception e) { LogException(e, null); }
         public static void LogException(Exception e, Object context)
         {
@@ -48,12 +38,6 @@ namespace UnityEngine
             string top = (nl >= 0 ? stack.Substring(0, nl) : stack).Trim();
             Write(LogType.Exception, e.GetType().Name + ": " + e.Message + (context is Component c ? " (in " + c.GetType().Name + " on '" + c.name + "')" : "") + (top.Length > 0 ? "\n  " + top : ""), context, stack);
         }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message, null); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
-        public static void ClearDeveloperConsole() { }
     }
 
     public class Logger
@@ -75,8 +59,6 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
         static LogCallback s_legacyCallback;
-        [Obsolete] public static void RegisterLogCallback(LogCallback handler) { s_legacyCallback = handler; }
-        [Obsolete] public static void RegisterLogCallbackThreaded(LogCallback handler) { s_legacyCallback = handler; }
         [ThreadStatic] static bool s_inCallback;
         internal static void Raise(string condition, string stack, LogType type)
         {
@@ -89,39 +71,20 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return EngineHost.Platform; } }
         public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-        public static bool isPlaying { get { return true; } }
         public static bool isWebPlayer { get { return platform == RuntimePlatform.OSXWebPlayer || platform == RuntimePlatform.WindowsWebPlayer; } }
-        public static bool isFocused { get { return true; } }
         public static string dataPath { get { return s_dataPath; } }
         public static string streamingAssetsPath { get { return s_streamingAssetsPath; } }
         public static string persistentDataPath { get { return s_persistentDataPath; } }
-        public static string temporaryCachePath { get { return Path.Combine(s_persistentDataPath, "cache"); } }
         public static string version { get; set; } = "1.0";
-        public static string unityVersion { get { return "5.6.0f3"; } }
-        public static string productName { get; set; } = "Game";
-        public static string companyName { get; set; } = "Company";
-        public static string identifier { get; set; } = "com.company.game";
-        public static string bundleIdentifier { get { return identifier; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static ThreadPriority backgroundLoadingPriority { get; set; }
         public static void Quit() { Debug.Log("Application.Quit"); PlayerPrefs.Save(); EngineHost.s_quit = true; }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
-        public static void ExternalCall(string functionName, params object[] args) { Debug.Log("Application.ExternalCall: " + functionName); }
 
-        public static string loadedLevelName { get { return EngineHost.ActiveScene; } }
-        public static int loadedLevel { get { return SceneManager.GetActiveScene().buildIndex; } }
-        public static bool isLoadingLevel { get { return SceneManager.IsLoading; } }
         public static void LoadLevel(string name) { SceneManager.LoadScene(name, LoadSceneMode.Single); }
-        public static void LoadLevelAdditive(string name) { SceneManager.LoadScene(name, LoadSceneMode.Additive); }
         public static AsyncOperation LoadLevelAsync(string name) { return SceneManager.LoadSceneAsync(name, LoadSceneMode.Single); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return SceneManager.LoadSceneAsync(name, LoadSceneMode.Additive); }
     }
-
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
 
     public static class PlayerPrefs
     {
@@ -163,18 +126,10 @@ namespace UnityEngine
             }
             catch (Exception e) { Debug.LogWarning("PlayerPrefs: " + e.Message); }
         }
-        public static void SetInt(string key, int value) { s_values[key] = value; }
-        public static void SetFloat(string key, float value) { s_values[key] = value; }
         public static void SetString(string key, string value) { s_values[key] = value ?? ""; }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int def) { return s_values.TryGetValue(key, out object v) && v is int i ? i : def; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float def) { return s_values.TryGetValue(key, out object v) && v is float f ? f : def; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string def) { return s_values.TryGetValue(key, out object v) && v is string s ? s : def; }
         public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_values.Remove(key); }
-        public static void DeleteAll() { s_values.Clear(); }
     }
 
     public static class SystemInfo
@@ -188,17 +143,8 @@ namespace UnityEngine
             }
         }
         public static string deviceModel { get { return "PC"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static DeviceType deviceType { get { return Application.isMobilePlatform ? DeviceType.Handheld : DeviceType.Desktop; } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
         public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
-        public static int graphicsMemorySize { get { return 1024; } }
-        public static string graphicsDeviceName { get { return "Stand-in"; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string processorType { get { return "CPU"; } }
-        public static bool supportsGyroscope { get { return false; } }
-        public static bool supportsAccelerometer { get { return false; } }
-        public static bool supportsVibration { get { return false; } }
     }
 
     public struct Resolution
@@ -213,22 +159,6 @@ namespace UnityEngine
     {
         public static int width { get; internal set; } = 1280;
         public static int height { get; internal set; } = 720;
-        public static float dpi { get { return 96f; } }
-        public static bool fullScreen { get; set; }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
-        public static bool showCursor { get; set; } = true;
-        public static void SetResolution(int w, int h, bool full) { SetResolution(w, h, full, 0); }
-        public static void SetResolution(int w, int h, bool full, int refreshRate)
-        {
-            Debug.Log("Screen.SetResolution " + w + "x" + h + (full ? " fullscreen" : ""));
-            width = w; height = h; fullScreen = full;
-        }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal byte[] m_bytes;
         public TextAsset() { m_bytes = new byte[0]; }
-        public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         public string text { get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
         public byte[] bytes { get { return m_bytes; } }
         public override string ToString() { return text; }
@@ -83,11 +82,6 @@ namespace UnityEngine
             catch (Exception) { return null; }
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
-        public static Object[] LoadAll(string path) { return new Object[0]; }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type) }; }
         public static void UnloadAsset(Object asset)
         {
             if (asset is GameObject || asset is Component && !(asset.m_isAsset) || asset is AssetBundle)
@@ -113,22 +107,6 @@ namespace UnityEngine
         }
     }
 
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-    }
-
-    public class AssetBundleRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-        public Object[] allAssets { get { return asset == null ? new Object[0] : new[] { asset }; } }
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
-    }
-
     public class AssetBundle : Object
     {
         internal static readonly List<AssetBundle> s_loaded = new List<AssetBundle>();
@@ -136,7 +114,6 @@ namespace UnityEngine
         readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
 
         public byte[] bytes { get { return m_bytes; } }
-        public bool isStreamedSceneAssetBundle { get; private set; }
         public static AssetBundle LoadFromMemory(byte[] binary)
         {
             if (binary == null || binary.Length == 0) { Debug.LogError("Failed to decompress data for the AssetBundle 'Memory'."); return null; }
@@ -152,12 +129,7 @@ namespace UnityEngine
             return ab;
         }
         public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? LoadFromMemory(File.ReadAllBytes(path)) : null; }
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return new AssetBundleCreateRequest { assetBundle = LoadFromMemory(binary) }; }
         public bool Contains(string assetName) { return m_assets.ContainsKey(assetName); }
-        public string[] GetAllAssetNames() { return new List<string>(m_assets.Keys).ToArray(); }
-        public string[] GetAllScenePaths() { return new string[0]; }
-        public Object LoadAsset(string assetName) { return LoadAsset(assetName, typeof(GameObject)); }
-        public T LoadAsset<T>(string assetName) where T : Object { return (T)LoadAsset(assetName, typeof(T)); }
         public Object LoadAsset(string assetName, Type type)
         {
             string key = type.FullName + ":" + assetName;
@@ -168,9 +140,6 @@ namespace UnityEngine
             }
             return o;
         }
-        public AssetBundleRequest LoadAssetAsync(string assetName, Type type) { return new AssetBundleRequest { asset = LoadAsset(assetName, type) }; }
-        public AssetBundleRequest LoadAssetAsync<T>(string assetName) where T : Object { return LoadAssetAsync(assetName, typeof(T)); }
-        public Object[] LoadAllAssets() { return new List<Object>(m_assets.Values).ToArray(); }
         public void Unload(bool unloadAllLoadedObjects)
         {
             s_loaded.Remove(this);

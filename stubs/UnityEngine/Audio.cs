@@ -6,10 +6,8 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; set; }
-        public int samples { get { return (int)(length * frequency); } }
         public int channels { get; set; } = 2;
         public int frequency { get; set; } = 44100;
-        public bool LoadAudioData() { return true; }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             return new AudioClip { name = name, channels = channels, frequency = frequency, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
@@ -19,7 +17,6 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public class AudioSource : Behaviour
@@ -32,9 +29,6 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
-        public int priority { get; set; } = 128;
-        public float time { get { return m_playing ? Time.time - m_start : 0f; } set { m_start = Time.time - value; } }
         // Playing until stopped, or until the clip's length has run out when it does not loop.
         public bool isPlaying
         {
@@ -46,7 +40,6 @@ namespace UnityEngine
             m_playing = true; m_paused = false; m_start = Time.time;
             Debug.Log("AudioSource play " + (clip != null ? clip.name : "(no clip)") + (loop ? " loop" : "") + (mute ? " muted" : "") + " volume " + volume.ToString("0.##"));
         }
-        public void PlayDelayed(float delay) { Play(); m_start += delay; }
         public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
         public void PlayOneShot(AudioClip c, float volumeScale)
         {
@@ -55,6 +48,5 @@ namespace UnityEngine
         public void Stop() { m_playing = false; m_paused = false; }
         public void Pause() { if (m_playing) m_paused = true; }
         public void UnPause() { m_paused = false; }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 position) { Debug.Log("AudioSource one shot " + (c != null ? c.name : "(no clip)")); }
     }
 }

@@ -1,20 +1,16 @@
 // Part of the stand-in for the engine (UnityEngine): the Java bridge (the device helpers that do real work, such as
-// unzip, are done with the framework), Handheld, and the immediate-mode GUI (never drawn, so its buttons never fire).
+// unzip, are done with the framework) and the immediate-mode GUI (never drawn, so its buttons never fire).
 using System;
 using System.IO;
 using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public class AndroidJavaException : Exception { public AndroidJavaException(string message) : base(message) { } }
-
     public class AndroidJavaObject : IDisposable
     {
         protected readonly string m_className;
         public AndroidJavaObject(string className, params object[] args) { m_className = className; }
         public void Dispose() { }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
 
         protected object Dispatch(string member, object[] args, Type returnType)
         {
@@ -36,14 +32,10 @@ namespace UnityEngine
             return returnType != null && returnType.IsValueType ? Activator.CreateInstance(returnType) : null;
         }
 
-        public void Call(string methodName, params object[] args) { Dispatch(methodName, args, null); }
         public T Call<T>(string methodName, params object[] args) { return (T)Dispatch(methodName, args, typeof(T)); }
         public void CallStatic(string methodName, params object[] args) { Dispatch(methodName, args, null); }
-        public T CallStatic<T>(string methodName, params object[] args) { return (T)Dispatch(methodName, args, typeof(T)); }
         public T Get<T>(string fieldName) { return (T)Dispatch(fieldName, new object[0], typeof(T)); }
         public T GetStatic<T>(string fieldName) { return (T)Dispatch(fieldName, new object[0], typeof(T)); }
-        public void Set<T>(string fieldName, T val) { Dispatch(fieldName, new object[] { val }, null); }
-        public void SetStatic<T>(string fieldName, T val) { Dispatch(fieldName, new object[] { val }, null); }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
@@ -51,30 +43,17 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className) { }
     }
 
-    public static class Handheld
-    {
-        public static void Vibrate() { Debug.Log("Handheld.Vibrate"); }
-        public static void StartActivityIndicator() { }
-        public static void StopActivityIndicator() { }
-        public static bool PlayFullScreenMovie(string path) { Debug.Log("Handheld.PlayFullScreenMovie " + path); return true; }
-    }
-
-    public class GUIStyle { public int fontSize { get; set; } public Color normalTextColor { get; set; } }
-    public class GUIContent { public string text; public GUIContent(string text) { this.text = text; } }
+    public class GUIStyle { }
+    public class GUIContent { public string text; }
     public sealed class GUILayoutOption { }
 
     public static class GUI
     {
         public static Color color { get; set; } = Color.white;
-        public static int depth { get; set; }
-        public static bool enabled { get; set; } = true;
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static bool Button(Rect position, string text) { return false; }
         public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-        public static void Box(Rect position, string text) { }
-        public static string TextField(Rect position, string text) { return text; }
-        public static void DrawTexture(Rect position, Texture image) { }
     }
 
     public static class GUILayout
@@ -83,11 +62,5 @@ namespace UnityEngine
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
         public static void Space(float pixels) { }
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
-        public static void EndVertical() { }
-        public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
-        public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
     }
 }

@@ -56,8 +56,6 @@ namespace UnityEngine
         internal static float s_levelLoadTime;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return time; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; internal set; }
         // Wall-clock time, but each frame moves it on by at least the frame's own length, so frames that the

@@ -8,10 +8,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_awoken, m_live, m_started, m_registered;
-        internal int m_order;
-
-        public bool useGUILayout { get; set; }
-        public static void print(object message) { Debug.Log(message); }
 
         internal override void ResetEngineState()
         {
@@ -64,17 +60,13 @@ namespace UnityEngine
             if (routine == null || m_gameObject == null || !m_gameObject.activeInHierarchy) return routine == null ? null : StartCoroutine(routine);
             return FrameLoop.Start(this, routine, methodName);
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { if (routine != null) FrameLoop.StopCoroutines(this, c => c.Contains(routine)); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) FrameLoop.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(string methodName) { FrameLoop.StopCoroutines(this, c => c.m_methodName == methodName); }
         public void StopAllCoroutines() { FrameLoop.StopCoroutines(this, null); }
 
         public void Invoke(string methodName, float time) { FrameLoop.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { FrameLoop.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { FrameLoop.CancelInvokes(this, null); }
         public void CancelInvoke(string methodName) { FrameLoop.CancelInvokes(this, methodName); }
-        public bool IsInvoking() { return FrameLoop.IsInvoking(this, null); }
         public bool IsInvoking(string methodName) { return FrameLoop.IsInvoking(this, methodName); }
     }
 
@@ -88,7 +80,6 @@ namespace UnityEngine
     public sealed class WaitForSecondsRealtime : YieldInstruction
     {
         internal float m_Seconds;
-        public WaitForSecondsRealtime(float seconds) { m_Seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
@@ -124,7 +115,6 @@ namespace UnityEngine
         internal bool m_allow = true;
         public bool isDone { get { return m_isDone == null || m_isDone(); } }
         public float progress { get { return isDone ? 1f : m_progress; } }
-        public int priority { get; set; }
         public bool allowSceneActivation { get { return m_allow; } set { m_allow = value; } }
     }
 }

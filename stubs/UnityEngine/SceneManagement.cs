@@ -12,11 +12,6 @@ namespace UnityEngine.SceneManagement
         internal string m_name;
         public string name { get { return m_name ?? ""; } }
         public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
-        public int buildIndex { get { return -1; } }
-        public bool isLoaded { get { return m_name == EngineHost.s_activeScene; } }
-        public bool IsValid() { return !string.IsNullOrEmpty(m_name); }
-        public int rootCount { get { return EngineHost.Roots.Count; } }
-        public GameObject[] GetRootGameObjects() { return new List<GameObject>(EngineHost.Roots).ToArray(); }
         public static bool operator ==(Scene a, Scene b) { return a.m_name == b.m_name; }
         public static bool operator !=(Scene a, Scene b) { return a.m_name != b.m_name; }
         public override bool Equals(object o) { return o is Scene s && s == this; }
@@ -31,21 +26,15 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
-        public static int sceneCount { get { return 1; } }
-        public static int sceneCountInBuildSettings { get { return 1; } }
-        internal static bool IsLoading { get { return s_pending.Count > 0; } }
 
         public static Scene GetActiveScene() { return new Scene { m_name = EngineHost.s_activeScene }; }
         public static Scene GetSceneByName(string name) { return new Scene { m_name = name }; }
-        public static Scene GetSceneAt(int index) { return GetActiveScene(); }
-        public static bool SetActiveScene(Scene scene) { return scene.name == EngineHost.s_activeScene; }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             s_pending.Add(new Pending { name = sceneName, mode = mode, frame = -1 });
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var p = new Pending { name = sceneName, mode = mode, frame = Time.frameCount };
@@ -54,7 +43,6 @@ namespace UnityEngine.SceneManagement
             s_pending.Add(p);
             return p.op;
         }
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return new AsyncOperation(); }
 
         internal static void ProcessPending()
         {

@@ -23,8 +23,6 @@ namespace UnityEngine
         AssetBundle m_bundle;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             m_url = url;
@@ -97,19 +95,14 @@ namespace UnityEngine
                 return total > 0 ? Math.Min(0.99f, (float)got / total) : 0f;
             }
         }
-        public float uploadProgress { get { return m_done ? 1f : 0f; } }
         public int bytesDownloaded { get { return (int)Interlocked.Read(ref m_received); } }
         public byte[] bytes { get { if (!m_done) Debug.LogError("WWW is not ready downloading yet"); return m_done ? m_bytes : new byte[0]; } }
         public int size { get { return bytes.Length; } }
         public string text { get { return m_done ? Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF') : ""; } }
-        public Dictionary<string, string> responseHeaders { get { return m_responseHeaders; } }
         public AssetBundle assetBundle { get { if (m_bundle == null && m_done && m_error == null) m_bundle = AssetBundle.LoadFromMemory(m_bytes); return m_bundle; } }
-        public Texture2D texture { get { return new Texture2D(2, 2) { name = m_url }; } }
-        public AudioClip GetAudioClip(bool threeD = false) { return new AudioClip { name = m_url }; }
         public void Dispose() { if (!m_done) m_cancel.Cancel(); }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace('+', ' ')); }
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
     }
 
@@ -117,7 +110,6 @@ namespace UnityEngine
     {
         readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
         public Dictionary<string, string> headers { get { return new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" }; } }
         public byte[] data
         {

@@ -12,30 +12,22 @@ namespace Bralefen.User
     /// </summary>
     public interface IGameClient
     {
-        GameId gameId { get; }
         uint gameIndex { get; }
         ThemeId themeId { get; }
         string themeName { get; }
         string themeTitle { get; }
-        UserJoinGameResult joinResult { get; }
-        LeaveGameReason leaveReason { get; }
 
         bool IsJoined();
         bool IsLeft();
         void Join(string themeName, ReleaseVersion version);
-        void JoinGameByIp(IPEndPoint ipEndpoint, ReleaseVersion version);
         /// <summary>
         /// The answer comes through IGameClientCallbacks.OnLeft.
         /// </summary>
         void Leave();
-        void Expel(LeaveGameReason reason);
-        bool IsExpelling();
         /// <summary>
         /// Sent to the game only while joined.
         /// </summary>
         void SendCommand(Command command);
-        void SendCommandToService(ServiceType serviceType, Command command);
-        void SetExceptionHandler(ExceptionHandler handler);
 
         ChatroomSdkModel chatroomModel { get; }
         RankingModel rankingModel { get; }
@@ -73,13 +65,6 @@ namespace Bralefen.User
     /// </summary>
     public interface IServiceClientForUser
     {
-        void SendCommand(Command command);
-        void AddCommandHandler(CommandHandler handler);
-        void RemoveCommandHandler(CommandHandler handler);
-        IUserClient userClient { get; }
-        ServiceType serviceType { get; }
-        ServiceUserState userState { get; }
-        ChangeStateHandler changeStateHandler { set; }
     }
 
     /// <summary>

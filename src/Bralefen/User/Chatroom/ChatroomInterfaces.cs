@@ -7,7 +7,6 @@ namespace Bralefen.User.Chatroom
     /// </summary>
     public interface INotification
     {
-        void AddChatMessage(ThemeChat chatMessage);
     }
 
     public interface IPublisher
@@ -17,7 +16,5 @@ namespace Bralefen.User.Chatroom
 
     public interface ISubscriber
     {
-        void Subscribe(ChannelId channelId);
-        void UnSubscribe(ChannelId channelId);
     }
 }
