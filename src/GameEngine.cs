@@ -15,8 +15,6 @@ public class GameEngine : MonoBehaviour
     private bool m_bFinishLoadingConfig = false;
     private bool m_bDebugMode = false;
     private bool m_bClientMoneyMode = false;
-    private int m_iMoney = 0;
-    private int m_iServerMoney = 0;
     private int m_iAddMoney = 0;
 
     public static GameEngine Instance()
@@ -115,10 +113,6 @@ public class GameEngine : MonoBehaviour
     #region [Money]
     public void getLobbyClientMoney()
     {
-        if (ClientNetwork.Instance.m_userClient != null)
-        {
-            m_iMoney = ClientNetwork.Instance.m_userClient.money;
-        }
     }
 
     public bool IsClientMoneyMode()
@@ -128,12 +122,10 @@ public class GameEngine : MonoBehaviour
 
     public void OnMoneyChanged(int money)
     {
-        m_iMoney = money;
     }
 
     public void OnServerMoneyChanged(int money)
     {
-        m_iServerMoney = money;
     }
 
     /// <summary>
@@ -141,7 +133,6 @@ public class GameEngine : MonoBehaviour
     /// </summary>
     public void OnMoneyAdded(int money, int addMoney)
     {
-        m_iMoney = money;
         m_iAddMoney += addMoney;
         if (!GameApp.m_bInGame)
         {
@@ -151,7 +142,6 @@ public class GameEngine : MonoBehaviour
 
     public void OnLiveMoneyAdded(int money, int addMoney)
     {
-        m_iMoney = money;
     }
 
     public void checkAddMoneyMsg()

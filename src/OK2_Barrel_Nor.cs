@@ -20,8 +20,6 @@ public class OK2_Barrel_Nor : MonoBehaviour
 	protected cbFuncID m_cbShootID;
 	protected int m_iBulletID = -1;
 
-	public int FortID { get { return m_iFortID; } }
-
 	public virtual void init(int FortID)
 	{
 		m_iFortID = FortID;

@@ -22,8 +22,6 @@ public class OK2_FireUICtrl : MonoBehaviour
 	public UILabel m_txtResult;
 	public OK2_FireItemHnd m_itemPrefab;
 
-	private OK2_FortCtrl m_fort;
-	private Vector3 m_v3BarrelPos;
 	private bool m_bShowFire;
 	private int m_iWin;
 	private int m_iOdds = 1;
@@ -39,7 +37,6 @@ public class OK2_FireUICtrl : MonoBehaviour
 	private readonly float DEF_RESULT_TIME = 3f;
 
 	public bool isNowShowFire { get { return m_bShowFire; } }
-	public int Win { get { return m_iWin; } }
 	public int TimeLeft { get { return Mathf.CeilToInt(Mathf.Max(m_fLeft, 0f)); } }
 
 	public int WinOdds
@@ -66,8 +63,6 @@ public class OK2_FireUICtrl : MonoBehaviour
 
 	public void init(Vector3 v3BarrelPos, OK2_FortCtrl fort)
 	{
-		m_v3BarrelPos = v3BarrelPos;
-		m_fort = fort;
 		clear();
 	}
 

@@ -58,8 +58,6 @@ public class OK2_Join_Recv
 
 	private readonly Queue<Recv> m_queue = new Queue<Recv>();
 
-	public int Count { get { lock (m_queue) { return m_queue.Count; } } }
-
 	public void clear()
 	{
 		lock (m_queue)

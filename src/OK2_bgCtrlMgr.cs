@@ -12,8 +12,6 @@ public class OK2_bgCtrlMgr : MonoBehaviour
 
 	private int m_iNowBg = -1;
 
-	public int NowBG { get { return m_iNowBg; } }
-
 	private void Start()
 	{
 		enabled = false;

@@ -13,8 +13,6 @@ public class OK2_kingWarning : MonoBehaviour
 	private readonly string DEF_KING_NAME_PREFIX = "warning_king_";
 	private readonly float DEF_SHOW_TIME = 4f;
 
-	public bool isShowing { get { return m_goWarning.activeSelf; } }
-
 	private void Awake()
 	{
 		if (m_goWarning == null) { Debug.LogError("m_goWarning is null"); }

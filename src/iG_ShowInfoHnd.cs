@@ -14,8 +14,6 @@ public class iG_ShowInfoHnd : MonoBehaviour
 
 	private int m_iPage;
 
-	public int Page { get { return m_iPage; } }
-
 	private void Awake()
 	{
 		if (m_goInfo == null) { Debug.LogError("m_goInfo is null"); }

@@ -17,7 +17,6 @@ namespace WelbeBex
 
         private static WelbeBex_Client s_instance;
 
-        private IUserClient m_userClient;
         private IGameClient m_gameClient;
         private string m_gameName = DEF_GAME_NAME;
         private bool m_leaving;
@@ -93,7 +92,6 @@ namespace WelbeBex
         /// </summary>
         public void OnInit(IUserClient userClient, string gameName)
         {
-            m_userClient = userClient;
             m_gameName = gameName;
             m_gameClient = userClient.CreateGameClient(this);
             userClient.FindThemes(gameName);

@@ -9,7 +9,7 @@ namespace DG.Tweening
 {
 	public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuart, OutQuart, InOutQuart, InCirc, OutCirc, InOutCirc, InBack, OutBack, InOutBack }
 	public enum LoopType { Restart, Yoyo, Incremental }
-	public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+	public enum RotateMode { Fast, LocalAxisAdd }
 
 	public delegate void TweenCallback();
 	public delegate T DOGetter<out T>();
@@ -334,25 +334,20 @@ namespace DG.Tweening
 		/// Fast: to the given Euler angles the short way round; LocalAxisAdd: turns by them from the start rotation.
 		public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
 		{
-			if (mode == RotateMode.LocalAxisAdd || mode == RotateMode.WorldAxisAdd)
+			if (mode == RotateMode.LocalAxisAdd)
 			{
 				Quaternion from = Quaternion.identity;
-				ValueTweener<Vector3> add = new ValueTweener<Vector3>(() => Vector3.zero, v =>
-				{
-					if (mode == RotateMode.LocalAxisAdd) target.localRotation = from * Quaternion.Euler(v);
-					else target.rotation = Quaternion.Euler(v) * from;
-				}, endValue, duration, Vector3.LerpUnclamped);
-				add.m_onStartup = () => from = mode == RotateMode.LocalAxisAdd ? target.localRotation : target.rotation;
+				ValueTweener<Vector3> add = new ValueTweener<Vector3>(() => Vector3.zero, v => target.localRotation = from * Quaternion.Euler(v), endValue, duration, Vector3.LerpUnclamped);
+				add.m_onStartup = () => from = target.localRotation;
 				return DOTween.Add(add, target);
 			}
 			ValueTweener<Vector3> t = null;
 			t = new ValueTweener<Vector3>(() => target.eulerAngles, v => target.rotation = Quaternion.Euler(v), endValue, duration, Vector3.LerpUnclamped);
-			if (mode == RotateMode.Fast)
-				t.m_onStartup = () =>
-				{
-					Vector3 s = target.eulerAngles;
-					t.m_end = new Vector3(s.x + Mathf.DeltaAngle(s.x, endValue.x), s.y + Mathf.DeltaAngle(s.y, endValue.y), s.z + Mathf.DeltaAngle(s.z, endValue.z));
-				};
+			t.m_onStartup = () =>
+			{
+				Vector3 s = target.eulerAngles;
+				t.m_end = new Vector3(s.x + Mathf.DeltaAngle(s.x, endValue.x), s.y + Mathf.DeltaAngle(s.y, endValue.y), s.z + Mathf.DeltaAngle(s.z, endValue.z));
+			};
 			return DOTween.Add(t, target);
 		}
 

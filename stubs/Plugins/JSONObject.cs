@@ -1,9 +1,8 @@
-// Stand-in for the JSONObject plug-in: a JSON tree that parses (through System.Text.Json) and writes JSON text.
+// Stand-in for the JSONObject plug-in: a JSON tree that writes JSON text.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
-using System.Text.Json;
 
 public class JSONObject
 {
@@ -28,53 +27,11 @@ public class JSONObject
 	public JSONObject(bool v) { type = Type.BOOL; b = v; }
 	public JSONObject(double v) { type = Type.NUMBER; n = v; i = (long)v; }
 	public JSONObject(long v) { type = Type.NUMBER; i = v; n = v; useInt = true; }
-	/// Parses JSON text; an empty or broken text gives a NULL object.
-	public JSONObject(string json)
-	{
-		if (string.IsNullOrEmpty(json)) return;
-		try
-		{
-			using (JsonDocument doc = JsonDocument.Parse(json))
-				CopyFrom(FromElement(doc.RootElement));
-		}
-		catch (JsonException e)
-		{
-			UnityEngine.Debug.LogWarning("JSONObject: cannot parse: " + e.Message);
-		}
-	}
 
 	public static JSONObject CreateStringObject(string v) { return new JSONObject { type = v == null ? Type.NULL : Type.STRING, str = v }; }
 
 	public float f { get { return (float)n; } }
 	public int Count { get { return list == null ? 0 : list.Count; } }
-
-	static JSONObject FromElement(JsonElement e)
-	{
-		switch (e.ValueKind)
-		{
-			case JsonValueKind.Object:
-				JSONObject o = new JSONObject(Type.OBJECT);
-				foreach (JsonProperty p in e.EnumerateObject()) { o.keys.Add(p.Name); o.list.Add(FromElement(p.Value)); }
-				return o;
-			case JsonValueKind.Array:
-				JSONObject a = new JSONObject(Type.ARRAY);
-				foreach (JsonElement x in e.EnumerateArray()) a.list.Add(FromElement(x));
-				return a;
-			case JsonValueKind.String: return CreateStringObject(e.GetString());
-			case JsonValueKind.Number:
-				long l;
-				if (e.TryGetInt64(out l)) return new JSONObject(l);
-				return new JSONObject(e.GetDouble());
-			case JsonValueKind.True: return new JSONObject(true);
-			case JsonValueKind.False: return new JSONObject(false);
-			default: return new JSONObject();
-		}
-	}
-
-	void CopyFrom(JSONObject o)
-	{
-		type = o.type; list = o.list; keys = o.keys; str = o.str; n = o.n; i = o.i; useInt = o.useInt; b = o.b;
-	}
 
 	void MakeArray()
 	{

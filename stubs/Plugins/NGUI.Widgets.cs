@@ -46,7 +46,7 @@ public abstract class UIBasicSprite : UIWidget
 public class UISpriteData
 {
 	public string name = "Sprite";
-	public int x, y, width, height;
+	public int x, width, height;
 }
 
 public class UIAtlas : MonoBehaviour

@@ -14,7 +14,6 @@ public class EventDelegate
 	[SerializeField] MonoBehaviour m_target;
 	[SerializeField] string m_methodName;
 	Callback m_callback;
-	public bool oneShot;
 
 	public EventDelegate() { }
 	public EventDelegate(Callback call) { m_callback = call; }
@@ -50,7 +49,7 @@ public class EventDelegate
 		return other.m_callback == null && ReferenceEquals(m_target, other.m_target) && m_methodName == other.m_methodName;
 	}
 
-	/// Runs every delegate of the list once; one-shot delegates are dropped after they run.
+	/// Runs every delegate of the list once.
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
@@ -58,18 +57,15 @@ public class EventDelegate
 		{
 			if (d == null || !list.Contains(d)) continue;
 			d.Execute();
-			if (d.oneShot) list.Remove(d);
 		}
 	}
 
-	public static EventDelegate Add(List<EventDelegate> list, EventDelegate ev) { return Add(list, ev, ev != null && ev.oneShot); }
 	/// Adds the delegate unless an equal one is already in the list; returns the one in the list.
-	public static EventDelegate Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
+	public static EventDelegate Add(List<EventDelegate> list, EventDelegate ev)
 	{
 		if (list == null || ev == null) return null;
 		EventDelegate same = list.Find(ev.Same);
 		if (same != null) return same;
-		ev.oneShot = oneShot;
 		list.Add(ev);
 		return ev;
 	}
@@ -91,11 +87,9 @@ public class EventDelegate
 
 public class UIButtonColor : MonoBehaviour
 {
-	public enum State { Normal, Hover, Pressed, Disabled }
+	public enum State { Normal, Disabled }
 
 	protected State m_state = State.Normal;
-
-	public State state { get { return m_state; } set { SetState(value, false); } }
 
 	public virtual void SetState(State state, bool instant) { m_state = state; }
 }
@@ -161,7 +155,6 @@ public class UIInput : MonoBehaviour
 	public static UIInput selection;
 
 	public UILabel label;
-	public string savedAs;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	[SerializeField] string m_value = "";
@@ -188,17 +181,10 @@ public class UIInput : MonoBehaviour
 		set { if (value) selection = this; else if (selection == this) selection = null; }
 	}
 
-	/// Sets the value to the one saved under savedAs, or empty when nothing is saved.
+	/// Sets the value to the saved one: nothing is saved, so empty.
 	public void LoadValue()
 	{
-		value = !string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs) ? PlayerPrefs.GetString(savedAs) : "";
-	}
-
-	/// What pressing Enter does: saves the value under savedAs and fires onSubmit.
-	public void Submit()
-	{
-		if (!string.IsNullOrEmpty(savedAs)) PlayerPrefs.SetString(savedAs, m_value);
-		Fire(onSubmit);
+		value = "";
 	}
 
 	void Fire(List<EventDelegate> list)
@@ -221,16 +207,10 @@ public class UIPanel : UIRect
 	public override float alpha { get { return m_alpha; } set { m_alpha = Mathf.Clamp01(value); } }
 }
 
-/// Lays out its (active) children in cells, left to right and top to bottom, maxPerLine to a line.
+/// Lays out its active children in one row, cellWidth apart.
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool hideInactive = true;
 	public bool repositionNow;
 
 	void Start() { Reposition(); }
@@ -244,15 +224,11 @@ public class UIGrid : MonoBehaviour
 
 	public void Reposition()
 	{
-		int x = 0, y = 0;
+		int x = 0;
 		foreach (Transform child in transform)
 		{
-			if (hideInactive && !child.gameObject.activeSelf) continue;
-			float z = child.localPosition.z;
-			child.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, 0f - cellHeight * y, z)
-				: new Vector3(cellWidth * y, 0f - cellHeight * x, z);
-			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
+			if (!child.gameObject.activeSelf) continue;
+			child.localPosition = new Vector3(cellWidth * x++, 0f, child.localPosition.z);
 		}
 	}
 }
@@ -293,22 +269,10 @@ public class UIScrollView : MonoBehaviour
 
 public class UIProgressBar : MonoBehaviour
 {
-	public UIWidget foregroundWidget;
 	public int numberOfSteps;
 	[SerializeField] protected float m_value = 1f;
 
-	/// 0..1; with steps it snaps to the nearest step.
-	public float value
-	{
-		get { return m_value; }
-		set
-		{
-			float v = Mathf.Clamp01(value);
-			if (numberOfSteps > 1) v = Mathf.Round(v * (numberOfSteps - 1)) / (numberOfSteps - 1);
-			m_value = v;
-			ForceUpdate();
-		}
-	}
+	public float value { get { return m_value; } }
 
 	void Start()
 	{
@@ -318,12 +282,8 @@ public class UIProgressBar : MonoBehaviour
 
 	protected virtual void OnStart() { }
 
-	/// Shows the value on the foreground sprite as its fill.
-	public virtual void ForceUpdate()
-	{
-		UIBasicSprite sprite = foregroundWidget as UIBasicSprite;
-		if (sprite != null) sprite.fillAmount = m_value;
-	}
+	/// Shows the value; a subclass draws it.
+	public virtual void ForceUpdate() { }
 }
 
 public class UIRoot : MonoBehaviour

@@ -46,7 +46,6 @@ namespace PathologicalGames
 			return false;
 		}
 
-		public int Count { get { return m_pools.Count; } }
 		public ICollection<SpawnPool> Values { get { return m_pools.Values; } }
 
 		public bool Destroy(string poolName)
@@ -103,7 +102,6 @@ namespace PathologicalGames
 		public PrefabPool() { }
 		public PrefabPool(Transform prefab) { this.prefab = prefab; }
 
-		public List<Transform> spawned { get { return m_spawned; } }
 		public int totalCount { get { return m_spawned.Count + m_despawned.Count; } }
 
 		internal Transform NewInstance()

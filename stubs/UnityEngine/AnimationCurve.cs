@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Loop = 2, PingPong = 4, ClampForever = 8 }
-
     [Serializable]
     public struct Keyframe
     {
@@ -19,10 +17,7 @@ namespace UnityEngine
     {
         List<Keyframe> m_keys = new List<Keyframe>();
         public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
-        public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
-        public Keyframe[] keys { get { return m_keys.ToArray(); } set { m_keys = new List<Keyframe>(value ?? new Keyframe[0]); m_keys.Sort((a, b) => a.time.CompareTo(b.time)); } }
+        public AnimationCurve(params Keyframe[] keys) { m_keys = new List<Keyframe>(keys ?? new Keyframe[0]); m_keys.Sort((a, b) => a.time.CompareTo(b.time)); }
         public int length { get { return m_keys.Count; } }
         public Keyframe this[int index] { get { return m_keys[index]; } }
 
@@ -40,13 +35,6 @@ namespace UnityEngine
             int n = m_keys.Count;
             if (n == 0) return 0f;
             Keyframe first = m_keys[0], last = m_keys[n - 1];
-            float span = last.time - first.time;
-            if (span > 0f && (time < first.time || time > last.time))
-            {
-                WrapMode mode = time < first.time ? preWrapMode : postWrapMode;
-                if (mode == WrapMode.Loop) time = first.time + Mathf.Repeat(time - first.time, span);
-                else if (mode == WrapMode.PingPong) time = first.time + Mathf.PingPong(time - first.time, span);
-            }
             if (time <= first.time) return first.value;
             if (time >= last.time) return last.value;
             int i = 1;

@@ -27,7 +27,6 @@ namespace UnityEngine
             Application.Raise(text, stack, type);
         }
         public static void Log(object message) { Write(LogType.Log, message, null); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message, context); }
         public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
         public static void LogError(object message) { Write(LogType.Error, message, null); }
         public static void LogException(Exception e) { LogException(e, null); }
@@ -75,7 +74,6 @@ namespace UnityEngine
         public static string dataPath { get { return s_dataPath; } }
         public static string streamingAssetsPath { get { return s_streamingAssetsPath; } }
         public static string persistentDataPath { get { return s_persistentDataPath; } }
-        public static string version { get; set; } = "1.0";
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void Quit() { Debug.Log("Application.Quit"); PlayerPrefs.Save(); EngineHost.s_quit = true; }
@@ -127,9 +125,7 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogWarning("PlayerPrefs: " + e.Message); }
         }
         public static void SetString(string key, string value) { s_values[key] = value ?? ""; }
-        public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string def) { return s_values.TryGetValue(key, out object v) && v is string s ? s : def; }
-        public static bool HasKey(string key) { return s_values.ContainsKey(key); }
     }
 
     public static class SystemInfo
@@ -145,12 +141,6 @@ namespace UnityEngine
         public static string deviceModel { get { return "PC"; } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
         public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
-    }
-
-    public struct Resolution
-    {
-        public int width, height, refreshRate;
-        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }

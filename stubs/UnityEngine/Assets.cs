@@ -11,7 +11,6 @@ namespace UnityEngine
         internal byte[] m_bytes;
         public TextAsset() { m_bytes = new byte[0]; }
         public string text { get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return m_bytes; } }
         public override string ToString() { return text; }
     }
 
@@ -113,7 +112,6 @@ namespace UnityEngine
         byte[] m_bytes;
         readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
 
-        public byte[] bytes { get { return m_bytes; } }
         public static AssetBundle LoadFromMemory(byte[] binary)
         {
             if (binary == null || binary.Length == 0) { Debug.LogError("Failed to decompress data for the AssetBundle 'Memory'."); return null; }

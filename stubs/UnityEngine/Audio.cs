@@ -6,17 +6,14 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; set; }
-        public int channels { get; set; } = 2;
-        public int frequency { get; set; } = 44100;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, channels = channels, frequency = frequency, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
+            return new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
         }
     }
 
     public class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
     }
 
     public class AudioSource : Behaviour
@@ -25,14 +22,13 @@ namespace UnityEngine
         float m_start;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         // Playing until stopped, or until the clip's length has run out when it does not loop.
         public bool isPlaying
         {
-            get { return m_playing && !m_paused && (loop || clip != null && Time.time - m_start < clip.length / Math.Max(Math.Abs(pitch), 0.01f)); }
+            get { return m_playing && !m_paused && (loop || clip != null && Time.time - m_start < clip.length); }
         }
         public void Play() { Play(0UL); }
         public void Play(ulong delay)

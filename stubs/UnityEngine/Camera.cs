@@ -4,13 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public struct Ray
-    {
-        Vector3 m_origin, m_direction;
-        public Vector3 direction { get { return m_direction; } set { m_direction = value.normalized; } }
-        public override string ToString() { return "Origin: " + m_origin + ", Dir: " + m_direction; }
-    }
-
     public class Camera : Behaviour
     {
         float m_aspect = -1f;

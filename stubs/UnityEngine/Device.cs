@@ -34,7 +34,6 @@ namespace UnityEngine
 
         public T Call<T>(string methodName, params object[] args) { return (T)Dispatch(methodName, args, typeof(T)); }
         public void CallStatic(string methodName, params object[] args) { Dispatch(methodName, args, null); }
-        public T Get<T>(string fieldName) { return (T)Dispatch(fieldName, new object[0], typeof(T)); }
         public T GetStatic<T>(string fieldName) { return (T)Dispatch(fieldName, new object[0], typeof(T)); }
     }
 
@@ -49,18 +48,15 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static Color color { get; set; } = Color.white;
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static bool Button(Rect position, string text) { return false; }
-        public static bool Button(Rect position, string text, GUIStyle style) { return false; }
     }
 
     public static class GUILayout
     {
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
         public static void Space(float pixels) { }
     }
 }

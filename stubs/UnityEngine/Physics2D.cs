@@ -4,14 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Collider : Component
-    {
-    }
-    public class BoxCollider : Collider
-    {
-        public Vector3 size { get; set; } = Vector3.one;
-    }
-
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
@@ -43,7 +35,6 @@ namespace UnityEngine
     public class PolygonCollider2D : Collider2D
     {
         List<Vector2[]> m_paths = new List<Vector2[]> { new Vector2[0] };
-        public Vector2[] points { get { return (Vector2[])m_paths[0].Clone(); } set { m_paths[0] = (Vector2[])value.Clone(); } }
         internal override List<Vector2[]> WorldPaths(out Vector2 center, out float radius)
         {
             center = Vector2.zero; radius = 0f;
@@ -57,10 +48,8 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
-        public Vector2 centroid { get; internal set; }
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
-        public float fraction { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
@@ -136,11 +125,11 @@ namespace UnityEngine
             return false;
         }
 
-        static RaycastHit2D MakeHit(Collider2D col, Vector2 origin, Vector2 dir, float at, float distance)
+        static RaycastHit2D MakeHit(Collider2D col, Vector2 origin, Vector2 dir, float at)
         {
             Vector2 centre = origin + dir * at, point = ClosestPoint(col, centre);
             Vector2 n = (centre - point).normalized;
-            return new RaycastHit2D { collider = col, centroid = centre, point = point, normal = n == Vector2.zero ? -dir : n, distance = at, fraction = distance > 0 && !float.IsInfinity(distance) ? at / distance : 0f };
+            return new RaycastHit2D { collider = col, point = point, normal = n == Vector2.zero ? -dir : n, distance = at };
         }
 
         public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -148,7 +137,7 @@ namespace UnityEngine
             Vector2 dir = direction.normalized;
             var hits = new List<RaycastHit2D>();
             foreach (Collider2D col in All(layerMask))
-                if (Sweep(col, origin, radius, dir, distance, out float at)) hits.Add(MakeHit(col, origin, dir, at, distance));
+                if (Sweep(col, origin, radius, dir, distance, out float at)) hits.Add(MakeHit(col, origin, dir, at));
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }

@@ -22,7 +22,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public Vector2 size { get; set; } = Vector2.one;
     }
 
     public class Shader : Object
@@ -38,11 +37,8 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source.m_props) m_props[kv.Key] = kv.Value; renderQueue = source.renderQueue; }
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 3000;
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        T Get<T>(string n, T def) { return m_props.TryGetValue(n, out object v) && v is T t ? t : def; }
         public void SetFloat(string n, float v) { m_props[n] = v; }
         public void SetColor(string n, Color v) { m_props[n] = v; }
-        public Color GetColor(string n) { return Get(n, Color.white); }
         public void SetVector(string n, Vector4 v) { m_props[n] = v; }
         internal override Object ShallowCopy() { return new Material(this); }
     }
@@ -55,25 +51,16 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        Color32[] m_pixels;
-        public Texture2D(int width, int height) { this.width = width; this.height = height; m_pixels = new Color32[Math.Max(0, width * height)]; }
-    }
-
-    public class RenderTexture : Texture
-    {
-        public static RenderTexture active { get; set; }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            return new Sprite { rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture != null ? texture.name : "" };
         }
     }
 
@@ -85,19 +72,15 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal int m_hash, m_shortHash;
-        internal float m_time, m_length;
+        internal int m_hash;
+        internal float m_length;
         public int fullPathHash { get { return m_hash; } }
-        public float length { get { return m_length; } }
     }
 
-    // Holds its parameters and the state that Play/CrossFade last named; without a controller it never changes state on its own.
+    // Holds the state that Play last named; without a controller it never changes state on its own.
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> m_params = new Dictionary<string, object>();
         string m_state = "Entry";
-        float m_stateStart;
-        public float speed { get; set; } = 1f;
         public static int StringToHash(string name)
         {
             uint crc = 0xFFFFFFFF;
@@ -108,17 +91,14 @@ namespace UnityEngine
             }
             return (int)~crc;
         }
-        public void SetTrigger(string n) { m_params[n] = true; }
-        public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime) { m_state = stateName; m_stateStart = Time.time; }
-        public void Rebind() { m_params.Clear(); m_state = "Entry"; m_stateStart = Time.time; }
+        public void SetTrigger(string n) { }
+        public void Rebind() { m_state = "Entry"; }
         public void Update(float deltaTime) { }
         public void Stop() { Debug.Log("Animator.Stop on " + name); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             string full = m_state.Contains(".") ? m_state : "Base Layer." + m_state;
-            return new AnimatorStateInfo { m_hash = StringToHash(full), m_shortHash = StringToHash(full.Substring(full.LastIndexOf('.') + 1)), m_time = (Time.time - m_stateStart) * speed, m_length = 1f };
+            return new AnimatorStateInfo { m_hash = StringToHash(full), m_length = 1f };
         }
     }
 
@@ -126,7 +106,6 @@ namespace UnityEngine
     {
         bool m_playing;
         public bool isPlaying { get { return m_playing; } }
-        public bool loop { get; set; } = true;
         public void Play() { Play(true); }
         public void Play(bool withChildren) { m_playing = true; }
         public void Stop() { Stop(true); }

@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string m_name;
         public string name { get { return m_name ?? ""; } }
-        public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
         public static bool operator ==(Scene a, Scene b) { return a.m_name == b.m_name; }
         public static bool operator !=(Scene a, Scene b) { return a.m_name != b.m_name; }
         public override bool Equals(object o) { return o is Scene s && s == this; }

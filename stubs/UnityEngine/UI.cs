@@ -41,8 +41,7 @@ namespace UnityEngine
 {
     public sealed class CanvasRenderer : Component
     {
-        public void SetAlpha(float a) { m_alpha = a; }
-        float m_alpha = 1f;
+        public void SetAlpha(float a) { }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -181,7 +180,7 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password }
+        public enum ContentType { IntegerNumber }
         [SerializeField] string m_Text = "";
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public Text textComponent { get; set; }
@@ -196,14 +195,9 @@ namespace UnityEngine.UI
                 if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
                 if (v == m_Text) return;
                 m_Text = v;
-                if (textComponent != null) textComponent.text = contentType == ContentType.Password ? new string('*', v.Length) : v;
+                if (textComponent != null) textComponent.text = v;
                 onValueChanged.Invoke(v);
             }
         }
-    }
-
-    public class ScrollRect : UIBehaviour
-    {
-        public RectTransform content;
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
         byte[] m_bytes = new byte[0];
         string m_error;
         long m_received, m_total = -1;
-        Dictionary<string, string> m_responseHeaders = new Dictionary<string, string>();
         AssetBundle m_bundle;
 
         public WWW(string url) : this(url, null, null) { }
@@ -61,10 +60,6 @@ namespace UnityEngine
                     }
                 using (HttpResponseMessage resp = await s_http.SendAsync(req, HttpCompletionOption.ResponseHeadersRead, m_cancel.Token))
                 {
-                    var rh = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { ["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase };
-                    foreach (var h in resp.Headers) rh[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-                    foreach (var h in resp.Content.Headers) rh[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-                    m_responseHeaders = rh;
                     m_total = resp.Content.Headers.ContentLength ?? -1;
                     var ms = new MemoryStream();
                     using (Stream s = await resp.Content.ReadAsStreamAsync(m_cancel.Token))
@@ -83,7 +78,6 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting { get { return !m_done; } }
-        public string url { get { return m_url; } }
         public bool isDone { get { return m_done; } }
         public string error { get { return m_done ? m_error : null; } }
         public float progress
@@ -97,7 +91,6 @@ namespace UnityEngine
         }
         public int bytesDownloaded { get { return (int)Interlocked.Read(ref m_received); } }
         public byte[] bytes { get { if (!m_done) Debug.LogError("WWW is not ready downloading yet"); return m_done ? m_bytes : new byte[0]; } }
-        public int size { get { return bytes.Length; } }
         public string text { get { return m_done ? Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF') : ""; } }
         public AssetBundle assetBundle { get { if (m_bundle == null && m_done && m_error == null) m_bundle = AssetBundle.LoadFromMemory(m_bytes); return m_bundle; } }
         public void Dispose() { if (!m_done) m_cancel.Cancel(); }

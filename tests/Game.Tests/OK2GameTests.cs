@@ -88,7 +88,7 @@ public class OK2GameTests
 		Assert.Equal("1", Fort.m_txtBet.text);
 		Assert.Equal(OceanKing2_MainGame.Status.MAIN_GAME, Res.MainGame.m_sStu);
 		Assert.Equal(1, OK2_GameData.Instance.m_iMainScriptID);
-		Assert.Equal(3, Res.BgCtrlMgr.NowBG);
+		Assert.True(Res.BgCtrlMgr.m_arrBg[3].activeSelf);
 		Assert.False(Res.MainGame.isPlaying);
 		Input("click Agree\n");
 		Assert.True(Res.MainGame.isPlaying);
@@ -167,15 +167,15 @@ public class OK2GameTests
 		Frames(30 * 8);
 		Assert.Equal(OceanKing2_MainGame.Status.MAIN_GAME, Res.MainGame.m_sStu);
 		Assert.Equal(2, OK2_GameData.Instance.m_iMainScriptID);
-		Assert.Equal(0, Res.BgCtrlMgr.NowBG);
-		Assert.False(Res.KingWarning.isShowing);
+		Assert.True(Res.BgCtrlMgr.m_arrBg[0].activeSelf);
+		Assert.False(Res.KingWarning.m_goWarning.activeSelf);
 		// Back to script 1: the lantern king's stage is announced.
 		OK2_LocalSever.Instance.Tick(60f);
 		Frames(1);
-		Assert.True(Res.KingWarning.isShowing);
+		Assert.True(Res.KingWarning.m_goWarning.activeSelf);
 		Frames(30 * 8);
 		Assert.Equal(1, OK2_GameData.Instance.m_iMainScriptID);
-		Assert.Equal(3, Res.BgCtrlMgr.NowBG);
+		Assert.True(Res.BgCtrlMgr.m_arrBg[3].activeSelf);
 	}
 
 	// A fort that hits one of several wind fish of a kind stores one wind request with the others

@@ -247,7 +247,7 @@ public class ShellTests : IClassFixture<ServerFixture>
         Assert.Equal(0.2f, sound.GetSoundVolumeByOrder(first), 3);
         sound.SetSoundMute(true);
         Assert.True(sound.GetSoundIsMute());
-        Assert.True(listener.GetComponents<AudioSource>().Single(s => s.clip == loop).mute);
+        Assert.True(listener.gameObject.GetComponents<AudioSource>().Single(s => s.clip == loop).mute);
         sound.SetPause(true);
         Assert.False(sound.GetSoundIsPlayingByOrder(first));
         sound.SetPause(false);

@@ -98,11 +98,12 @@ public class WireFormatTests
 		category.isRare = true;
 		category.total = 4;
 		permit.prizeList.Add(category);
-		string json = Jsonlization.Jsonlize(permit).ToString();
+		JSONObject tree = Jsonlization.Jsonlize(permit);
+		string json = tree.ToString();
 		Assert.Equal("{\"permit\":{\"rt\":3,\"rs\":{\"ft\":\"YES\",\"hm\":\"\",\"tc\":2},"
 			+ "\"pl\":[{\"am\":10,\"cd\":\"2,0\",\"isRare\":true,\"total\":4}]}}", json);
 		ScratchCardClaimAllPermission read = new ScratchCardClaimAllPermission();
-		Jsonlization.Dejsonlize(new JSONObject(json), read);
+		Jsonlization.Dejsonlize(tree, read);
 		Assert.Equal(3, read.result);
 		Assert.Equal(2u, read.rest.totalCards);
 		Assert.Equal("2,0", read.prizeList[0].code.ToString());

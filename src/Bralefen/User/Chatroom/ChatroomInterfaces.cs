@@ -11,7 +11,6 @@ namespace Bralefen.User.Chatroom
 
     public interface IPublisher
     {
-        void Publish(ChannelId channelId, object topic);
     }
 
     public interface ISubscriber
