@@ -17,10 +17,8 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static readonly Logger unityLogger = new Logger();
         static void Write(LogType type, object message, Object context, string stack = "")
         {
-            if (!unityLogger.IsLogTypeAllowed(type)) return;
             string text = message == null ? "Null" : message.ToString();
             string prefix = type == LogType.Log ? "[Log] " : type == LogType.Warning ? "[Warning] " : type == LogType.Exception ? "[Exception] " : "[Error] ";
             Console.Out.WriteLine(prefix + text);
@@ -39,31 +37,18 @@ namespace UnityEngine
         }
     }
 
-    public class Logger
-    {
-        public bool logEnabled { get; set; } = true;
-        public LogType filterLogType { get; set; } = LogType.Log;
-        public bool IsLogTypeAllowed(LogType t)
-        {
-            if (!logEnabled) return false;
-            if (t == LogType.Exception && filterLogType != LogType.Exception) return true;
-            return filterLogType == LogType.Exception ? t == LogType.Exception : t <= filterLogType;
-        }
-    }
-
     public static class Application
     {
         internal static string s_dataPath = ".", s_streamingAssetsPath = "StreamingAssets", s_persistentDataPath = "persistent";
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
-        static LogCallback s_legacyCallback;
         [ThreadStatic] static bool s_inCallback;
         internal static void Raise(string condition, string stack, LogType type)
         {
             if (s_inCallback) return;
             s_inCallback = true;
-            try { logMessageReceived?.Invoke(condition, stack, type); logMessageReceivedThreaded?.Invoke(condition, stack, type); s_legacyCallback?.Invoke(condition, stack, type); }
+            try { logMessageReceived?.Invoke(condition, stack, type); logMessageReceivedThreaded?.Invoke(condition, stack, type); }
             catch (Exception e) { Console.Out.WriteLine("[Exception] in log callback: " + e.Message); }
             finally { s_inCallback = false; }
         }

@@ -9,10 +9,7 @@ namespace UnityEngine
         float m_aspect = -1f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float depth { get; set; }
-        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public Rect pixelRect { get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } }
+        public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
         public float aspect { get { return m_aspect > 0f ? m_aspect : pixelRect.height > 0 ? pixelRect.width / pixelRect.height : 1f; } set { m_aspect = value; } }
 
         static IEnumerable<Camera> Enabled()
@@ -21,7 +18,6 @@ namespace UnityEngine
             foreach (GameObject go in EngineHost.AllObjects(false))
                 foreach (Component c in go.m_components)
                     if (c is Camera cam && cam.enabled) res.Add(cam);
-            res.Sort((a, b) => a.depth.CompareTo(b.depth));
             return res;
         }
         public static Camera main
@@ -32,7 +28,7 @@ namespace UnityEngine
         // Half extents of the view at a distance z in front of the camera.
         Vector2 HalfExtents(float z)
         {
-            float h = orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f) * z;
+            float h = orthographic ? orthographicSize : (float)Math.Tan(60f * Mathf.Deg2Rad / 2f) * z; // a 60-degree field of view
             return new Vector2(h * aspect, h);
         }
         public Vector3 ViewportToWorldPoint(Vector3 v)

@@ -43,7 +43,6 @@ namespace UnityEngine
     }
 
     public class GUIStyle { }
-    public class GUIContent { public string text; }
     public sealed class GUILayoutOption { }
 
     public static class GUI

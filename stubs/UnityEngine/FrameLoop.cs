@@ -56,7 +56,6 @@ namespace UnityEngine
         internal static float s_levelLoadTime;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; internal set; }
         // Wall-clock time, but each frame moves it on by at least the frame's own length, so frames that the
         // player runs faster than real time still see real time pass.
@@ -92,7 +91,7 @@ namespace UnityEngine
             Time.frameCount++;
             Time.unscaledDeltaTime = dt; Time.unscaledTime += dt;
             Time.AdvanceReal(dt);
-            Time.deltaTime = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
+            Time.deltaTime = Math.Min(dt, 0.3333333f) * Time.timeScale;
             Time.time += Time.deltaTime;
             s_behaviours.RemoveAll(b => b.m_destroyed);
             MonoBehaviour[] all = s_behaviours.ToArray();
@@ -191,7 +190,7 @@ namespace UnityEngine
                 object y = top.Current;
                 if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.m_stack.Push(nested); continue; }
                 co.m_wait = y;
-                co.m_resumeAt = y is WaitForSeconds ws ? Time.time + ws.m_Seconds : y is WaitForSecondsRealtime wr ? Time.realtimeSinceStartup + wr.m_Seconds : 0f;
+                co.m_resumeAt = y is WaitForSeconds ws ? Time.time + ws.m_Seconds : 0f;
                 co.m_waitFrame = Time.frameCount;
                 return;
             }
@@ -213,7 +212,6 @@ namespace UnityEngine
                 case WaitForEndOfFrame _: return phase == 2;
                 case WaitForFixedUpdate _: return phase == 1;
                 case WaitForSeconds _: return phase == 0 && Time.time >= co.m_resumeAt;
-                case WaitForSecondsRealtime _: return phase == 0 && Time.realtimeSinceStartup >= co.m_resumeAt;
                 case Coroutine c: return phase == 0 && c.m_done;
                 case AsyncOperation op: return phase == 0 && op.isDone;
                 case CustomYieldInstruction cy: return phase == 0 && !cy.keepWaiting;

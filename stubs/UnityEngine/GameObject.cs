@@ -76,8 +76,7 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(type, true);
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+                if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             AttachComponent(c);
             if (c is MonoBehaviour mb && s_suspendActivation == 0 && !m_isAsset) mb.SyncState();
             return c;

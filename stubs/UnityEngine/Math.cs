@@ -1,4 +1,4 @@
-// Part of the stand-in for the engine (UnityEngine): Quaternion, Mathf, Random, Color, Color32, Rect, Bounds.
+// Part of the stand-in for the engine (UnityEngine): Quaternion, Mathf, Random, Color, Rect.
 using System;
 using System.Globalization;
 
@@ -166,13 +166,6 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct Color32
-    {
-        public byte r, g, b, a;
-        public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
-    }
-
-    [Serializable]
     public struct Rect : IEquatable<Rect>
     {
         float m_x, m_y, m_w, m_h;
@@ -181,12 +174,12 @@ namespace UnityEngine
         public float y { get { return m_y; } set { m_y = value; } }
         public float width { get { return m_w; } set { m_w = value; } }
         public float height { get { return m_h; } set { m_h = value; } }
-        public Vector2 size { get { return new Vector2(m_w, m_h); } set { m_w = value.x; m_h = value.y; } }
-        public Vector2 center { get { return new Vector2(m_x + m_w / 2f, m_y + m_h / 2f); } set { m_x = value.x - m_w / 2f; m_y = value.y - m_h / 2f; } }
-        public float xMin { get { return Math.Min(m_x, m_x + m_w); } set { float old = xMax; m_x = value; m_w = old - m_x; } }
-        public float yMin { get { return Math.Min(m_y, m_y + m_h); } set { float old = yMax; m_y = value; m_h = old - m_y; } }
-        public float xMax { get { return Math.Max(m_x, m_x + m_w); } set { m_w = value - m_x; } }
-        public float yMax { get { return Math.Max(m_y, m_y + m_h); } set { m_h = value - m_y; } }
+        public Vector2 size { get { return new Vector2(m_w, m_h); } }
+        public Vector2 center { get { return new Vector2(m_x + m_w / 2f, m_y + m_h / 2f); } }
+        public float xMin { get { return Math.Min(m_x, m_x + m_w); } }
+        public float yMin { get { return Math.Min(m_y, m_y + m_h); } }
+        public float xMax { get { return Math.Max(m_x, m_x + m_w); } }
+        public float yMax { get { return Math.Max(m_y, m_y + m_h); } }
         public bool Overlaps(Rect o) { return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax; }
         public bool Equals(Rect o) { return m_x == o.m_x && m_y == o.m_y && m_w == o.m_w && m_h == o.m_h; }
         public override bool Equals(object o) { return o is Rect r && Equals(r); }

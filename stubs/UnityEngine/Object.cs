@@ -60,7 +60,6 @@ namespace UnityEngine
             Object[] all = FindObjectsOfType(type);
             return all.Length > 0 ? all[0] : null;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
         public static Object[] FindObjectsOfType(Type type)
         {
             var res = new List<Object>();

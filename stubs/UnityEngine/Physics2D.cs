@@ -1,4 +1,4 @@
-// Part of the stand-in for the engine (UnityEngine): 2D and 3D colliders and the 2D queries, with real plane geometry.
+// Part of the stand-in for the engine (UnityEngine): the 2D colliders and queries, with real plane geometry.
 using System;
 using System.Collections.Generic;
 
@@ -6,19 +6,16 @@ namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
         // World-space outline (a polygon) or circle of this collider.
         internal abstract List<Vector2[]> WorldPaths(out Vector2 center, out float radius);
     }
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
         internal override List<Vector2[]> WorldPaths(out Vector2 center, out float radius)
         {
             center = Vector2.zero; radius = 0f;
-            Vector2 h = size / 2f, o = offset;
-            return new List<Vector2[]> { new Vector2[] { transform.TransformPoint(o + new Vector2(-h.x, -h.y)), transform.TransformPoint(o + new Vector2(-h.x, h.y)), transform.TransformPoint(o + new Vector2(h.x, h.y)), transform.TransformPoint(o + new Vector2(h.x, -h.y)) } };
+            Vector2 h = new Vector2(0.5f, 0.5f); // half of the size, 1 x 1
+            return new List<Vector2[]> { new Vector2[] { transform.TransformPoint(new Vector2(-h.x, -h.y)), transform.TransformPoint(new Vector2(-h.x, h.y)), transform.TransformPoint(new Vector2(h.x, h.y)), transform.TransformPoint(new Vector2(h.x, -h.y)) } };
         }
     }
     public class CircleCollider2D : Collider2D
@@ -26,7 +23,7 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         internal override List<Vector2[]> WorldPaths(out Vector2 center, out float r)
         {
-            center = transform.TransformPoint(offset);
+            center = transform.position;
             Vector3 s = transform.lossyScale;
             r = radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y));
             return null;
@@ -34,13 +31,11 @@ namespace UnityEngine
     }
     public class PolygonCollider2D : Collider2D
     {
-        List<Vector2[]> m_paths = new List<Vector2[]> { new Vector2[0] };
+        // No path is ever set, so it has no outline.
         internal override List<Vector2[]> WorldPaths(out Vector2 center, out float radius)
         {
             center = Vector2.zero; radius = 0f;
-            var res = new List<Vector2[]>();
-            foreach (Vector2[] p in m_paths) res.Add(Array.ConvertAll(p, v => (Vector2)transform.TransformPoint(v + offset)));
-            return res;
+            return new List<Vector2[]>();
         }
     }
 
@@ -56,7 +51,6 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = -5;
-        public static bool queriesHitTriggers { get; set; } = true;
 
         static IEnumerable<Collider2D> All(int layerMask)
         {
@@ -64,7 +58,7 @@ namespace UnityEngine
             {
                 if ((layerMask & (1 << go.layer)) == 0) continue;
                 foreach (Component c in go.m_components)
-                    if (c is Collider2D col && col.enabled && (queriesHitTriggers || !col.isTrigger)) yield return col;
+                    if (c is Collider2D col && col.enabled) yield return col;
             }
         }
 
@@ -141,11 +135,5 @@ namespace UnityEngine
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }
-    }
-
-    public struct LayerMask
-    {
-        int m_Mask;
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
     }
 }

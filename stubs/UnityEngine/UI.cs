@@ -39,20 +39,9 @@ namespace UnityEngine.Events
 
 namespace UnityEngine
 {
-    public sealed class CanvasRenderer : Component
-    {
-        public void SetAlpha(float a) { }
-    }
-
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-    }
-
-    public sealed class CanvasGroup : Behaviour
-    {
-        public bool interactable { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 }
 
@@ -69,7 +58,6 @@ namespace UnityEngine.UI
         [SerializeField] Color m_Color = Color.white;
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform ?? gameObject.AddComponent<RectTransform>(); } }
-        public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
         public virtual void SetNativeSize() { }
     }
 
@@ -86,22 +74,13 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type {  }
         [SerializeField] Sprite m_Sprite;
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Sprite overrideSprite { get; set; }
-        public Type type { get; set; }
         public override void SetNativeSize()
         {
-            Sprite s = overrideSprite ?? m_Sprite;
+            Sprite s = m_Sprite;
             if (s != null) rectTransform.sizeDelta = new Vector2(s.rect.width, s.rect.height);
         }
-    }
-
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
-        public override void SetNativeSize() { if (texture != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height); }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -109,12 +88,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] bool m_Interactable = true;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable) return false;
-            foreach (CanvasGroup g in GetComponentsInParent<CanvasGroup>()) { if (!g.interactable) return false; if (g.ignoreParentGroups) break; }
-            return true;
-        }
+        public virtual bool IsInteractable() { return m_Interactable; }
     }
 
     public class Button : Selectable
@@ -123,58 +97,6 @@ namespace UnityEngine.UI
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
         void OnClick() { if (IsActive() && IsInteractable()) m_OnClick.Invoke(); }
-    }
-
-    public class Toggle : Selectable
-    {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        [SerializeField] bool m_IsOn;
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        public Graphic graphic;
-        public ToggleGroup group { get; set; }
-        public bool isOn
-        {
-            get { return m_IsOn; }
-            set
-            {
-                if (m_IsOn == value) return;
-                m_IsOn = value;
-                if (graphic != null) graphic.canvasRenderer.SetAlpha(value ? 1f : 0f);
-                if (value && group != null) group.NotifyToggleOn(this);
-                onValueChanged.Invoke(value);
-            }
-        }
-        void OnClick() { if (IsActive() && IsInteractable()) isOn = !isOn; }
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        internal void NotifyToggleOn(Toggle on)
-        {
-            foreach (Toggle t in FindObjectsOfType<Toggle>()) if (t != on && t.group == this) t.isOn = false;
-        }
-    }
-
-    public class Slider : Selectable
-    {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-        [SerializeField] float m_Value;
-        public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-        public bool wholeNumbers { get; set; }
-        public float value
-        {
-            get { return m_Value; }
-            set
-            {
-                float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
-                if (v == m_Value) return;
-                m_Value = v;
-                onValueChanged.Invoke(v);
-            }
-        }
     }
 
     public class InputField : Selectable
