@@ -94,7 +94,7 @@ public class UILabel : UIWidget
 	[SerializeField] string m_text = "";
 	public UIFont bitmapFont;
 	public int fontSize = 16;
-	public int spacingX, spacingY;
+	public int spacingX;
 
 	public string text { get { return m_text; } set { m_text = value ?? ""; } }
 
@@ -105,7 +105,7 @@ public class UILabel : UIWidget
 		{
 			int lines = 1;
 			foreach (char c in m_text) if (c == '\n') lines++;
-			return Math.Max(m_height, lines * fontSize + (lines - 1) * spacingY);
+			return Math.Max(m_height, lines * fontSize);
 		}
 		set { base.height = value; }
 	}

@@ -148,7 +148,7 @@ public class UIEventListener : MonoBehaviour
 	}
 }
 
-/// A text field: value holds the text (shown on its label); typing fires onChange, Submit fires onSubmit.
+/// A text field: value holds the text (shown on its label); typing fires onChange.
 public class UIInput : MonoBehaviour
 {
 	public static UIInput current;

@@ -110,7 +110,6 @@ namespace PathologicalGames
 			inst.name = prefab.name + (totalCount + 1).ToString("000");
 			inst.SetParent(m_spawnPool.group, false);
 			if (m_spawnPool.matchPoolScale) inst.localScale = Vector3.one;
-			if (m_spawnPool.matchPoolLayer) inst.gameObject.layer = m_spawnPool.gameObject.layer;
 			return inst;
 		}
 
@@ -179,7 +178,6 @@ namespace PathologicalGames
 	{
 		public string poolName = "";
 		public bool matchPoolScale;
-		public bool matchPoolLayer;
 		public List<PrefabPool> _perPrefabPoolOptions = new List<PrefabPool>();
 		/// The prefabs of the pool by name.
 		public readonly Dictionary<string, Transform> prefabs = new Dictionary<string, Transform>();

@@ -1,5 +1,4 @@
 // Part of the stand-in for the engine (UnityEngine): AudioSource, AudioClip, AudioListener. They hold their values and log what they would play.
-using System;
 
 namespace UnityEngine
 {

@@ -1,5 +1,4 @@
 // Part of the stand-in for the engine (UnityEngine): Input (mouse and keys fed by the player), KeyCode.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -1,6 +1,5 @@
 // Part of the stand-in for the engine (UnityEngine): renderers, materials, shaders, textures, sprites, fonts, animators and particles.
 // They hold their values; nothing is drawn.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -1,4 +1,3 @@
-using System.Net;
 using Bralefen.Common;
 using Bralefen.Types;
 using Bralefen.User.Chatroom;

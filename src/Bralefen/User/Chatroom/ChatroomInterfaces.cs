@@ -1,5 +1,3 @@
-using Bralefen.Types;
-
 namespace Bralefen.User.Chatroom
 {
     /// <summary>
