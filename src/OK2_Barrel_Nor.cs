@@ -15,14 +15,12 @@ public class OK2_Barrel_Nor : MonoBehaviour
 	public float m_iShootInterval = 0.25f;
 	public iG_UISpriteAnimation m_aniShoot;
 
-	protected int m_iFortID;
 	protected cbFunc m_cbShoot;
 	protected cbFuncID m_cbShootID;
 	protected int m_iBulletID = -1;
 
 	public virtual void init(int FortID)
 	{
-		m_iFortID = FortID;
 	}
 
 	public virtual void clear()

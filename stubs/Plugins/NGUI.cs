@@ -89,9 +89,7 @@ public class UIButtonColor : MonoBehaviour
 {
 	public enum State { Normal, Disabled }
 
-	protected State m_state = State.Normal;
-
-	public virtual void SetState(State state, bool instant) { m_state = state; }
+	public virtual void SetState(State state, bool instant) { }
 }
 
 /// Fires onClick when the object gets the "OnClick" message while the button is enabled.

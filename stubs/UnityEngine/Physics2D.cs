@@ -42,8 +42,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
@@ -81,23 +79,6 @@ namespace UnityEngine
             return inside ? 0f : best;
         }
 
-        static Vector2 ClosestPoint(Collider2D col, Vector2 p)
-        {
-            List<Vector2[]> paths = col.WorldPaths(out Vector2 c, out float r);
-            if (paths == null) return c + (p - c).normalized * r;
-            Vector2 best = p; float bd = float.MaxValue;
-            foreach (Vector2[] poly in paths)
-                for (int i = 0, j = poly.Length - 1; i < poly.Length; j = i++)
-                {
-                    Vector2 a = poly[j], ab = poly[i] - a;
-                    float t = ab.sqrMagnitude > 0 ? Mathf.Clamp01(Vector2.Dot(p - a, ab) / ab.sqrMagnitude) : 0f;
-                    Vector2 q = a + ab * t;
-                    float d = Vector2.Distance(p, q);
-                    if (d < bd) { bd = d; best = q; }
-                }
-            return best;
-        }
-
         // Sweeps a circle from origin along direction; the first touch is found by stepping then halving.
         static bool Sweep(Collider2D col, Vector2 origin, float radius, Vector2 dir, float distance, out float hitAt)
         {
@@ -119,19 +100,13 @@ namespace UnityEngine
             return false;
         }
 
-        static RaycastHit2D MakeHit(Collider2D col, Vector2 origin, Vector2 dir, float at)
-        {
-            Vector2 centre = origin + dir * at, point = ClosestPoint(col, centre);
-            Vector2 n = (centre - point).normalized;
-            return new RaycastHit2D { collider = col, point = point, normal = n == Vector2.zero ? -dir : n, distance = at };
-        }
 
         public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             Vector2 dir = direction.normalized;
             var hits = new List<RaycastHit2D>();
             foreach (Collider2D col in All(layerMask))
-                if (Sweep(col, origin, radius, dir, distance, out float at)) hits.Add(MakeHit(col, origin, dir, at));
+                if (Sweep(col, origin, radius, dir, distance, out float at)) hits.Add(new RaycastHit2D { collider = col, distance = at });
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }

@@ -72,7 +72,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal int m_hash;
-        internal float m_length;
         public int fullPathHash { get { return m_hash; } }
     }
 
@@ -97,7 +96,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             string full = m_state.Contains(".") ? m_state : "Base Layer." + m_state;
-            return new AnimatorStateInfo { m_hash = StringToHash(full), m_length = 1f };
+            return new AnimatorStateInfo { m_hash = StringToHash(full) };
         }
     }
 

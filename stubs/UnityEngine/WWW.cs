@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         static readonly HttpClient s_http = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(60) };
         readonly CancellationTokenSource m_cancel = new CancellationTokenSource();
-        readonly string m_url;
         volatile bool m_done;
         byte[] m_bytes = new byte[0];
         string m_error;
@@ -24,7 +23,6 @@ namespace UnityEngine
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            m_url = url;
             Task.Run(() => Fetch(url, postData, headers));
         }
 

@@ -19,7 +19,6 @@ namespace WelbeBex
         public Action<ENUM_CANNON_TYPE> onShootEnd;
 
         protected Fort m_Fort;
-        protected Camera m_Camera;
         protected Transform m_CannonTransform;
         protected Transform m_Body;
         protected Transform m_Muzzle;
@@ -31,7 +30,6 @@ namespace WelbeBex
         public CannonBase(Fort fort, Camera camera, Transform cannonTransform, ENUM_CANNON_TYPE cannonType)
         {
             m_Fort = fort;
-            m_Camera = camera;
             m_CannonTransform = cannonTransform;
             m_CannonType = cannonType;
             m_Body = cannonTransform.Find("body");
