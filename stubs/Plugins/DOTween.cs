@@ -9,7 +9,7 @@ namespace DG.Tweening
 {
 	public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuart, OutQuart, InOutQuart, InCirc, OutCirc, InOutCirc, InBack, OutBack, InOutBack }
 	public enum LoopType { Restart, Yoyo, Incremental }
-	public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+	public enum RotateMode { Fast, LocalAxisAdd }
 
 	public delegate void TweenCallback();
 	public delegate T DOGetter<out T>();
@@ -35,7 +35,6 @@ namespace DG.Tweening
 		/// One loop counted once even when the tween loops forever (as inside a sequence).
 		internal float Span { get { return Duration * Math.Max(m_loops, 1); } }
 
-		public bool IsActive() { return m_active; }
 		public bool IsPlaying() { return m_active && !m_complete; }
 
 		/// Stops the tween; with complete it jumps to its end first (firing OnComplete).
@@ -248,10 +247,6 @@ namespace DG.Tweening
 		{
 			return Add(new ValueTweener<float>(getter, setter, endValue, duration, Mathf.LerpUnclamped), null);
 		}
-		public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
-		{
-			return Add(new ValueTweener<Vector3>(getter, setter, endValue, duration, Vector3.LerpUnclamped), null);
-		}
 		public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
 		{
 			return Add(new ValueTweener<Color>(getter, setter, endValue, duration, Color.LerpUnclamped), null);
@@ -339,25 +334,20 @@ namespace DG.Tweening
 		/// Fast: to the given Euler angles the short way round; LocalAxisAdd: turns by them from the start rotation.
 		public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
 		{
-			if (mode == RotateMode.LocalAxisAdd || mode == RotateMode.WorldAxisAdd)
+			if (mode == RotateMode.LocalAxisAdd)
 			{
 				Quaternion from = Quaternion.identity;
-				ValueTweener<Vector3> add = new ValueTweener<Vector3>(() => Vector3.zero, v =>
-				{
-					if (mode == RotateMode.LocalAxisAdd) target.localRotation = from * Quaternion.Euler(v);
-					else target.rotation = Quaternion.Euler(v) * from;
-				}, endValue, duration, Vector3.LerpUnclamped);
-				add.m_onStartup = () => from = mode == RotateMode.LocalAxisAdd ? target.localRotation : target.rotation;
+				ValueTweener<Vector3> add = new ValueTweener<Vector3>(() => Vector3.zero, v => target.localRotation = from * Quaternion.Euler(v), endValue, duration, Vector3.LerpUnclamped);
+				add.m_onStartup = () => from = target.localRotation;
 				return DOTween.Add(add, target);
 			}
 			ValueTweener<Vector3> t = null;
 			t = new ValueTweener<Vector3>(() => target.eulerAngles, v => target.rotation = Quaternion.Euler(v), endValue, duration, Vector3.LerpUnclamped);
-			if (mode == RotateMode.Fast)
-				t.m_onStartup = () =>
-				{
-					Vector3 s = target.eulerAngles;
-					t.m_end = new Vector3(s.x + Mathf.DeltaAngle(s.x, endValue.x), s.y + Mathf.DeltaAngle(s.y, endValue.y), s.z + Mathf.DeltaAngle(s.z, endValue.z));
-				};
+			t.m_onStartup = () =>
+			{
+				Vector3 s = target.eulerAngles;
+				t.m_end = new Vector3(s.x + Mathf.DeltaAngle(s.x, endValue.x), s.y + Mathf.DeltaAngle(s.y, endValue.y), s.z + Mathf.DeltaAngle(s.z, endValue.z));
+			};
 			return DOTween.Add(t, target);
 		}
 

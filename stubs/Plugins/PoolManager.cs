@@ -46,9 +46,6 @@ namespace PathologicalGames
 			return false;
 		}
 
-		public bool ContainsKey(string poolName) { SpawnPool p; return TryGetValue(poolName, out p); }
-		public int Count { get { return m_pools.Count; } }
-		public ICollection<string> Keys { get { return m_pools.Keys; } }
 		public ICollection<SpawnPool> Values { get { return m_pools.Values; } }
 
 		public bool Destroy(string poolName)
@@ -105,8 +102,6 @@ namespace PathologicalGames
 		public PrefabPool() { }
 		public PrefabPool(Transform prefab) { this.prefab = prefab; }
 
-		public List<Transform> spawned { get { return m_spawned; } }
-		public List<Transform> despawned { get { return m_despawned; } }
 		public int totalCount { get { return m_spawned.Count + m_despawned.Count; } }
 
 		internal Transform NewInstance()
@@ -115,7 +110,6 @@ namespace PathologicalGames
 			inst.name = prefab.name + (totalCount + 1).ToString("000");
 			inst.SetParent(m_spawnPool.group, false);
 			if (m_spawnPool.matchPoolScale) inst.localScale = Vector3.one;
-			if (m_spawnPool.matchPoolLayer) inst.gameObject.layer = m_spawnPool.gameObject.layer;
 			return inst;
 		}
 
@@ -184,7 +178,6 @@ namespace PathologicalGames
 	{
 		public string poolName = "";
 		public bool matchPoolScale;
-		public bool matchPoolLayer;
 		public List<PrefabPool> _perPrefabPoolOptions = new List<PrefabPool>();
 		/// The prefabs of the pool by name.
 		public readonly Dictionary<string, Transform> prefabs = new Dictionary<string, Transform>();
@@ -236,11 +229,6 @@ namespace PathologicalGames
 		}
 
 		public Transform Spawn(Transform prefab) { return Spawn(prefab, Vector3.zero, Quaternion.identity, null); }
-		public Transform Spawn(Transform prefab, Transform parent) { return Spawn(prefab, Vector3.zero, Quaternion.identity, parent); }
-		public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) { return Spawn(prefab, pos, rot, null); }
-		public Transform Spawn(GameObject prefab) { return prefab == null ? null : Spawn(prefab.transform); }
-		public Transform Spawn(string prefabName) { return Spawn(prefabs[prefabName]); }
-		public Transform Spawn(string prefabName, Transform parent) { return Spawn(prefabs[prefabName], parent); }
 
 		/// An active copy of the prefab at the given world position under the parent (else the pool); null at a hard limit.
 		public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent)

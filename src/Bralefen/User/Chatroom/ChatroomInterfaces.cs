@@ -1,5 +1,3 @@
-using Bralefen.Types;
-
 namespace Bralefen.User.Chatroom
 {
     /// <summary>
@@ -7,17 +5,13 @@ namespace Bralefen.User.Chatroom
     /// </summary>
     public interface INotification
     {
-        void AddChatMessage(ThemeChat chatMessage);
     }
 
     public interface IPublisher
     {
-        void Publish(ChannelId channelId, object topic);
     }
 
     public interface ISubscriber
     {
-        void Subscribe(ChannelId channelId);
-        void UnSubscribe(ChannelId channelId);
     }
 }
