@@ -236,9 +236,10 @@ namespace Player
             WelbeBexPrefab(effectPool, prefabs + "/bossCoinEffect", typeof(ParticleSystem));
             foreach (string effect in new[] { "torpedo_down", "electricBall", "fishLightingBall", "jellyfishLighting", "flameExp", "tiger_swirl" })
                 WelbeBexPrefab(effectPool, prefabs + "/" + effect, typeof(SpriteRenderer), typeof(WelbeBex_SpriteAnimation));
-            // Ice on a frozen fish, flames on a burnt one, the flame icon that flies to a fort.
-            Kit.Go(prefabs + "/iced", typeof(SpriteRenderer), typeof(WelbeBex_SpriteAnimation), typeof(IcedEffect))
-                .GetComponent<WelbeBex_SpriteAnimation>().m_SpriteArray = new[] { WelbeBexArt("iced") };
+            // Ice on a frozen fish (its break plays once), flames on a burnt one, the flame icon that flies to a fort.
+            WelbeBex_SpriteAnimation ice = Kit.Go(prefabs + "/iced", typeof(SpriteRenderer), typeof(WelbeBex_SpriteAnimation), typeof(IcedEffect)).GetComponent<WelbeBex_SpriteAnimation>();
+            ice.m_SpriteArray = new[] { WelbeBexArt("iced") };
+            ice.m_Loop = false;
             WelbeBexPrefab(effectPool, prefabs + "/iced");
             for (int f = 0; f < 3; f++)
                 Kit.Go(prefabs + "/fish_die_fire/fire_" + f, typeof(ParticleSystem));

@@ -182,6 +182,8 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 		// The bonus ends: the fort is free again with its own cannon, the notice has paid.
 		WaitFor(() => fort.LockStatus == Fort.ENUM_LOCK_STATUS.LOCK_NONE && fort.ActiveCannon != ENUM_CANNON_TYPE.CANNON_FLAME
 			&& !Shown("bonusNotification") && Credit() == demo.Money, 60);
+		// The frozen fish's ice breaks and goes.
+		WaitFor(() => !Shown("iced"));
 		m_output.WriteLine(bonus + " won " + (demo.Money - before + 10) + " by frame " + Time.frameCount);
 		Assert.True(demo.Money >= before - 10 + 200, (demo.Money - before).ToString());
 		Assert.True(Shown("winMoneyTips_01"));

@@ -162,6 +162,22 @@ public class WelbeBexTests
 		Assert.Null(WinTip());
 	}
 
+	// The ice on a frozen fish breaks once and goes back to its pool, the second time it is used too.
+	[Fact]
+	public void IceOnAFrozenFishBreaksAndGoesEachTime()
+	{
+		Enter();
+		FishBase fish = FishOnScreen();
+		for (int i = 0; i < 2; i++)
+		{
+			new WelbeBex.Effect.FishIcedEffect(fish.transform).Initialize();
+			Frames(2);
+			Assert.Contains(EngineHost.AllObjects(false), o => o.name.StartsWith("iced"));
+			Frames(30 * 5);
+			Assert.DoesNotContain(EngineHost.AllObjects(false), o => o.name.StartsWith("iced"));
+		}
+	}
+
 	[Fact]
 	public void LevelScriptLinesAreChecked()
 	{

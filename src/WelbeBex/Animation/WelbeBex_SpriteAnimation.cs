@@ -59,6 +59,15 @@ namespace WelbeBex
             setSprite();
         }
 
+        /// <summary>
+        /// Enabled again (or spawned again from a pool), a clip that ended plays from its start.
+        /// </summary>
+        void OnEnable()
+        {
+            if (!m_Active)
+                ResetToBeginning();
+        }
+
         protected virtual void Update()
         {
             if (!m_Active || m_FPS <= 0 || m_SpriteArray.Length == 0)
