@@ -206,7 +206,8 @@ namespace Server
 
         /// <summary>
         /// A paid shot (fast or targeted cannon) costs its bet, which must be one of the table's;
-        /// torpedo and flame shots are free during their bonus. The room sees each shot.
+        /// torpedo and flame shots are free during their bonus. The room sees each shot, and the
+        /// seats' credits after a paid one.
         /// </summary>
         void Shoot(Player player, ShootReq shot)
         {
@@ -230,12 +231,15 @@ namespace Server
                 return;
             BulletInfo bullet = new BulletInfo { m_BulletCode = shot.m_BulletCode, m_Bet = shot.m_Bet, m_tapX = shot.m_tapX, m_tapY = shot.m_tapY, m_FishSID = shot.m_FishSID };
             Broadcast(player.Room, ENUM_S2C_PROTOCOL.WELBEBEX_S2C_BULLET_UPDATE, new List<BulletInfo> { bullet }, player);
+            if (cannon <= ENUM_CANNON_TYPE.CANNON_TARGETED)
+                Broadcast(player.Room, ENUM_S2C_PROTOCOL.WELBEBEX_S2C_PLAYER_UPDATE, Players(player.Room), player);
         }
 
         /// <summary>
         /// Every fish the bullet hit dies and pays bet times its odds. A paid bullet must have been
         /// shot; a bonus bullet needs its bonus running. A bonus fish falls only to a paid bullet of
-        /// a seat without a bonus, and alone: its blast starts the bonus.
+        /// a seat without a bonus, and alone: its blast starts the bonus. A payout goes to the
+        /// room's list of seats.
         /// </summary>
         void Blast(Player player, BlastReq request)
         {
@@ -243,6 +247,7 @@ namespace Server
             Room room = player.Room;
             if (room == null || code[0] != player.Id)
                 return;
+            int money = player.Seat.Account.Money;
             BlastResultInfo result = new BlastResultInfo { m_BulletCode = request.m_BulletCode, m_BulletX = request.m_BulletX, m_BulletY = request.m_BulletY };
             ENUM_CANNON_TYPE cannon = (ENUM_CANNON_TYPE)code[2];
             bool paid = cannon <= ENUM_CANNON_TYPE.CANNON_TARGETED;
@@ -288,6 +293,8 @@ namespace Server
                 player.Seat.AddMoney(bet * odds);
             Reply(player.Seat, ENUM_S2C_PROTOCOL.WELBEBEX_S2C_BLAST_ACK, 0, result);
             Broadcast(room, ENUM_S2C_PROTOCOL.WELBEBEX_S2C_BLAST_UPDATE, new List<BlastResultInfo> { result }, player);
+            if (player.Seat.Account.Money != money)
+                Broadcast(room, ENUM_S2C_PROTOCOL.WELBEBEX_S2C_PLAYER_UPDATE, Players(room), player);
         }
 
         void StartBonus(Player player, int kind, int bet, int odds, BlastResultInfo result)

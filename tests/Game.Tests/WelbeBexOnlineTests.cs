@@ -202,12 +202,17 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 			FishBase fish = null;
 			WaitFor(() => (fish = WelbeBex_FishSystem.Instance.FocusFish(2)) != null);
 			int code = BulletHelper.Code(1, 1, 1, 7);
+			Account player1 = m_server.FindAccount("player1");
+			int credit = player1.Money;
 			other.SendCommand(Request(ENUM_C2S_PROTOCOL.WELBEBEX_C2S_SHOOT_REQ, new ShootReq { m_BulletCode = code, m_Bet = 20, m_tapX = 300, m_tapY = 100, m_FishSID = -1 }));
 			WaitFor(() => Shown("bullet_02"));
+			// Its credit follows its shots and wins.
+			WaitFor(() => Label("Players/1/uiPlayerInfo/credit/txtCredit") == (credit - 20).ToString());
 			Assert.Equal(ENUM_CANNON_TYPE.CANNON_FAST, WelbeBex_FortSystem.Instance.GetFort(1).ActiveCannon);
 			other.SendCommand(Request(ENUM_C2S_PROTOCOL.WELBEBEX_C2S_BLAST_REQ, new BlastReq { m_BulletCode = code, m_vecFishSID = new List<short> { 2 }, m_BulletY = 1f }));
 			WaitFor(() => !fish.isAlive);
 			WaitFor(() => Shown("silver_coin"));
+			WaitFor(() => Label("Players/1/uiPlayerInfo/credit/txtCredit") == player1.Money.ToString() && player1.Money > credit - 20);
 		}
 		finally
 		{

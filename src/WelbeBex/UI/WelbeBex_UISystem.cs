@@ -131,8 +131,8 @@ namespace WelbeBex.UI
         }
 
         /// <summary>
-        /// Other seats' names, credits and bets from the server's player list; the local credit is
-        /// the local user's own.
+        /// Other seats' names, credits and bets from the server's player list; the local credit and
+        /// bet are the local user's own.
         /// </summary>
         public void Cmd_SyncPlayers(List<PlayerInfo> players)
         {
@@ -142,7 +142,7 @@ namespace WelbeBex.UI
                 if (GetUIPlayer(id) == null)
                     continue;
                 SetUIPlayer_UserName(id, players[i].m_UserName);
-                if (players[i].m_Bet > 0)
+                if (players[i].m_Bet > 0 && (m_LocalUser == null || m_LocalUser.ID != id))
                     SetUIPlayer_Bet(id, players[i].m_Bet);
                 if (m_LocalUser == null || m_LocalUser.ID != id)
                     SetUIPlayer_Credit(id, players[i].m_Credit);
