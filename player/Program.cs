@@ -79,7 +79,13 @@ namespace Player
             string rest = w[0] == "type" || w.Length < 3 ? arg : arg + " " + w[2];
             switch (w[0])
             {
-                case "click": Send(rest, "OnPress", true); Send(rest, "OnPress", false); Send(rest, "OnClick", null); Frames(1); break;
+                case "click":
+                    // A tap clicks a uGUI button once, through the button; NGUI objects get their messages.
+                    UnityEngine.UI.Button button = Find(rest).GetComponent<UnityEngine.UI.Button>();
+                    if (button == null) { Send(rest, "OnPress", true); Send(rest, "OnPress", false); Send(rest, "OnClick", null); }
+                    else if (button.IsActive() && button.IsInteractable()) button.onClick.Invoke();
+                    Frames(1);
+                    break;
                 case "press": Send(rest, "OnPress", true); Frames(1); break;
                 case "release": Send(rest, "OnPress", false); Frames(1); break;
                 case "key":

@@ -254,7 +254,11 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 		Enter("IG_WelbeBex_Room_01");
 		WaitFor(() => RoomId(2) == "03");
 		Assert.Equal("08", RoomId(7));
-		GameObject.Find(Room(2)).GetComponent<Button>().onClick.Invoke();
+		// A tap asks for the room once: a second ask would be refused.
+		int refused = 0;
+		Application.LogCallback log = (text, stack, type) => { if (text.Contains("GAME_INFO_ACK failed")) refused++; };
+		Application.logMessageReceived += log;
+		Player.Program.RunInput(new System.IO.StringReader("click page_1/room_2\n"), System.IO.TextWriter.Null);
 		WaitFor(() => SingletonMono<WelbeBex_GameData>.Instance.LocalPlayerID == 0);
 		// The room's number and code wait in the free seats.
 		Assert.Equal("03", Label("Players/1/wait/Password/txtRoomID"));
@@ -263,6 +267,8 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 		Click("UI/Canvas/gameMenu/mainMenu/btnHome");
 		WaitFor(() => GameObject.Find("UI/Canvas/roomMatch/roomPanel") != null && RoomId(2) == "03");
 		Assert.False(Ui("gameMenu").activeSelf);
+		Application.logMessageReceived -= log;
+		Assert.Equal(0, refused);
 	}
 
 	[Fact]
