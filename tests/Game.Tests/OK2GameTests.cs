@@ -169,13 +169,14 @@ public class OK2GameTests
 		Assert.Equal(2, OK2_GameData.Instance.m_iMainScriptID);
 		Assert.Equal(0, Res.BgCtrlMgr.NowBG);
 		Assert.False(Res.KingWarning.isShowing);
-		// Back to script 1: the lantern king's stage is announced.
+		// Script 3: the taco king's stage is announced, and its tentacle rises.
 		OK2_LocalSever.Instance.Tick(60f);
 		Frames(1);
 		Assert.True(Res.KingWarning.isShowing);
 		Frames(30 * 8);
-		Assert.Equal(1, OK2_GameData.Instance.m_iMainScriptID);
-		Assert.Equal(3, Res.BgCtrlMgr.NowBG);
+		Assert.Equal(3, OK2_GameData.Instance.m_iMainScriptID);
+		Assert.Equal(1, Res.BgCtrlMgr.NowBG);
+		Assert.IsType<OK2_fishTacoKingHnd>(FishOnScreen(f => f.m_fishInfo.ID == 19));
 	}
 
 	// A fort that hits one of several wind fish of a kind stores one wind request with the others
