@@ -428,7 +428,10 @@ public class OK2_LocalSever
 		{
 			seat.m_cbAddMoney(iWin);
 		}
-		res.m_iPlayerState = seat.m_iState;
+		// The award's state goes to the shot that starts it and to the award's own shots; an
+		// ordinary bullet's result during an award carries none (the game sends the next bomb for
+		// each result that carries the bomb crab's).
+		res.m_iPlayerState = bNormal && iNewState == 0 ? 0 : seat.m_iState;
 		_sendBlast(seat, res);
 	}
 
@@ -444,7 +447,6 @@ public class OK2_LocalSever
 
 	private void _sendBlast(Seat seat, iG06_BlastResultInfo res)
 	{
-		res.m_iPlayerState = seat.m_iState;
 		seat.m_cbSend(BlastCmd(Protocol.BLAST, res, seat.m_cbMoney()));
 		_broadcast(BlastCmd(Protocol.BLAST_UPDATE, res, seat.m_cbMoney()), seat);
 	}

@@ -247,6 +247,26 @@ public class OK2GameTests
 		Assert.Equal(1, OK2_Join_Recv.Decode(got.Last()).m_iCredit);
 	}
 
+	// The game sends the next bomb for each result that tells the bomb crab's award: an ordinary
+	// bullet's result tells none, the fifth bomb's ends it.
+	[Fact]
+	public void ServerTellsTheBombAwardToItsFiveBombsAlone()
+	{
+		OK2_LocalSever.Seat seat;
+		List<Command> got;
+		OK2_LocalSever room = Room(out seat, out got);
+		seat.m_iState = 10;
+		seat.m_iSpecialBet = 1;
+		seat.m_iLeft = 5;
+		for (int shot = 0; shot < 6; shot++)
+		{
+			sbyte type = (sbyte)(shot == 0 ? 0 : 10);
+			room.OnCommand(seat, Shoot(type == 0 ? 1 : 0, type));
+			room.OnCommand(seat, Blast(((OK2_Join_Recv.ShootInfo)OK2_Join_Recv.Decode(got.Last()).m_data).m_iBulletID, type, 0));
+			Assert.Equal(shot == 0 || shot == 5 ? 0 : 10, Result(got.Last()).m_iPlayerState);
+		}
+	}
+
 	[Fact]
 	public void ServerChainStrikesThreeFishThreeTimesPaysBetTimesOddsAndABulletBlastsOnce()
 	{
