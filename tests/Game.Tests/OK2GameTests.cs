@@ -169,13 +169,14 @@ public class OK2GameTests
 		Assert.Equal(2, OK2_GameData.Instance.m_iMainScriptID);
 		Assert.True(Res.BgCtrlMgr.m_arrBg[0].activeSelf);
 		Assert.False(Res.KingWarning.m_goWarning.activeSelf);
-		// Back to script 1: the lantern king's stage is announced.
+		// Script 3: the taco king's stage is announced, and its tentacle rises.
 		OK2_LocalSever.Instance.Tick(60f);
 		Frames(1);
 		Assert.True(Res.KingWarning.m_goWarning.activeSelf);
 		Frames(30 * 8);
-		Assert.Equal(1, OK2_GameData.Instance.m_iMainScriptID);
-		Assert.True(Res.BgCtrlMgr.m_arrBg[3].activeSelf);
+		Assert.Equal(3, OK2_GameData.Instance.m_iMainScriptID);
+		Assert.True(Res.BgCtrlMgr.m_arrBg[1].activeSelf);
+		Assert.IsType<OK2_fishTacoKingHnd>(FishOnScreen(f => f.m_fishInfo.ID == 19));
 	}
 
 	// A fort that hits one of several wind fish of a kind stores one wind request with the others
@@ -244,6 +245,26 @@ public class OK2GameTests
 		}
 		room.OnCommand(seat, Shoot(2, 0));
 		Assert.Equal(1, OK2_Join_Recv.Decode(got.Last()).m_iCredit);
+	}
+
+	// The game sends the next bomb for each result that tells the bomb crab's award: an ordinary
+	// bullet's result tells none, the fifth bomb's ends it.
+	[Fact]
+	public void ServerTellsTheBombAwardToItsFiveBombsAlone()
+	{
+		OK2_LocalSever.Seat seat;
+		List<Command> got;
+		OK2_LocalSever room = Room(out seat, out got);
+		seat.m_iState = 10;
+		seat.m_iSpecialBet = 1;
+		seat.m_iLeft = 5;
+		for (int shot = 0; shot < 6; shot++)
+		{
+			sbyte type = (sbyte)(shot == 0 ? 0 : 10);
+			room.OnCommand(seat, Shoot(type == 0 ? 1 : 0, type));
+			room.OnCommand(seat, Blast(((OK2_Join_Recv.ShootInfo)OK2_Join_Recv.Decode(got.Last()).m_data).m_iBulletID, type, 0));
+			Assert.Equal(shot == 0 || shot == 5 ? 0 : 10, Result(got.Last()).m_iPlayerState);
+		}
 	}
 
 	[Fact]

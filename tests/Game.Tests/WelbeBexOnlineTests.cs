@@ -163,6 +163,8 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 		// The bonus ends: the fort is free again with its own cannon, the notice has paid.
 		WaitFor(() => fort.LockStatus == Fort.ENUM_LOCK_STATUS.LOCK_NONE && fort.ActiveCannon != ENUM_CANNON_TYPE.CANNON_FLAME
 			&& !Shown("bonusNotification") && Credit() == demo.Money, 60);
+		// The frozen fish's ice breaks and goes.
+		WaitFor(() => !Shown("iced"));
 		m_output.WriteLine(bonus + " won " + (demo.Money - before + 10) + " by frame " + Time.frameCount);
 		Assert.True(demo.Money >= before - 10 + 200, (demo.Money - before).ToString());
 		Assert.True(Shown("winMoneyTips_01"));
@@ -181,12 +183,17 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 			FishBase fish = null;
 			WaitFor(() => (fish = WelbeBex_FishSystem.Instance.FocusFish(2)) != null);
 			int code = BulletHelper.Code(1, 1, 1, 7);
+			Account player1 = m_server.FindAccount("player1");
+			int credit = player1.Money;
 			other.SendCommand(Request(ENUM_C2S_PROTOCOL.WELBEBEX_C2S_SHOOT_REQ, new ShootReq { m_BulletCode = code, m_Bet = 20, m_tapX = 300, m_tapY = 100, m_FishSID = -1 }));
 			WaitFor(() => Shown("bullet_02"));
+			// Its credit follows its shots and wins.
+			WaitFor(() => Label("Players/1/uiPlayerInfo/credit/txtCredit") == (credit - 20).ToString());
 			Assert.Equal(ENUM_CANNON_TYPE.CANNON_FAST, WelbeBex_FortSystem.Instance.GetFort(1).ActiveCannon);
 			other.SendCommand(Request(ENUM_C2S_PROTOCOL.WELBEBEX_C2S_BLAST_REQ, new BlastReq { m_BulletCode = code, m_vecFishSID = new List<short> { 2 }, m_BulletY = 1f }));
 			WaitFor(() => !fish.isAlive);
 			WaitFor(() => Shown("silver_coin"));
+			WaitFor(() => Label("Players/1/uiPlayerInfo/credit/txtCredit") == player1.Money.ToString() && player1.Money > credit - 20);
 		}
 		finally
 		{
@@ -228,7 +235,11 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 		Enter("IG_WelbeBex_Room_01");
 		WaitFor(() => RoomId(2) == "03");
 		Assert.Equal("08", RoomId(7));
-		GameObject.Find(Room(2)).GetComponent<Button>().onClick.Invoke();
+		// A tap asks for the room once: a second ask would be refused.
+		int refused = 0;
+		Application.LogCallback log = (text, stack, type) => { if (text.Contains("GAME_INFO_ACK failed")) refused++; };
+		Application.logMessageReceived += log;
+		Player.Program.RunInput(new System.IO.StringReader("click page_1/room_2\n"), System.IO.TextWriter.Null);
 		WaitFor(() => SingletonMono<WelbeBex_GameData>.Instance.LocalPlayerID == 0);
 		// The room's number and code wait in the free seats.
 		Assert.Equal("03", Label("Players/1/wait/Password/txtRoomID"));
@@ -237,6 +248,8 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 		Click("UI/Canvas/gameMenu/mainMenu/btnHome");
 		WaitFor(() => GameObject.Find("UI/Canvas/roomMatch/roomPanel") != null && RoomId(2) == "03");
 		Assert.False(Ui("gameMenu").activeSelf);
+		Application.logMessageReceived -= log;
+		Assert.Equal(0, refused);
 	}
 
 	[Fact]
