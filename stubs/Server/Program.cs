@@ -1,6 +1,7 @@
 // Part of the stand-in for the game's servers: the console program.
-// dotnet run --project stubs/Server [-- loginPort [httpPort [basePort]]]; the defaults are the
-// login and asset-bundle ports of src/StreamingAssets/config.xml (else 17001 and 17080), base any free port.
+// dotnet run --project stubs/Server [-- loginPort [httpPort [basePort [version]]]]; the defaults are the
+// login and asset-bundle ports of src/StreamingAssets/config.xml (else 17001 and 17080), base any free
+// port, and the client's own version (another one asks the client to update).
 using System;
 using System.IO;
 using System.Threading;
@@ -30,7 +31,8 @@ namespace Server
             login = args.Length > 0 ? int.Parse(args[0]) : login;
             http = args.Length > 1 ? int.Parse(args[1]) : http;
             basePort = args.Length > 2 ? int.Parse(args[2]) : basePort;
-            StandIn.Start(login, http, basePort);
+            StandIn server = StandIn.Start(login, http, basePort);
+            server.Version = args.Length > 3 ? args[3] : server.Version;
             Thread.Sleep(Timeout.Infinite);
         }
     }
