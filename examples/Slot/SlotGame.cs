@@ -35,6 +35,8 @@ namespace Slot
             m_bar.SetPositiveBtnClickedCB(OnBetChanged);
             m_bar.SetSpinBtnClickedCB(OnSpin);
             m_bar.SetChangeAutoSpinStateCB(OnAutoSpin);
+            m_top.SetInfoBtnClickedCB(() => Debug.Log("[slot] info: bets " + string.Join("/", m_server.m_arBetLevel)
+                + ", jackpots " + string.Join("/", m_server.m_vecPool)));
 
             m_jp.m_JpTitleMgr.setSlotBarUI(m_bar);
             m_jp.m_sendStartReq = () => StartCoroutine(Answer(() => { m_server.JpStart(); m_jp.onRecvStartAck(); }));

@@ -1,4 +1,4 @@
-// Part of the stand-in for the engine (UnityEngine): Camera projections against the Screen size, Ray.
+// Part of the stand-in for the engine (UnityEngine): Camera projections against the Screen size.
 using System;
 using System.Collections.Generic;
 

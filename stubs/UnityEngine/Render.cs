@@ -75,7 +75,7 @@ namespace UnityEngine
         public int fullPathHash { get { return m_hash; } }
     }
 
-    // Holds the state that Play last named; without a controller it never changes state on its own.
+    // Stays in its entry state (Rebind returns it there); without a controller it never changes state on its own.
     public class Animator : Behaviour
     {
         string m_state = "Entry";

@@ -1,5 +1,5 @@
 // Part of the stand-in for the engine (UnityEngine.UI, UnityEngine.Events): the built-in UI controls and events.
-// Controls hold their values; a Button fires onClick when the player clicks it (the "OnClick" message) and it is interactable.
+// Controls hold their values; the player fires a Button's onClick when it clicks it and the button is interactable.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -96,7 +96,6 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get { return m_OnClick; } }
-        void OnClick() { if (IsActive() && IsInteractable()) m_OnClick.Invoke(); }
     }
 
     public class InputField : Selectable

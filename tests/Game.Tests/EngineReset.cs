@@ -1,6 +1,7 @@
 // The tests share one process, so each test class calls EngineReset.Clean() at its start: the engine
 // stand-in and the game's singletons go back to how the program finds them when it starts.
 // Also the helpers that several test classes share, and their server stand-in fixture.
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -10,13 +11,14 @@ using DG.Tweening;
 using PathologicalGames;
 using Server;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using VELLAVEL;
 
 /// <summary>The server stand-in on free ports for one test class, its log kept quietly.</summary>
 public sealed class ServerFixture : System.IDisposable
 {
     public StandIn Server;
-    public readonly System.Collections.Generic.List<string> Log = new System.Collections.Generic.List<string>();
+    public readonly List<string> Log = new List<string>();
 
     public ServerFixture()
     {
@@ -134,6 +136,45 @@ static class EngineReset
         EngineHost.SetMouse(screen, false);
         frames(1);
         EngineHost.ClearInput();
+    }
+
+    /// <summary>Points config.xml's login, download, trace-log and password-change addresses at the stand-in.</summary>
+    public static void PointConfigAt(StandIn server)
+    {
+        System.Xml.XmlDocument config = lannelio.GameConfig_IG.instance.GetData();
+        config.SelectSingleNode("/GameConfig/Server[@Name='Login']/Port").InnerText = server.TcpPort.ToString();
+        config.SelectSingleNode("/GameConfig/Assetbundle/Port").InnerText = server.HttpPort.ToString();
+        config.SelectSingleNode("/GameConfig/TraceLog/Port").InnerText = server.HttpPort.ToString();
+        config.SelectSingleNode("/GameConfig/ChangePW/AsmxURL").InnerText = "http://127.0.0.1:" + server.HttpPort + "/ChangePW.asmx";
+    }
+
+    /// <summary>Opens Login afresh, in the lobby's first category, and waits for its version check.</summary>
+    public static void OpenLogin()
+    {
+        EngineHost.SceneBuilder = Player.Program.Build;
+        TopViewModel.Instance().ShowHideMessageUI(false);
+        DontDestroy.LobbyMode = -1;
+        CheckVersion.m_bCheckVersionSuccess = false;
+        SceneManager.LoadScene("Login");
+        WaitFor(() => EngineHost.ActiveScene == "Login" && CheckVersion.m_bCheckVersionSuccess);
+    }
+
+    public static void Login(string user, string password)
+    {
+        Find("Login/UserID").GetComponent<UIInput>().value = user;
+        Find("Login/Password").GetComponent<UIInput>().value = password;
+        Click("LoginBtn");
+    }
+
+    /// <summary>The log lines written while run runs.</summary>
+    public static List<string> LogLines(System.Action run)
+    {
+        List<string> lines = new List<string>();
+        Application.LogCallback keep = (text, stack, type) => lines.Add(text);
+        Application.logMessageReceived += keep;
+        try { run(); }
+        finally { Application.logMessageReceived -= keep; }
+        return lines;
     }
 
     public static GameObject Find(string name) { return Player.Program.Find(name); }

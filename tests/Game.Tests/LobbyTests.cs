@@ -9,7 +9,6 @@ using System.Xml;
 using lannelio;
 using Server;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static EngineReset;
 
@@ -38,20 +37,9 @@ public class LobbyTests : IClassFixture<ServerFixture>
             Player.Program.Start("Boot");
             WaitFor(() => EngineHost.ActiveScene == "Login");
         }
-        XmlDocument config = GameConfig_IG.instance.GetData();
-        config.SelectSingleNode("/GameConfig/Server[@Name='Login']/Port").InnerText = m_fixture.Server.TcpPort.ToString();
-        foreach (string port in new[] { "/GameConfig/Assetbundle/Port", "/GameConfig/TraceLog/Port" })
-            config.SelectSingleNode(port).InnerText = m_fixture.Server.HttpPort.ToString();
-        config.SelectSingleNode("/GameConfig/ChangePW/AsmxURL").InnerText = "http://127.0.0.1:" + m_fixture.Server.HttpPort + "/ChangePW.asmx";
-        EngineHost.SceneBuilder = Player.Program.Build;
-        TopViewModel.Instance().ShowHideMessageUI(false);
-        DontDestroy.LobbyMode = -1;
-        CheckVersion.m_bCheckVersionSuccess = false;
-        SceneManager.LoadScene("Login");
-        WaitFor(() => EngineHost.ActiveScene == "Login" && CheckVersion.m_bCheckVersionSuccess);
-        Find("Login/UserID").GetComponent<UIInput>().value = user;
-        Find("Login/Password").GetComponent<UIInput>().value = password;
-        Click("LoginBtn");
+        PointConfigAt(m_fixture.Server);
+        OpenLogin();
+        Login(user, password);
         WaitFor(() => EngineHost.ActiveScene == "Lobby");
         WaitFor(() => Shown("Grid/OceanKing2/Name"));
         Frames(2);
@@ -260,12 +248,7 @@ public class LobbyTests : IClassFixture<ServerFixture>
         EnterLobby("demo", "demo1234");
         Click("AgreementPage/ExitBtn");
         Assert.False(Shown("AgreementPage"));
-        List<string> logs = new List<string>();
-        Application.LogCallback keep = (c, s, t) => logs.Add(c);
-        Application.logMessageReceived += keep;
-        Click("BottomBar/HistoryBtn");
-        Application.logMessageReceived -= keep;
-        Assert.Contains(logs, l => l.Contains("http://127.0.0.1:17080/IGTransLog"));
+        Assert.Contains(LogLines(() => Click("BottomBar/HistoryBtn")), l => l.Contains("http://127.0.0.1:17080/IGTransLog"));
         Click("BottomBar/NewsBtn");
         Assert.True(Shown("NewsPage"));
         WaitFor(() => Find("NewsPage/CancelBtn").GetComponent<BoxCollider2D>().enabled);
@@ -284,13 +267,12 @@ public class LobbyTests : IClassFixture<ServerFixture>
         Assert.True(m_fixture.Logged("POST /EV/cashier/create -> 200") && m_fixture.Logged("POST /Live/entity/config -> 200"));
         Assert.True(CallWebview.EVProvider);
 
-        List<string> opened = new List<string>();
-        Application.LogCallback keep = (text, stack, type) => opened.Add(text);
-        Application.logMessageReceived += keep;
-        Click("Grid/99_EV");
-        Assert.True(CallWebview.inEV && Shown("BtnMask") && Shown("EVGame/LoadingBg"));
-        WaitFor(() => CallWebview.EVLobbyUrl.Contains("/EV/lobby?category=baccarat&player=demo"));
-        Application.logMessageReceived -= keep;
+        List<string> opened = LogLines(() =>
+        {
+            Click("Grid/99_EV");
+            Assert.True(CallWebview.inEV && Shown("BtnMask") && Shown("EVGame/LoadingBg"));
+            WaitFor(() => CallWebview.EVLobbyUrl.Contains("/EV/lobby?category=baccarat&player=demo"));
+        });
         Assert.True(m_fixture.Logged("POST /EV/player/login -> 200"));
         Assert.Equal("[WebView] open " + CallWebview.EVLobbyUrl, opened.Last(text => text.StartsWith("[WebView]")));
         CallWebview.inEV = false;

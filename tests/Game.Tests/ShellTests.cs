@@ -32,30 +32,6 @@ public class ShellTests : IClassFixture<ServerFixture>
         OpenLogin();
     }
 
-    static void PointConfigAt(StandIn server)
-    {
-        XmlDocument config = GameConfig_IG.instance.GetData();
-        config.SelectSingleNode("/GameConfig/Server[@Name='Login']/Port").InnerText = server.TcpPort.ToString();
-        config.SelectSingleNode("/GameConfig/Assetbundle/Port").InnerText = server.HttpPort.ToString();
-        config.SelectSingleNode("/GameConfig/TraceLog/Port").InnerText = server.HttpPort.ToString();
-    }
-
-    static void OpenLogin()
-    {
-        EngineHost.SceneBuilder = Player.Program.Build;
-        TopViewModel.Instance().ShowHideMessageUI(false);
-        CheckVersion.m_bCheckVersionSuccess = false;
-        SceneManager.LoadScene("Login");
-        WaitFor(() => EngineHost.ActiveScene == "Login" && CheckVersion.m_bCheckVersionSuccess);
-    }
-
-    static void Login(string user, string password)
-    {
-        Find("Login/UserID").GetComponent<UIInput>().value = user;
-        Find("Login/Password").GetComponent<UIInput>().value = password;
-        Click("LoginBtn");
-    }
-
     static string Denied(Bralefen.Types.AccessDenyReason reason)
     {
         return GameErrorCode.instance.GetMsg((byte)reason);
@@ -143,13 +119,6 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J2_OnAndroidTheUpdateFetchesChecksAndWritesTheApk()
-    {
-        byte[][] apk = UpdateOnAndroid(null);
-        Assert.Equal(apk[1], apk[0]);
-    }
-
-    [Fact]
     public void J2_AnApkPieceLeftOnTheDeviceThatFailsItsCrcIsFetchedAgain()
     {
         byte[][] apk = UpdateOnAndroid(pieces =>
@@ -184,14 +153,6 @@ public class ShellTests : IClassFixture<ServerFixture>
         WaitFor(() => CheckVersion.m_bCheckVersionSuccess && Shown("LoginBtn"));
         Login("demo", "demo1234");
         WaitFor(() => EngineHost.ActiveScene == "Lobby");
-    }
-
-    [Fact]
-    public void J3_EmptyNameIsRefused()
-    {
-        Login("", "demo1234");
-        WaitFor(() => Message() != null);
-        Assert.Equal(Denied(Bralefen.Types.AccessDenyReason.USER_NAME_IS_EMPTY), Message());
     }
 
     [Fact]

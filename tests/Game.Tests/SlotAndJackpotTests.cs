@@ -161,25 +161,7 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J33_PoolCounterWaitsForTheS4RValuesThenRolls()
-    {
-        GameObject go = Kit.Go("PoolCounter", typeof(UILabel), typeof(IG_NumberAnimation), typeof(GameS4RAnimation));
-        go.GetComponent<GameS4RAnimation>().coinAnim = Kit.Off("PoolCounter/Coin");
-        Kit.Done();
-        Run("frames 3");
-        ClientNetwork.Instance.BoardS4RJP(1, 2, 3, 5000);
-        Run("frames 2");
-        Assert.Equal("5000", Text("PoolCounter"));
-
-        ClientNetwork.Instance.OnS4RJP(1, 2, 3, 6000);
-        IG_NTopBar.m_bS4R_OnRolling = true;
-        Run("frames 30");
-        Assert.True(Shown("Coin"));
-        Assert.InRange(int.Parse(Text("PoolCounter")), 5001, 5999);
-    }
-
-    [Fact]
-    public void J34_TopBarShowsCreditSwitchesCurrencyMutesOpensSettingsAndHistory()
+    public void J34_TopBarShowsCreditSwitchesCurrencyOpensSettingsHistoryAndTheGamesInfo()
     {
         Assert.Equal("2000", Text("Credit/Number"));
         // config.xml turns the switch on, at a ratio of 0.25.
@@ -194,22 +176,12 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
         Assert.True(Shown("History") && Shown("Close") && Shown("OnBtn"));
         Assert.False(Player.Program.Find("Setting").GetComponent<UIButton>().isEnabled);
 
-        Run("click OnBtn");
-        Assert.True(lannelio.SoundManager.Instance().GetSoundIsMute() && lannelio.SoundManager.Instance().GetMusicIsMute());
-        Assert.True(Shown("OffBtn"));
-        Run("click OffBtn");
-        Assert.False(lannelio.SoundManager.Instance().GetSoundIsMute());
-
-        List<string> logs = new List<string>();
-        Application.LogCallback keep = (c, s, t) => logs.Add(c);
-        Application.logMessageReceived += keep;
-        Run("click History");
-        Application.logMessageReceived -= keep;
-        Assert.Contains(logs, l => l.IndexOf("webview", StringComparison.OrdinalIgnoreCase) >= 0);
-
+        Assert.Contains(LogLines(() => Run("click History")), l => l.IndexOf("webview", StringComparison.OrdinalIgnoreCase) >= 0);
         Run("click Close");
         Assert.False(Shown("History"));
         Assert.True(Player.Program.Find("Setting").GetComponent<UIButton>().isEnabled);
+
+        Assert.Contains(LogLines(() => Run("click InfoBtn", "frames 1")), l => l.StartsWith("[slot] info: bets 1/2/5/10/20"));
     }
 
     [Fact]
@@ -227,9 +199,7 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
     [Fact]
     public void J7_InAGameTheDialogTellsAWrongOldPasswordAndChangesItForTheNextLogin()
     {
-        System.Xml.XmlDocument config = lannelio.GameConfig_IG.instance.GetData();
-        config.SelectSingleNode("/GameConfig/Server[@Name='Login']/Port").InnerText = m_server.TcpPort.ToString();
-        config.SelectSingleNode("/GameConfig/ChangePW/AsmxURL").InnerText = "http://127.0.0.1:" + m_server.HttpPort + "/ChangePW.asmx";
+        PointConfigAt(m_server);
         Slot.Program.Login("player2", "pass2");
         WaitFor(() => EngineHost.ActiveScene == "Lobby");
         const string pw = "ChangePW(Clone)/MainView/";

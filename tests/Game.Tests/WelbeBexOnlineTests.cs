@@ -236,20 +236,18 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 		WaitFor(() => RoomId(2) == "03");
 		Assert.Equal("08", RoomId(7));
 		// A tap asks for the room once: a second ask would be refused.
-		int refused = 0;
-		Application.LogCallback log = (text, stack, type) => { if (text.Contains("GAME_INFO_ACK failed")) refused++; };
-		Application.logMessageReceived += log;
-		Player.Program.RunInput(new System.IO.StringReader("click page_1/room_2\n"), System.IO.TextWriter.Null);
-		WaitFor(() => SingletonMono<WelbeBex_GameData>.Instance.LocalPlayerID == 0);
-		// The room's number and code wait in the free seats.
-		Assert.Equal("03", Label("Players/1/wait/Password/txtRoomID"));
-		Assert.False(Ui("roomMatch").activeSelf);
+		Assert.DoesNotContain(LogLines(() =>
+		{
+			Player.Program.RunInput(new System.IO.StringReader("click page_1/room_2\n"), System.IO.TextWriter.Null);
+			WaitFor(() => SingletonMono<WelbeBex_GameData>.Instance.LocalPlayerID == 0);
+			// The room's number and code wait in the free seats.
+			Assert.Equal("03", Label("Players/1/wait/Password/txtRoomID"));
+			Assert.False(Ui("roomMatch").activeSelf);
 
-		Click("UI/Canvas/gameMenu/mainMenu/btnHome");
-		WaitFor(() => GameObject.Find("UI/Canvas/roomMatch/roomPanel") != null && RoomId(2) == "03");
-		Assert.False(Ui("gameMenu").activeSelf);
-		Application.logMessageReceived -= log;
-		Assert.Equal(0, refused);
+			Click("UI/Canvas/gameMenu/mainMenu/btnHome");
+			WaitFor(() => GameObject.Find("UI/Canvas/roomMatch/roomPanel") != null && RoomId(2) == "03");
+			Assert.False(Ui("gameMenu").activeSelf);
+		}), text => text.Contains("GAME_INFO_ACK failed"));
 	}
 
 	[Fact]

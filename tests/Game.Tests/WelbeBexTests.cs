@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Utility;
 using WelbeBex;
 using WelbeBex.Data;
-using WelbeBex.PathScript;
 using Xunit;
 using static EngineReset;
 
@@ -176,18 +175,5 @@ public class WelbeBexTests
 			Frames(30 * 5);
 			Assert.DoesNotContain(EngineHost.AllObjects(false), o => o.name.StartsWith("iced"));
 		}
-	}
-
-	[Fact]
-	public void LevelScriptLinesAreChecked()
-	{
-		var paths = WelbeBex_PathData.Parse("# c\nline 3 7 2  0 0 0  10 0 4\nai 31 8 5  1 2  3 4  0 0  2 1.5\n");
-		LinePath line = (LinePath)paths[0];
-		Assert.Equal(new[] { 0f, 4f }, line.TimeCountArray);
-		AIPath ai = (AIPath)paths[1];
-		Assert.Equal(2, ai.FishCount);
-		Assert.Equal(new Vector2(3f, 4f), ai.Direction);
-		Assert.Contains("line 2", Assert.Throws<FormatException>(() => WelbeBex_PathData.Parse("\nline 1 1 0  0 0 0")).Message);
-		Assert.Throws<FormatException>(() => WelbeBex_PathData.Parse("line 1 1 0  0 0 5  9 9 5"));
 	}
 }

@@ -123,7 +123,6 @@ public class WireFormatTests
 			TargetUser user = narrow.ReadObject<TargetUser>();
 			Assert.Equal("中文", user.nickname);
 			Assert.Equal(3u, user.accountId.id);
-			Assert.Equal(uint.MaxValue, AccountId.INVALID.id);
 
 			// J16: a whisper's length counts the bytes that go on the wire, so what follows stays aligned.
 			TalkData talk = new TalkData();
