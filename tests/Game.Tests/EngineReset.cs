@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Bralefen.Serialization;
+using Bralefen.Types;
 using DG.Tweening;
 using PathologicalGames;
 using Server;
@@ -146,6 +147,12 @@ static class EngineReset
         config.SelectSingleNode("/GameConfig/Assetbundle/Port").InnerText = server.HttpPort.ToString();
         config.SelectSingleNode("/GameConfig/TraceLog/Port").InnerText = server.HttpPort.ToString();
         config.SelectSingleNode("/GameConfig/ChangePW/AsmxURL").InnerText = "http://127.0.0.1:" + server.HttpPort + "/ChangePW.asmx";
+    }
+
+    /// <summary>What the login scene hands the network to log in at the stand-in.</summary>
+    public static ConnectParameters Connect(StandIn server, string user, string password)
+    {
+        return new ConnectParameters { userName = user, password = password, ipEndpoint = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, server.TcpPort) };
     }
 
     /// <summary>Opens Login afresh, in the lobby's first category, and waits for its version check.</summary>

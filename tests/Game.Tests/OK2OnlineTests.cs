@@ -3,8 +3,6 @@
 // at the cost of the user's money on the server.
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using Bralefen.Types;
 using OK2;
 using Server;
 using UnityEngine;
@@ -24,7 +22,7 @@ public class OK2OnlineTests : IClassFixture<ServerFixture>
 		m_server = fixture.Server;
 		new GameObject("GameEngine").AddComponent<GameEngine>();
 		EngineHost.SceneBuilder = Player.Program.Build;
-		ClientNetwork.Instance.DoLogin(new ConnectParameters { userName = "demo", password = "demo1234", ipEndpoint = new IPEndPoint(IPAddress.Loopback, m_server.TcpPort) }, false);
+		ClientNetwork.Instance.DoLogin(Connect(m_server, "demo", "demo1234"), false);
 		WaitFor(() => EngineHost.ActiveScene == "Lobby");
 	}
 

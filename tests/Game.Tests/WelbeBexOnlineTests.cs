@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using Bralefen.Common;
 using Bralefen.Types;
@@ -57,18 +56,13 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 			if (s_bot != null)
 				s_bot.MainProcess();
 		};
-		ClientNetwork.Instance.DoLogin(Connect("demo", "demo1234"), false);
+		ClientNetwork.Instance.DoLogin(Connect(m_server, "demo", "demo1234"), false);
 		WaitFor(() => EngineHost.ActiveScene == "Lobby");
 	}
 
 	public void Dispose()
 	{
 		Application.logMessageReceived -= m_log;
-	}
-
-	ConnectParameters Connect(string user, string password)
-	{
-		return new ConnectParameters { userName = user, password = password, ipEndpoint = new IPEndPoint(IPAddress.Loopback, m_server.TcpPort) };
 	}
 
 	/// <summary>The lobby launches the game and the player picks the theme.</summary>
@@ -116,7 +110,7 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 	{
 		s_bot = UserClientFactory.CreateUserClient(DispatchProxy.Create<IUserClientCallbacks, Calls>());
 		s_bot.SetGameNameAndID(LanvaNix.Game.GameDefine.GAME_NAME, LanvaNix.Game.GameDefine.GAME_ID);
-		s_bot.Connect(Connect("player1", "pass1"));
+		s_bot.Connect(Connect(m_server, "player1", "pass1"));
 		WaitFor(() => s_bot.IsConnected());
 		IGameClientCallbacks callbacks = DispatchProxy.Create<IGameClientCallbacks, Calls>();
 		Calls got = (Calls)(object)callbacks;
