@@ -288,6 +288,8 @@ namespace Bralefen.Types
 		/// </summary>
 		public static bool operator ==(ChannelId lhs, ChannelId rhs)
 		{
+			if (System.Object.ReferenceEquals(lhs, rhs)) return true;
+			if (System.Object.ReferenceEquals(lhs, null) || System.Object.ReferenceEquals(rhs, null)) return false;
 			return lhs.id == rhs.id && lhs.type == rhs.type;
 		}
 		
