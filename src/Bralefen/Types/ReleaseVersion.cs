@@ -96,6 +96,7 @@ namespace Bralefen.Types
 		#region override operator
 		public static bool operator ==(ReleaseVersion lhs, ReleaseVersion rhs)
 		{
+			if (object.ReferenceEquals(lhs, null) || object.ReferenceEquals(rhs, null)) return object.ReferenceEquals(lhs, rhs);
 			return lhs.country == rhs.country && lhs.phase == rhs.phase && lhs.number == rhs.number;
 		}
 
