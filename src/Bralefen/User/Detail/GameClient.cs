@@ -322,9 +322,12 @@ namespace Bralefen.User.Detail
 
     public bool IsKeepAliveTimeout()
     {
-      bool isTimeout = true;
-      m_keepAliveTimeout.Restart();
-      return isTimeout == m_keepAliveTimeout.ToBool();
+      bool isTimeout = m_keepAliveTimeout.ToBool();
+      if (isTimeout)
+      {
+        m_keepAliveTimeout.Restart();
+      }
+      return isTimeout;
     }
 
     public bool IsExpelling()
