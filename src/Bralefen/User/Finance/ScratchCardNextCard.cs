@@ -37,7 +37,7 @@ namespace Bralefen.User.Finance
 		public void GetObjectData (SerializationInfo info)
 		{
 			info.AddValue<string> (() => email);
-			info.AddValue<SerializationInfo> (() => info);
+			info.AddValue<ScratchCardInfo> (() => this.info);
 			info.AddValue<ScratchCardPrize> (() => prize);
 		}
 
