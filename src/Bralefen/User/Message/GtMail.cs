@@ -35,12 +35,19 @@ namespace Bralefen.User.Message
             int stringLen = (int)(end - start);
             int unmovedLen = length - stringLen;
             // Pads with zero bytes up to length so the next field starts at a fixed offset. If the
-            // text is longer than length, nothing is trimmed here and every later field shifts by
-            // the overflow.
+            // text is longer than length, the written bytes are cut back to length.
             if (unmovedLen > 0)
             {
                 byte[] blank = new byte[unmovedLen];
                 Serializer.Serialize(stream, blank);
+            }
+            else if (unmovedLen < 0)
+            {
+                if (stream.Length == end)
+                {
+                    stream.SetLength(start + length);
+                }
+                stream.Position = start + length;
             }
 
         }
@@ -333,17 +340,15 @@ namespace Bralefen.User.Message
             Serializer.Deserialize(stream, ref tempCreataTime);
             m_longCreateTime = tempCreataTime;
 
-            // Rejects a server size outside 0..201 before it sizes the buffer below, so a bad
-            // header cannot make the content read run past the fixed-size field. A throw here
-            // leaves the fields read so far already overwritten.
+            // Rejects a server size outside 0..201. A throw here leaves the fields read so far
+            // already overwritten.
             if (size < 0 || size > MailBasicTypes.ICALL_MAILCONTENT_LENGTH)
             {
                 throw new InvalidDataException("Mail content size out of range: " + size);
             }
-            // Reads size + 1 chars rather than the full 201 that Serialize writes, so the stream
-            // position after this method depends on size; with size 201 both sides use 202 and 201
-            // chars, and with size 10 only 11 chars are consumed.
-            Char[] tempContent = new Char[size + 1];
+            // Reads the full 201 chars that Serialize writes, so the stream position after this
+            // method does not depend on size.
+            Char[] tempContent = new Char[MailBasicTypes.ICALL_MAILCONTENT_LENGTH];
             Serializer.AdjustGtAlignment(stream, tempContent);
             Serializer.Deserialize(stream, ref tempContent, StringType.NARROW);
             content = MailBasicTypes.changeToString(tempContent);
@@ -425,8 +430,8 @@ namespace Bralefen.User.Message
             Serializer.AdjustGtAlignment(stream, hasGot);
             Serializer.Serialize(stream, hasGot);
 
-            // Unlike GtMailInfo, content here is read back at the full 201 chars in Deserialize,
-            // so the size field does not change the stream position.
+            // As in GtMailInfo, content is read back at the full 201 chars in Deserialize, so the
+            // size field does not change the stream position.
             MailBasicTypes.SerializeString(stream, content, MailBasicTypes.ICALL_MAILCONTENT_LENGTH);
 
         }
