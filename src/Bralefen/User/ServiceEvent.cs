@@ -27,9 +27,8 @@ namespace Bralefen.User
         {
             this.serviceEventType = serviceEventType;
             this.type = type;
-            // Copies the whole underlying buffer of the stream, not just its written length or
-            // from its current position.
-            this.buffer = new MemoryStream(stream.GetBuffer());
+            // Copies the written length of the stream, regardless of its current position.
+            this.buffer = new MemoryStream(stream.ToArray());
         }
 
         /// <summary>
