@@ -864,7 +864,7 @@ public class CategoryEverRun : MonoBehaviour
             // An icon is shown only if its Game node exists and has a child named after the
             // category whose text is 1. A missing node, a missing child or any other value hides
             // it.
-            if (Icon_xml.SelectSingleNode("/IGGameConfig/Game[@Name ='" + Icon[i].name + "']") != null)
+            if (Icon_xml != null && Icon_xml.SelectSingleNode("/IGGameConfig/Game[@Name ='" + Icon[i].name + "']") != null)
             {
                 XmlNode Game_Icon = Icon_xml.SelectSingleNode("/IGGameConfig/Game[@Name ='" + Icon[i].name + "']");
 
