@@ -738,13 +738,18 @@ public class ClientNetwork : IUserClientCallbacks
     }
 
     /// <summary>
-    /// Each command goes to both the registered GameObject and the game client, whichever exist.
+    /// Each command goes to both the registered GameObject and the game client, whichever exist;
+    /// with no GameObject registered it is queued for the next RegisterOnCommand.
     /// </summary>
     public void OnCommand(Command command)
     {
         if (MainGameNetwork)
         {
             MainGameNetwork.SendMessage("OnCommand", command);
+        }
+        else
+        {
+            PacketQueue.Add(command);
         }
 
         if (m_GameClient != null)
