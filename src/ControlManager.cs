@@ -150,6 +150,18 @@ public class ControlManager : MonoBehaviour {
     }
     string path ;
 
+    private int _getGroupID(string name)
+    {
+        for (int i = 0; i < mGroupNameList.Count; ++i)
+        {
+            if (mGroupNameList[i].NameTable == name)
+            {
+                return mGroupNameList[i].nID;
+            }
+        }
+        return -1;
+    }
+
 	/// <summary>
 	/// Schedules a looping group count+1 times, because the check is Count &gt;= 0. Example: count
 	/// 2, interval 10, stTime 5 schedules copies at 5, 15 and 25. A copy that would start at or
@@ -337,7 +349,7 @@ public class ControlManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Sums values by fish ID for entries of m_Data inside x in (-568, 568] and y in [-320, 320].
+    /// Sums values by fish ID for the fish on every path at fTime inside x in (-568, 568] and y in [-320, 320].
     /// Fish outside that rectangle add nothing. The result is left in TotalSmallOdds.
     /// </summary>
     public void GetFishSmallOdds(float fTime, bool bGetNowPos = true)
@@ -346,11 +358,12 @@ public class ControlManager : MonoBehaviour {
 
         for (int i = 0; i < LineListScript.Count; ++i)
         {
-            for (int j = 0; j < m_Data.Count; ++j)
+            List<DrawGizmos.sFishData> Data = LineListScript[i].GetFishData(fTime);
+            for (int j = 0; j < Data.Count; ++j)
             {
-                if (m_Data[j].Position.x <= 568 && m_Data[j].Position.x > -568 && m_Data[j].Position.y >= -320 && m_Data[j].Position.y <= 320)
+                if (Data[j].Position.x <= 568 && Data[j].Position.x > -568 && Data[j].Position.y >= -320 && Data[j].Position.y <= 320)
                 {
-                    switch (m_Data[j].ID)
+                    switch (Data[j].ID)
                     {
                         case 0:
                             TotalSmallOdds += 2;
@@ -451,11 +464,12 @@ public class ControlManager : MonoBehaviour {
         TotalBigOdds = 0;
         for (int i = 0; i < LineListScript.Count; ++i)
         {
-            for (int j = 0; j < m_Data.Count; ++j)
+            List<DrawGizmos.sFishData> Data = LineListScript[i].GetFishData(fTime);
+            for (int j = 0; j < Data.Count; ++j)
             {
-                if (m_Data[j].Position.x <= 568 && m_Data[j].Position.x > -568 && m_Data[j].Position.y >= -320 && m_Data[j].Position.y <= 320)
+                if (Data[j].Position.x <= 568 && Data[j].Position.x > -568 && Data[j].Position.y >= -320 && Data[j].Position.y <= 320)
                 {
-                    switch (m_Data[j].ID)
+                    switch (Data[j].ID)
                     {
                         case 0:
                             TotalBigOdds += 2;
@@ -705,7 +719,7 @@ public class ControlManager : MonoBehaviour {
 					{
 						// Looping groups are copied from the instance inside the main group.
 						// Non-looping ones below are loaded as separate prefabs by name.
-						_setScript(Groups[i], i, Groups[i].m_LoopCount , Groups[i].m_LoopIntervalTime, m_MainGroupDef.GroupDelayTime[i].GroupDelayTime, m_fTotalTime);
+						_setScript(Groups[i], _getGroupID(Groups[i].name), Groups[i].m_LoopCount , Groups[i].m_LoopIntervalTime, m_MainGroupDef.GroupDelayTime[i].GroupDelayTime, m_fTotalTime);
 					}
 					else
 					{
@@ -1013,7 +1027,7 @@ public class ControlManager : MonoBehaviour {
 
 			XmlElement elmTotal = xmlDoc.CreateElement("TotalTime");
 			// Computed by loading each main group prefab, so this is slow for large tables.
-			elmTotal.InnerText = GetMainGroupToatalTime(mMainGroupNameList[i].nID).ToString();
+			elmTotal.InnerText = GetMainGroupToatalTime(mMainGroupNameList[i].nID).ToString(System.Globalization.CultureInfo.InvariantCulture);
 			elmMainGroup.AppendChild(elmTotal);
 
 			elmRoot.AppendChild(elmMainGroup); 
@@ -1102,7 +1116,7 @@ public class ControlManager : MonoBehaviour {
 
 			// TotalTime
 			XmlElement elmTotalTime = xmlDoc.CreateElement("TotalTime");
-			elmTotalTime.InnerText = GetMainGroupToatalTime(mMainGroupNameList[i].nID).ToString();
+			elmTotalTime.InnerText = GetMainGroupToatalTime(mMainGroupNameList[i].nID).ToString(System.Globalization.CultureInfo.InvariantCulture);
 			elmMainGroup.AppendChild(elmTotalTime);
 
 			if( MainGroup != null )
@@ -1312,7 +1326,7 @@ public class ControlManager : MonoBehaviour {
 
             // TotalTime
             XmlElement elmTotalTime = xmlDoc.CreateElement("TotalTime");
-            elmTotalTime.InnerText = GetMainGroupToatalTime(mMainGroupNameList[i].nID).ToString();
+            elmTotalTime.InnerText = GetMainGroupToatalTime(mMainGroupNameList[i].nID).ToString(System.Globalization.CultureInfo.InvariantCulture);
             elmMainGroup.AppendChild(elmTotalTime);
 
             if (MainGroup != null)
@@ -1832,9 +1846,9 @@ public class ControlManager : MonoBehaviour {
 						sGroupIDTemp.nID = int.Parse(strTemp[1]);
 
 						XmlNode node4 = nodeList3.Item(1);
-						// Parsed with the current culture, matching the ToString used when the
+						// Parsed with the invariant culture, matching the ToString used when the
 						// file was written.
-						sGroupIDTemp.TotalTime = float.Parse(node4.InnerText);
+						sGroupIDTemp.TotalTime = float.Parse(node4.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
 						mMainGroupNameList.Add(sGroupIDTemp);
 					}
@@ -1845,12 +1859,12 @@ public class ControlManager : MonoBehaviour {
 			Debug.LogWarning("xml load error: " + ex.ToString());  
 		}
 			
+		LoadGroup(null);
+
 		if (m_IsEdit)
 		{
 			SetMainGroup(1);
 		}
-
-		LoadGroup(null);
     }
 
 	/// <summary>
@@ -1912,7 +1926,7 @@ public class ControlManager : MonoBehaviour {
 						//set loop
 						if(Groups[i].m_Loop == true && Groups[i].m_LoopCount > 0 && Groups[i].m_LoopIntervalTime > 0 )
 						{
-							_setScript(Groups[i], i, Groups[i].m_LoopCount , Groups[i].m_LoopIntervalTime, script.GroupDelayTime[j].GroupDelayTime, m_fTotalTime);
+							_setScript(Groups[i], _getGroupID(Groups[i].name), Groups[i].m_LoopCount , Groups[i].m_LoopIntervalTime, script.GroupDelayTime[j].GroupDelayTime, m_fTotalTime);
 						}
 						else
 						{
