@@ -434,7 +434,15 @@ public class IG_ChaPW : MonoBehaviour
         XmlDocument xmlDoc;
         xmlDoc = new XmlDocument();
         xmlDoc.XmlResolver = null;
-        xmlDoc.LoadXml(resultXml);
+        try
+        {
+            xmlDoc.LoadXml(resultXml);
+        }
+        catch (System.Exception)
+        {
+            onRecvChangePWResult(false, null);
+            return;
+        }
 
         if (resultXml != null)
         {
@@ -445,10 +453,17 @@ public class IG_ChaPW : MonoBehaviour
             XmlNode nodeResultMsg = xmlDoc.SelectSingleNode("//default:sMsgContent", xmlNameMgr);
 
 
-            DebugConsole.Log("ErrorCode:" + ErrorCode.InnerText);
-            DebugConsole.Log("nodeResultMsg:" + nodeResultMsg.InnerText);
+            if (ErrorCode == null)
+            {
+                onRecvChangePWResult(false, null);
+                return;
+            }
 
-            if (int.Parse(ErrorCode.InnerText) == 0)
+            DebugConsole.Log("ErrorCode:" + ErrorCode.InnerText);
+            DebugConsole.Log("nodeResultMsg:" + (nodeResultMsg != null ? nodeResultMsg.InnerText : string.Empty));
+
+            int code;
+            if (int.TryParse(ErrorCode.InnerText, out code) && code == 0)
             {
                 onRecvChangePWResult(true, ErrorCode.InnerText);
             }
