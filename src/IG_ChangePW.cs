@@ -116,8 +116,8 @@ public class IG_ChangePW : MonoBehaviour
             MainMsg.text = "[b]Processing";
             // The request and the dots animation run side by side; the animation stops when
             // onRecvChangePWResult sets isRecvResponse.
-            StartCoroutine(ieSendChpwRequest(ClientNetwork.Instance.m_userClient.userName, PWInput_Current.value, PWInput_New.value, PWInput_NewConfirm.value));
             StartCoroutine(ieProcessing());
+            StartCoroutine(ieSendChpwRequest(ClientNetwork.Instance.m_userClient.userName, PWInput_Current.value, PWInput_New.value, PWInput_NewConfirm.value));
         }
 
 
@@ -303,7 +303,15 @@ public class IG_ChangePW : MonoBehaviour
         System.Xml.XmlDocument xmlDoc;
         xmlDoc = new System.Xml.XmlDocument();
         xmlDoc.XmlResolver = null;
-        xmlDoc.LoadXml(resultXml);
+        try
+        {
+            xmlDoc.LoadXml(resultXml);
+        }
+        catch (System.Exception)
+        {
+            onRecvChangePWResult(false, "ChpwResultXml Can't be load!");
+            return;
+        }
 
         if (resultXml != null)
         {
@@ -319,15 +327,21 @@ public class IG_ChangePW : MonoBehaviour
             System.Xml.XmlNode nodeResultMsg = xmlDoc.SelectSingleNode("//chpw:sMsgContent", xmlNameMgr);
             
 
-            if (int.Parse(nodeResult.InnerText) == 0)
+            int resultCode;
+            string sMsg = nodeResultMsg != null ? nodeResultMsg.InnerText : string.Empty;
+            if (nodeResult == null || !int.TryParse(nodeResult.InnerText, out resultCode))
             {
-                onRecvChangePWResult(true, nodeResultMsg.InnerText);
+                onRecvChangePWResult(false, "ChpwResultXml Can't be load!");
+            }
+            else if (resultCode == 0)
+            {
+                onRecvChangePWResult(true, sMsg);
             }
             else
             {
                 // The failure text is the server message followed by the code, e.g. message "X"
                 // with code 3 shows "X (3)".
-                onRecvChangePWResult(false, nodeResultMsg.InnerText + " (" + nodeResult.InnerText + ")");
+                onRecvChangePWResult(false, sMsg + " (" + nodeResult.InnerText + ")");
             }
         }
         else
