@@ -9,7 +9,7 @@ public class IG_SlotBarSpinBtn : MonoBehaviour
 	/// A press held for one second becomes a hold reported from Update; released earlier, it
 	/// reports a click.
 	/// </summary>
-	private int m_iPressState = 0;	//0, normal; 1, pressed; 2, hold pressed
+	private int m_iPressState = 0;	//0, normal; 1, pressed; 2, hold pressed; 3, released before hold
 	private double m_dPressTime = 0.0f;
 
 	// Use this for initialization
@@ -39,7 +39,7 @@ public class IG_SlotBarSpinBtn : MonoBehaviour
 	/// </summary>
 	private void OnClick()
 	{
-		if (m_iPressState == 1)
+		if (m_iPressState == 1 || m_iPressState == 3)
 		{
 			IG_SlotBar.m_bSpinBtnClicked = true;
 		}
@@ -57,6 +57,11 @@ public class IG_SlotBarSpinBtn : MonoBehaviour
 		if (bpress)
 		{
 			m_iPressState = 1;
+		}
+		else if (m_iPressState == 1)
+		{
+			m_iPressState = 3;
+			m_dPressTime = 0.0f;
 		}
 	}
 }
