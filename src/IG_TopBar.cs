@@ -191,6 +191,8 @@ public class IG_TopBar : MonoBehaviour {
 		// elsewhere does not last.
 		if (m_bHomeBtnDisable)
 		{
+			if (m_HomeUIButton == null)
+				return;
 			m_HomeUIButton.isEnabled = false;
 		}
 		else
