@@ -334,6 +334,7 @@ public class LobbyDownloader : MonoBehaviour
             {
                 _CombineZip();
                 _UnZip();
+                m_DownloadZIpState = DOWNLOAD_ZIP_STATE.STATE_COMBINED;
                 iG_ResABLoad.Instance.Init(m_Respath, m_Zipfile);
 
                 if (iG_ResABLoad.Assetbundles != null)
@@ -566,11 +567,11 @@ public class LobbyDownloader : MonoBehaviour
         }
         else
         {
-            totalSize += m_downloader.bytes.Length;
             uint iCrc = Crc32.CountCrc(m_downloader.bytes);
 
             if (iCrc == m_iSplitFileCrcs[m_iCurrentIndex])
             {
+                totalSize += m_downloader.bytes.Length;
                 string sPath = string.Empty;
 
                 if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
@@ -803,8 +804,10 @@ public class LobbyDownloader : MonoBehaviour
             }
             else
             {
-                if (m_DownloadState == DOWNLOAD_STATE.STATE_INIT_LOADING_ASSETBUNDLE)
+                if (m_DownloadState == DOWNLOAD_STATE.STATE_INIT_LOADING_ASSETBUNDLE || m_DownloadState == DOWNLOAD_STATE.STATE_COMBINING)
                 {
+                    ThisAB.Unload(true);
+                    m_iCurrentIndex = 0;
                     m_DownloadState = DOWNLOAD_STATE.STATE_DOWNLOAD_FROM_LOCAL;
                 }
             }
