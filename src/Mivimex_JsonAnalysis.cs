@@ -108,6 +108,9 @@ public class JsonAnalysis : MonoBehaviour
 						break;
 					}
 				}	
+				if(last==0){
+					last=size;
+				}
 				for(int u=first; u<last; u++){
 					firstString+=data[u];
 				}
@@ -155,6 +158,13 @@ public class JsonAnalysis : MonoBehaviour
 							}
 						}
 						break;
+					}
+					else if(data[a]=='"'){
+						int close=a+1;
+						while(close<size&&data[close]!='"'){
+							close++;
+						}
+						a=close;
 					}
 					else if(data[a]==','||data[a]=='}'){
 						last=a;
