@@ -585,7 +585,7 @@ public class OK2_AllFishMgr : MonoBehaviour
                     {
                         continue;
                     }
-                    OK2_fishHnd tagFish = OK2_GameData.Instance.m_arrFishHnd[SID];
+                    OK2_fishHnd tagFish = SID < OK2_GameData.Instance.m_arrFishHnd.Length ? OK2_GameData.Instance.m_arrFishHnd[SID] : null;
                     int deFishKind = -1;
                     if (tagFish != null)
                     {
@@ -668,7 +668,7 @@ public class OK2_AllFishMgr : MonoBehaviour
                             if (DieResult[i].m_iFishNowDieNowWin > 0 && dieEndPos == Vector3.zero)
                             {
                                 int tagSID = DieResult[i].m_iFishSerialID;
-                                if (OK2_GameData.Instance.m_arrFishHnd[tagSID] != null)
+                                if (tagSID < OK2_GameData.Instance.m_arrFishHnd.Length && OK2_GameData.Instance.m_arrFishHnd[tagSID] != null)
                                 {
                                     dieEndPos = OK2_GameData.Instance.m_arrFishHnd[tagSID].position;
                                 }
