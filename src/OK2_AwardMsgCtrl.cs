@@ -161,7 +161,7 @@ public class OK2_AwardMsgCtrl : MonoBehaviour
         {
             // The win divided by the banner's odds picks the result sound: below 10, below 20,
             // below 50, or above.
-            int s = win / m_vecAwardMsgHnd[i].Odds;
+            int s = m_vecAwardMsgHnd[i].Odds != 0 ? win / m_vecAwardMsgHnd[i].Odds : win;
             AudioClip se = s < 10 ? OK2_GlobalResource.Instance.SndMgr.SE_RESULT_1 :
                            s < 20 ? OK2_GlobalResource.Instance.SndMgr.SE_RESULT_2 :
                            s < 50 ? OK2_GlobalResource.Instance.SndMgr.SE_RESULT_3 :
