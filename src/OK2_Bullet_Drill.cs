@@ -140,10 +140,11 @@ public class OK2_Bullet_Drill : OK2_BulletHnd {
 		// Always clears immediately. DespawnDelay is not passed on.
 		base.clear( 0 );
 
-		// Stops the 60-second timeout and the die rotation, so a reused drill is not cleared or
-		// spun by a previous shot.
+		// Stops the 60-second timeout, the die rotation and the pending explosion, so a reused
+		// drill is not cleared, spun or exploded by a previous shot.
 		CancelInvoke( "clear" );
 		CancelInvoke( "_dieRotate" );
+		CancelInvoke( "_toExploOK" );
 		StopAllCoroutines();
 
 		for ( int iNow = 0, iMax = m_vecTail.Count ; iNow < iMax ; ++ iNow ) {
