@@ -409,8 +409,8 @@ public class OK2_FortCtrl : MonoBehaviour {
 				for(int k=0, kmax=vecRect.Count; k<kmax; k++) {
 					if(bullet.rect.Overlaps(vecRect[k])) {
 						// scene child set
+						if(bullet.isLife) m_vecDieBullet.Add(bullet);
 						bullet.isLife = false;
-						m_vecDieBullet.Add(bullet);
 						m_vecHitFish.Add(fishInfo);
 
 						if(!isLightingHit && fishInfo.ID==FishID_Define.CHAIN_LIGHTING)
@@ -423,9 +423,11 @@ public class OK2_FortCtrl : MonoBehaviour {
 
 						if(isMyFort) {
 							// message set
-							blastInfo = new BlastReqInfo();
-							blastInfo.m_iBulletID = bullet.BulletID;
-							blastInfo.m_cBulletType = bullet.DEF_BULLET_TYPE;
+							if(blastInfo==null) {
+								blastInfo = new BlastReqInfo();
+								blastInfo.m_iBulletID = bullet.BulletID;
+								blastInfo.m_cBulletType = bullet.DEF_BULLET_TYPE;
+							}
 							blastInfo.m_sBlastInfo.m_vecHitFishInfo.Add(
 								_setHitInfo(fishInfo, fishHnd.MainScriptID) );
 							
@@ -1471,7 +1473,7 @@ public class OK2_FortCtrl : MonoBehaviour {
 		if(m_fishBomb!=null) {
 			m_fishBomb = null;
 			AwardMsgCtrl.showWin( 	m_arrMsgInx[(int)OK2_AwardMsgCtrl.AwardMsgType.Bomb].GetID(),
-									iG_RatioCtrl.Instance.CreditToCent(m_iWinCredit), -3, isMyFort, null);
+									m_iWinCredit, -3, isMyFort, null);
 			m_arrMsgInx[(int)OK2_AwardMsgCtrl.AwardMsgType.Bomb].Remove();
 		}
 	}
