@@ -51,6 +51,8 @@ public class OK2_fishCrcdlKingHnd : OK2_KingFishCtrl
             && OK2_GlobalResource.Instance.AllFishMgr.m_bUpdateFish)
         {
             long nowTime = System.DateTime.Now.Ticks;
+            if (nowTime == m_lBefUpdTime)
+                return;
             Vector3 nowPos = m_tf.localPosition;
             float dis = Vector3.Distance(m_v3BefPos, nowPos);
 
