@@ -90,9 +90,11 @@ public class OK2_fishTacoKingHnd : OK2_KingFishCtrl
 			return;
 		}
 
-		// An unknown frame name rebuilds the table and skips placement for this frame.
+		// An unknown frame name skips placement for this frame; an empty table is rebuilt first.
 		if(!m_dicCrsshrPos.ContainsKey(m_AniScript.sprite.spriteName)){
-			initCrsshrPos();
+			if(m_dicCrsshrPos.Count == 0){
+				initCrsshrPos();
+			}
 			return ;
 		}
 		if(m_sptCrosshair.enabled == false){
