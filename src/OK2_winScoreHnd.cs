@@ -104,7 +104,7 @@ public class OK2_winScoreHnd : MonoBehaviour
             // Assumes a non-empty list. Moving the index to the last entry makes the next step
             // roll straight to the final score.
             int iLast = m_vecScore.Count - 1;
-            int iScore = m_vecScore[iLast];
+            int iScore = iG_RatioCtrl.Instance.CreditToCent(m_vecScore[iLast], -1);
             if (m_txtScore.text != iScore.ToString())
             {
                 m_iJumpScoreIndex = iLast;
@@ -119,7 +119,7 @@ public class OK2_winScoreHnd : MonoBehaviour
         if (m_vecScore != null)
         {
             m_iJumpScoreIndex = m_vecScore.Count - 1;
-            int iScore = m_vecScore[m_iJumpScoreIndex];
+            int iScore = iG_RatioCtrl.Instance.CreditToCent(m_vecScore[m_iJumpScoreIndex], -1);
             // If the final score is not shown yet, snap to it, fire the callback and retry in one
             // second instead of releasing now.
             if (m_txtScore.text != iScore.ToString())
@@ -137,6 +137,7 @@ public class OK2_winScoreHnd : MonoBehaviour
             }
         }
 
+        CancelInvoke("_waitToCallCB");
         m_finishRollingCB = null;
         m_vecScore = null;
         m_aniBigBg.gameObject.SetActive(false);
