@@ -69,7 +69,7 @@ public class OK2_winShowCtrl : MonoBehaviour
 
                 int b = 0;
 
-                m_vecScore.Clear();
+                m_vecScore = new List<int>();
                 // Index 0 reads the small odds table; any other value reads the big one.
                 if (GameData.m_sThemeSetting.m_OddsIndex == 0)
                 {
