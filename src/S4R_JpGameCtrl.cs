@@ -294,7 +294,7 @@ public class S4R_JpGameCtrl : MonoBehaviour
 				m_JpTitleMgr.showYouWin(JpGameData.m_iFinalJPWin,JpGameData.m_iFinalWinJPType,_onShowYouWinOK);
 				m_sStu = State.SHOW_YOU_WIN;
 				// Play music
-				m_SndMgr.Play(m_SndMgr.JP_WIN[JpGameData.m_iFinalWinJPType],true,0.8f);
+				if(JpGameData.m_iFinalWinJPType != -1)m_SndMgr.Play(m_SndMgr.JP_WIN[JpGameData.m_iFinalWinJPType],true,0.8f);
 			}
 		}
 	}//end function _waitSettleAck
