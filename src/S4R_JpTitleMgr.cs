@@ -123,7 +123,7 @@ public class S4R_JpTitleMgr : MonoBehaviour
 	}//end function showTitle
 	
 	void _onTitleScaleOK(){
-		StartCoroutine(_waitToShowBk());
+		StartCoroutine("_waitToShowBk");
 	}//end function _onTitleScaleOK
 	
 	IEnumerator _waitToShowBk(){
