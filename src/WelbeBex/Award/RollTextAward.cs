@@ -148,6 +148,8 @@ namespace WelbeBex.Award
 
             // Stops the looping count sound started on order 6 in onRolling.
             SingletonMono<WelbeBex_SoundManager>.Instance.StopSoundByOrder(6);
+
+            base.Release();
         }
 
         public void SetValue(int bet, int targetOdds, int minOdds, int maxOdds, bool isLocal)
