@@ -27,6 +27,7 @@ namespace WelbeBex
         int maxOdds;
 
         UTask _utask;
+        int _dyingToken;
 
         public BigFish(sFishInfo info, float startTime, PathData pathData, WelbeBex_FishSystem fishSystem)
             : base(info, startTime, pathData, fishSystem){
@@ -37,7 +38,12 @@ namespace WelbeBex
         /// </summary>
         protected override void ToDying()
         {
-            DoTweenExtension.DelayCall(1f, dying);
+            int token = ++_dyingToken;
+            DoTweenExtension.DelayCall(1f, () => {
+                if (token == _dyingToken) {
+                    dying();
+                }
+            });
         }
 
         protected override void ToGetting()
@@ -217,6 +223,7 @@ namespace WelbeBex
             if (_utask != null && _utask.Running) {
                 _utask.Stop();
             }
+            _dyingToken++;
 
             m_FishSpriteCtrl = null;
             m_AnimCtrl = null;
