@@ -28,7 +28,8 @@ namespace WelbeBex
         /// </summary>
         public void Show(int player, BonusNotification.ENUM_NOTIFICATION notification)
         {
-            // Returns the token to its pool after 120 s. Each Show schedules another End.
+            // Returns the token to its pool after 120 s. Each Show replaces any earlier scheduled End.
+            CancelInvoke("End");
             Invoke("End", 120);
 
             _player = player;
