@@ -21,6 +21,7 @@ namespace WelbeBex.Effect
         WelbeBex_Pool _pool;
         FireEffect m_FireEffect;
         float m_fDeltaTime;
+        bool m_bReleased;
 
         public FishFireEffect(Transform fishTransform, SpriteRenderer SprieRenderer)
         {
@@ -32,6 +33,7 @@ namespace WelbeBex.Effect
         public override void Initialize()
         {
             m_fDeltaTime = 0;
+            m_bReleased = false;
 
             // The fish transform must carry a FishIdentifier, or this throws before anything is
             // spawned.
@@ -51,6 +53,7 @@ namespace WelbeBex.Effect
         public override void Release()
         {
             base.Release();
+            m_bReleased = true;
 
             // Killing without completing means a pending fade-back never raises onFinished after
             // release.
@@ -117,6 +120,7 @@ namespace WelbeBex.Effect
 
         void _doFadeOut(object obj)
         {
+            if (m_bReleased) return;
             m_FireEffect.Stop();
             m_SprieRenderer.DOColor(Color.white, 0.5f).OnComplete(_onFadeOutOK);
         }
