@@ -40,7 +40,7 @@ namespace WelbeBex.Effect
             // onFinished.
             if (m_tween != null && m_tween.IsPlaying())
             {
-                DOTween.Kill(m_tween, false);
+                m_tween.Kill(false);
             }
         }
 
