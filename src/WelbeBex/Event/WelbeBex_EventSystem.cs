@@ -87,12 +87,13 @@ namespace WelbeBex.Event
 
             if (_listeners.TryGetValue(evt, out listener_list))
             {
-                // The count is taken before dispatch, so listeners added during a post are first
+                // The list is copied before dispatch, so listeners added during a post are first
                 // called on the next post.
-                int count = listener_list.Count;
+                IEventListener[] snapshot = listener_list.ToArray();
+                int count = snapshot.Length;
                 for (int i = 0; i < count; i++)
                 {
-                    listener_list[i].OnEvent(evt, sender, param);
+                    snapshot[i].OnEvent(evt, sender, param);
                 }
             }
             else
