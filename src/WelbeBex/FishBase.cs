@@ -291,6 +291,8 @@ namespace WelbeBex
             if(m_Transform == null)
             {
                 m_Transform = m_FishSystem.SpawnFish(Info);
+                if(m_Transform != null)
+                    m_OriginScale = m_Transform.localScale;
             }
 
             if(m_Transform == null)
@@ -485,7 +487,7 @@ namespace WelbeBex
             if (m_Transform != null)
             {
                 // The scale is restored before pooling so the next fish using this transform
-                // starts at the size captured in OnSpawned.
+                // starts at the size captured when it was taken from the pool.
                 m_Transform.localScale = m_OriginScale;
                 m_FishSystem.RecycleFish(m_Transform);
 
