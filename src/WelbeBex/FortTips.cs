@@ -29,6 +29,8 @@ namespace WelbeBex
 		void OnDisable()
 		{
 			// Killing the tweens on disable keeps repeated enables from stacking loops.
+			DOTween.Rewind(m_EffectArrow);
+			DOTween.Rewind(m_EffectCircle);
 			DOTween.Kill(m_EffectArrow, false);
 			DOTween.Kill(m_EffectLight, false);
 			DOTween.Kill(m_EffectCircle, false);

@@ -269,6 +269,15 @@ namespace DG.Tweening
 			return n;
 		}
 
+		/// Puts the started tweens of a target back at their start.
+		public static int Rewind(object targetOrId)
+		{
+			int n = 0;
+			foreach (Tween t in s_tweens.ToArray())
+				if (t.m_active && t.m_started && Equals(t.m_target, targetOrId)) { t.m_elapsed = 0f; t.Goto(0f); n++; }
+			return n;
+		}
+
 		public static int KillAll(bool complete = false)
 		{
 			int n = 0;
