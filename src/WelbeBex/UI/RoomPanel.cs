@@ -150,7 +150,9 @@ namespace WelbeBex.UI
             // Rounded up. For example, 17 rooms give 3 pages and 0 rooms give 0, which disables
             // both page buttons.
             _maxRoomPage   = Mathf.CeilToInt(list.Count/(float)ROOMS_PAGE);
-            // _roomPage is kept, so a refresh redraws the page the player is on.
+            // _roomPage is kept while still in range, so a refresh redraws the page the player is on.
+            if (_roomPage >= _maxRoomPage)
+                _roomPage = Mathf.Max(_maxRoomPage - 1, 0);
             UpdatePage(_roomPage);
         }
         //---------------------------------------------------
