@@ -747,6 +747,9 @@ namespace WelbeBex {
         private void OnRecycle(BulletBase bullet) {
             // Remote bullets never touch BulletSpawnedCount.
             if (!bullet.isLocalPlayer) {
+                if ( bullet.BulletType <= ENUM_BULLET_TYPE.BULLET_TARGETED ) {
+                    RemoveSyncBullet(bullet.BulletCode);
+                }
                 RecycleBullet(bullet);
                 return;
             }
@@ -774,7 +777,8 @@ namespace WelbeBex {
         private void OnError(BulletBase bullet) {
             int bulletID = bullet.BulletCode;
             Utility.Debug.Log("Error bullet: "+ bulletID, Utility.Debug.ENUM_LOG_MODE.ERROR);
-            // Only the error path drops the code from the sync list; OnRecycle leaves it in place.
+            // The error path drops the code from the sync list for every bullet; OnRecycle does so
+            // only for remote fast and targeted bullets.
             if ( m_syncBulletList.ContainsKey(bulletID) ) {
                 m_syncBulletList.Remove(bulletID);
             }
@@ -799,8 +803,8 @@ namespace WelbeBex {
         #endregion // IEventListener
 
         /// <summary>
-        /// Bullet codes repeat once the ID counter wraps, and a normal recycle leaves the code in
-        /// this list. A code already present is therefore expected; it is re-added with the current
+        /// Bullet codes repeat once the ID counter wraps, and a normal recycle of a local bullet leaves
+        /// the code in this list. A code already present is therefore expected; it is re-added with the current
         /// time instead of failing on the duplicate key.
         /// </summary>
         public void OnCreateBullet( int bulletCode ) {
