@@ -277,25 +277,25 @@ public class iG_AfterCall : MonoBehaviour {
 			data = callback;
 		m_vecArgs.Add(data);
 		// m_delay holds only the most recently started coroutine.
-		m_delay = _afterCall(waitTime, data);
+		m_delay = _afterCall(waitTime, callback, data);
 		StartCoroutine(m_delay);
 		return m_delay;
 	}
 	
-	private IEnumerator _afterCall(float waitTime, object data){
+	// Entries are matched by both callback and token, so each pending call fires its own entry.
+	private IEnumerator _afterCall(float waitTime, cbFunc callback, object data){
 		yield return new WaitForSeconds(waitTime);
 		
-		// Entries are matched by token. If two pending calls share the same data object, each
-		// fires the earliest entry with that token.
-		if(m_vecArgs.Contains(data)){
-			int index = m_vecArgs.IndexOf(data);
-
-			if((object)m_vecCallback[index] == data)
-				data = null;
-			
-			m_vecCallback[index](data);
-			m_vecCallback.RemoveAt(index);
-			m_vecArgs.RemoveAt(index);
+		for(int index = 0; index < m_vecArgs.Count; index++){
+			if(m_vecCallback[index] == callback && object.Equals(m_vecArgs[index], data)){
+				if((object)callback == data)
+					data = null;
+				
+				callback(data);
+				m_vecCallback.RemoveAt(index);
+				m_vecArgs.RemoveAt(index);
+				yield break;
+			}
 		}
 	}
 	
