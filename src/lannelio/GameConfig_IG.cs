@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 namespace lannelio
 {
@@ -842,9 +843,9 @@ namespace lannelio
                 XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/Ratio");
                 if (IGGameLog != null)
                 {
-                    // double.Parse uses the current culture, so the decimal separator accepted
-                    // follows the device locale. Invalid text throws to the caller.
-                    ratio = double.Parse(IGGameLog.InnerText);
+                    // double.Parse uses the invariant culture, so the decimal separator is a
+                    // point whatever the device locale. Invalid text throws to the caller.
+                    ratio = double.Parse(IGGameLog.InnerText, CultureInfo.InvariantCulture);
                 }
             }
 
