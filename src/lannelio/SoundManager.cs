@@ -214,6 +214,10 @@ namespace lannelio
 				if (m_MusicAudioSource.volume > 0f) {
 					m_OldMusicVolume = m_MusicAudioSource.volume;
 				}
+				
+				if (m_fFadeOutTime == 0f) {
+					PlayMusic (WantPlayAudio);
+				}
 			}
 		}
 		
