@@ -63,7 +63,7 @@ public class listMenu {
 	}
 
 	public string getNameByPos(int pos) {
-		if (Name [pos] != null) {
+		if (pos < Name.Count && Name [pos] != null) {
 			return Name [pos];
 		}
 		return "not find";
