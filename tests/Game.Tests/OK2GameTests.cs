@@ -127,6 +127,9 @@ public class OK2GameTests
 		Input("click Agree\n");
 		List<Command> sent = Requests();
 		OK2_fishHnd fish = FishOnScreen(f => f.m_fishInfo.ID <= 3);
+		// A second fish under the same bullet goes into the same request.
+		OK2_fishHnd other = FishOnScreen(f => f != fish && f.m_fishInfo.ID <= 3);
+		other.m_AniScript.transform.localPosition = fish.m_AniScript.transform.localPosition;
 		// A bullet laid on the fish: the fort finds the hit and asks the server.
 		Fort.m_vecMyBullet.Clear();
 		Transform tf = OK2_PoolMgr.Instance.CreateBullet(0, fish.position);
@@ -137,6 +140,8 @@ public class OK2GameTests
 		Fort.chkCollision();
 		Command blast = sent.Single(c => c.type == (byte)OK2_LocalSever.Protocol.BLAST);
 		Assert.Equal(77, blast.ReadInt32());
+		blast.ReadObject<sbyte>();
+		Assert.Equal(2, blast.ReadInt32());
 		int sid = fish.m_fishInfo.SerialID;
 		// The server's answer kills it at odds 20 for bet 1 and starts the chain lightning.
 		iG06_BlastResultInfo res = new iG06_BlastResultInfo { m_iBulletID = 77, m_iPlayerState = 9, m_iBet = 1 };

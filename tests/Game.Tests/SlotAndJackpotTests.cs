@@ -84,6 +84,10 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
     [Fact]
     public void J31_HoldingSpinOpensAutoSpinAndItCountsDown()
     {
+        // Let go before the hold time without a click (dragged off): nothing happens.
+        Run("press SpinBtn", "release SpinBtn", "frames 40");
+        Assert.False(Shown("AutoSpinPanel"));
+        Assert.Equal(0, m_game.m_iSpins);
         Run("press SpinBtn", "frames 35", "release SpinBtn");
         Assert.True(Shown("AutoSpinPanel"));
         Run("click Spin1Btn");
@@ -206,6 +210,12 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
         Run("frames 2", "click ChpwBtn", "type " + pw + "Current wrong", "type " + pw + "New fresh2", "type " + pw + "Confirm fresh2", "click " + pw + "SubmitBtn");
         WaitFor(() => Text(pw + "Msg") == "[b]Old password incorrect (2100)");
         Assert.Equal("Change password", Text(pw + "Label0"));
+        // With no address the dialog says so and unlocks.
+        lannelio.GameConfig_IG.instance.GetData().SelectSingleNode("/GameConfig/ChangePW/AsmxURL").InnerText = "";
+        Run("frames 10", "click " + pw + "SubmitBtn", "frames 10");
+        Assert.Equal("[b]Sorry, Change password URL/Host is not exist!", Text(pw + "Msg"));
+        Assert.True(Find(pw + "CloseBtn").GetComponent<UIButton>().isEnabled);
+        PointConfigAt(m_server);
 
         Run("type " + pw + "Current pass2", "click " + pw + "SubmitBtn");
         try

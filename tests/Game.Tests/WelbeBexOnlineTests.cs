@@ -188,6 +188,13 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 			WaitFor(() => !fish.isAlive);
 			WaitFor(() => Shown("silver_coin"));
 			WaitFor(() => Label("Players/1/uiPlayerInfo/credit/txtCredit") == player1.Money.ToString() && player1.Money > credit - 20);
+			// A bullet of its that hits goes; its code, used again once the shot counter wraps, is shown again.
+			for (int shot = 0; shot < 2; shot++)
+			{
+				other.SendCommand(Request(ENUM_C2S_PROTOCOL.WELBEBEX_C2S_SHOOT_REQ, new ShootReq { m_BulletCode = BulletHelper.Code(1, 1, 1, 8), m_Bet = 20, m_tapX = 300, m_tapY = 100, m_FishSID = -1 }));
+				WaitFor(() => Shown("bullet_02"));
+				WaitFor(() => !Shown("bullet_02"));
+			}
 		}
 		finally
 		{
@@ -242,6 +249,9 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 			WaitFor(() => GameObject.Find("UI/Canvas/roomMatch/roomPanel") != null && RoomId(2) == "03");
 			Assert.False(Ui("gameMenu").activeSelf);
 		}), text => text.Contains("GAME_INFO_ACK failed"));
+		// On the last page, a refreshed list with fewer pages is drawn from its first page.
+		Click("UI/Canvas/roomMatch/roomPanel/prev");
+		GameObject.Find("UI/Canvas/roomMatch/roomPanel").GetComponent<WelbeBex.UI.RoomPanel>().UpdateRoomList(Enumerable.Range(1, 5).Select(id => new RoomData { m_ID = id }).ToList());
 	}
 
 	[Fact]
