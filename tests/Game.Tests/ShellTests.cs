@@ -43,6 +43,11 @@ public class ShellTests : IClassFixture<ServerFixture>
         Assert.Equal("Login", EngineHost.ActiveScene);
         Assert.Contains("%AgentName", AgreementMsg.instance.GetAgreementMsgContent());
         Assert.True(Shown("GameEngine"));
+        // The config's ratio is read with its point on a device whose locale writes a comma.
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { Assert.Equal(0.25, GameConfig_IG.instance.GetRatio()); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
