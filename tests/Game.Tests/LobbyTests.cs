@@ -276,6 +276,10 @@ public class LobbyTests : IClassFixture<ServerFixture>
         Assert.True(m_fixture.Logged("POST /EV/player/login -> 200"));
         Assert.Equal("[WebView] open " + CallWebview.EVLobbyUrl, opened.Last(text => text.StartsWith("[WebView]")));
         CallWebview.inEV = false;
+        // A text value with a comma in it stays one value.
+        JsonAnalysis json = null;
+        Assert.True(System.Threading.Tasks.Task.Run(() => json = new JsonAnalysis("{\"msg\":\"a,b\",\"code\":1}")).Wait(3000));
+        Assert.Equal("1", json.GetValue("code"));
     }
 
     [Fact]
