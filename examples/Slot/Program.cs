@@ -1,4 +1,4 @@
-// The example for the controls made for slot games (JOBS.md J31-J35): builds the slot bar, the top
+// The example for the controls made for slot games: builds the slot bar, the top
 // bar, the cheat panel, the jackpot board and the chest game (SlotScene), plays the slot game's part
 // (SlotGame) and its server's (SlotServer), and reads the player's input lines.
 // `dotnet run --project examples/Slot`, then for instance:

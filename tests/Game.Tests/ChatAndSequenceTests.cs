@@ -8,7 +8,7 @@ using Bralefen.User.Finance;
 using Bralefen.User.Ranking;
 using Xunit;
 
-// J16: the chatroom's local checks; J17: ranking notices; J18: a long list split into pieces and joined again.
+// The chatroom's local checks, ranking notices, a long list split into pieces and joined again.
 public class ChatAndSequenceTests
 {
 	public ChatAndSequenceTests()

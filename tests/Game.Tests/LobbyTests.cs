@@ -1,4 +1,4 @@
-// The lobby (JOBS.md J5-J8, J12): category tabs and icons, launching a game, change password, news
+// The lobby: category tabs and icons, launching a game, change password, news
 // and the live casino, through the player's scenes against the server stand-in started in this
 // process on free ports.
 using System;
@@ -71,7 +71,7 @@ public class LobbyTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J5_CategoryTabsAndIconsComeFromTheServersXml()
+    public void CategoryTabsAndIconsComeFromTheServersXml()
     {
         EnterLobby("demo", "demo1234");
         // Fishing 1 and Multi 2 are large, Single (Arcade) 3 and Live (Casino) 4 small; no slot game.
@@ -95,7 +95,7 @@ public class LobbyTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J5_TheJackpotGamesTilesAndThePoolCounterRollToTheServersNewJackpots()
+    public void TheJackpotGamesTilesAndThePoolCounterRollToTheServersNewJackpots()
     {
         EnterLobby("demo", "demo1234");
         Jackpots jackpots = m_fixture.Server.Jackpots;
@@ -112,7 +112,7 @@ public class LobbyTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J6_AGameIsDownloadedCheckedJoinedInTheChosenThemeAndBackLeadsToTheLobby()
+    public void AGameIsDownloadedCheckedJoinedInTheChosenThemeAndBackLeadsToTheLobby()
     {
         if (Directory.Exists(Downloads("WelbeBex")))
             Directory.Delete(Downloads("WelbeBex"), true);
@@ -143,7 +143,7 @@ public class LobbyTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J6_ALocalSplitFileThatFailsItsCrcIsFetchedAgainAlone()
+    public void ALocalSplitFileThatFailsItsCrcIsFetchedAgainAlone()
     {
         EnterLobby("demo", "demo1234");
         Click("Grid/WelbeBex");
@@ -159,7 +159,7 @@ public class LobbyTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J6_WithoutBundlesTheGameOpensAtOnceAndBackStillLeadsToTheLobby()
+    public void WithoutBundlesTheGameOpensAtOnceAndBackStillLeadsToTheLobby()
     {
         EnterLobby("demo", "demo1234");
         XmlNode use = GameConfig_IG.instance.GetData().SelectSingleNode("/GameConfig/Assetbundle/IsUse");
@@ -183,7 +183,7 @@ public class LobbyTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J6_OnlyOneGameDownloadsAtATime()
+    public void OnlyOneGameDownloadsAtATime()
     {
         EnterLobby("demo", "demo1234");
         Click("Grid/WelbeBex");
@@ -194,7 +194,7 @@ public class LobbyTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J7_ThePasswordIsChangedAndAWrongOldPasswordIsToldAsSuch()
+    public void ThePasswordIsChangedAndAWrongOldPasswordIsToldAsSuch()
     {
         EnterLobby("player1", "pass1");
         Click("TopBar/Setting");
@@ -228,7 +228,7 @@ public class LobbyTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J7_AConfirmationThatDiffersIsRefusedWithoutARequest()
+    public void AConfirmationThatDiffersIsRefusedWithoutARequest()
     {
         EnterLobby("player1", "pass1");
         Click("TopBar/Setting");
@@ -243,7 +243,7 @@ public class LobbyTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J8_NewsFillsItsList()
+    public void NewsFillsItsList()
     {
         EnterLobby("demo", "demo1234");
         Click("AgreementPage/ExitBtn");
@@ -259,7 +259,7 @@ public class LobbyTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J12_TheLiveCasinoButtonGoesThroughItsCalls()
+    public void TheLiveCasinoButtonGoesThroughItsCalls()
     {
         CallWebview.inEV = CallWebview.getEvProvider = CallWebview.EVProvider = false;
         EnterLobby("demo", "demo1234");
@@ -283,7 +283,7 @@ public class LobbyTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J5_LabelsAreOrderedByTheirSortNumbers()
+    public void LabelsAreOrderedByTheirSortNumbers()
     {
         listMenu menu = new listMenu();
         menu.Add("Live", 3);

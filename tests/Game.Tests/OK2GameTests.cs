@@ -1,4 +1,4 @@
-// J27-J30: the OK2 fish game played from its scene in local mode (against OK2_LocalSever, the
+// The OK2 fish game played from its scene in local mode (against OK2_LocalSever, the
 // rules that the server stand-in runs too): enter and swim, shoot, hit and win, stage change. Plus
 // the rules of the server side and the faults mended in the fort and the fish manager.
 using System;

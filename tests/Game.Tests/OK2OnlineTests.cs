@@ -1,4 +1,4 @@
-// J27-J29 online: the OK2 fish game as the lobby launches it, through OK2_Client and ClientNetwork
+// Online: the OK2 fish game as the lobby launches it, through OK2_Client and ClientNetwork
 // logged in to the server stand-in started in this process: it joins a theme and a touch shoots
 // at the cost of the user's money on the server.
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// J26: ControlManager schedules main group 1 of the shipped tables (src/Resources/StreamingAssets)
+// ControlManager schedules main group 1 of the shipped tables (src/Resources/StreamingAssets)
 // and answers where each fish is; OK2_FishPathWorker keeps that going on its own thread.
 public class OK2PathTests : IDisposable
 {

@@ -1,4 +1,4 @@
-// The shell (JOBS.md J1-J4, J9-J11, J13): boot, version check, login, free play, sound, logout and
+// The shell: boot, version check, login, free play, sound, logout and
 // exit, lost connection and the debug-console taps, through the player's scenes against the server
 // stand-in started in this process on free ports.
 using System;
@@ -38,7 +38,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J1_BootOpensLoginOnceConfigAndAgreementAreLoaded()
+    public void BootOpensLoginOnceConfigAndAgreementAreLoaded()
     {
         Assert.Equal("Login", EngineHost.ActiveScene);
         Assert.Contains("%AgentName", AgreementMsg.instance.GetAgreementMsgContent());
@@ -51,7 +51,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J2_AnotherVersionAsksToUpdateAndKeepsLoginClosed()
+    public void AnotherVersionAsksToUpdateAndKeepsLoginClosed()
     {
         Assert.StartsWith("v" + lannelio.Version.MB_VERSION, Text("version_text"));
         m_fixture.Server.Version = "9.0.0";
@@ -102,7 +102,7 @@ public class ShellTests : IClassFixture<ServerFixture>
             WaitFor(() => Message() != null);
             Click("YesBtn");
             WaitFor(() => File.Exists(apk) && Message() != null);
-            Console.WriteLine("J2 Android: " + apk + " " + new FileInfo(apk).Length + " bytes, " + Text("ProgressPanel/Percent") + ", installer: " + Message());
+            Console.WriteLine("Android update: " + apk + " " + new FileInfo(apk).Length + " bytes, " + Text("ProgressPanel/Percent") + ", installer: " + Message());
             Assert.Equal("100%", Text("ProgressPanel/Percent"));
 
             using HttpClient http = new HttpClient();
@@ -124,7 +124,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J2_AnApkPieceLeftOnTheDeviceThatFailsItsCrcIsFetchedAgain()
+    public void AnApkPieceLeftOnTheDeviceThatFailsItsCrcIsFetchedAgain()
     {
         byte[][] apk = UpdateOnAndroid(pieces =>
         {
@@ -135,7 +135,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J3_LoginReachesTheLobbyWithTheServersMoney()
+    public void LoginReachesTheLobbyWithTheServersMoney()
     {
         m_fixture.Server.FindAccount("player1").Money = 43210;
         Login("player1", "pass1");
@@ -148,7 +148,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J3_WrongPasswordTellsAccessDeniedAndUnlocksTheButtons()
+    public void WrongPasswordTellsAccessDeniedAndUnlocksTheButtons()
     {
         Login("demo", "wrong");
         WaitFor(() => Message() != null);
@@ -161,7 +161,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J3_FailedConnectionUnlocksTheButtons()
+    public void FailedConnectionUnlocksTheButtons()
     {
         GameConfig_IG.instance.GetData().SelectSingleNode("/GameConfig/Server[@Name='Login']/Port").InnerText = "1";
         Login("demo", "demo1234");
@@ -170,7 +170,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J4_FreePlayGetsAnAccountOverHttpAndLogsIn()
+    public void FreePlayGetsAnAccountOverHttpAndLogsIn()
     {
         Assert.True(Shown("FreePlay Button"));
         Click("FreePlay Button");
@@ -183,7 +183,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J4_FreePlayWithoutAnAccountUnlocksTheButtons()
+    public void FreePlayWithoutAnAccountUnlocksTheButtons()
     {
         GameConfig_IG.instance.m_sFreePlayUrl = "http://127.0.0.1:1";
         Click("FreePlay Button");
@@ -193,7 +193,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J9_SoundPlaysOnChannelsWithVolumeAndMute()
+    public void SoundPlaysOnChannelsWithVolumeAndMute()
     {
         // As at boot: the channels go to the boot object's listener (the lobby's went with its scene).
         AudioListener listener = Find("GameEngine").GetComponent<AudioListener>();
@@ -233,7 +233,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J10_LogoutReturnsToLoginAndExitQuits()
+    public void LogoutReturnsToLoginAndExitQuits()
     {
         Login("demo", "demo1234");
         WaitFor(() => EngineHost.ActiveScene == "Lobby");
@@ -249,7 +249,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J11_LostConnectionLogsInAgain()
+    public void LostConnectionLogsInAgain()
     {
         Login("player2", "pass2");
         WaitFor(() => EngineHost.ActiveScene == "Lobby");
@@ -262,7 +262,7 @@ public class ShellTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J13_TapSequenceOpensTheLogConsole()
+    public void TapSequenceOpensTheLogConsole()
     {
         DebugConsole.IsOpen = false;
         foreach (int i in new[] { 1, 2, 3, 4, 1, 2, 3 })

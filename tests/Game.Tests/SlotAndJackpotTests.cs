@@ -1,4 +1,4 @@
-// The controls made for slot games (JOBS.md J31-J35) and a game's password dialog (J7), run on the
+// The controls made for slot games and a game's password dialog, run on the
 // example's slot screen (examples/Slot) through the player's input lines.
 using System;
 using System.Collections.Generic;
@@ -46,7 +46,7 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J31_BetStepsAndWrapsAndRefusesABetTheMoneyDoesNotCover()
+    public void BetStepsAndWrapsAndRefusesABetTheMoneyDoesNotCover()
     {
         // Levels 1, 2, 5, 10, 20 on 9 lines, money 2000.
         Run("click Play/Positive", "click Play/Positive");
@@ -67,7 +67,7 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J31_SpinCallsTheGameButNotWithoutTheMoney()
+    public void SpinCallsTheGameButNotWithoutTheMoney()
     {
         Run("press SpinBtn", "click SpinBtn");
         Assert.Equal(1, m_game.m_iSpins);
@@ -82,7 +82,7 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J31_HoldingSpinOpensAutoSpinAndItCountsDown()
+    public void HoldingSpinOpensAutoSpinAndItCountsDown()
     {
         // Let go before the hold time without a click (dragged off): nothing happens.
         Run("press SpinBtn", "release SpinBtn", "frames 40");
@@ -100,7 +100,7 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J32_ChestGameStartPickTimeOutRevealSettleWinTake()
+    public void ChestGameStartPickTimeOutRevealSettleWinTake()
     {
         S4R_GameData data = S4R_GameData.Instance;
         S4R_TreasureMgr treasure = m_game.m_jp.m_TreasureMgr;
@@ -149,7 +149,7 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J33_BoardRollsToNewValuesByTheBet()
+    public void BoardRollsToNewValuesByTheBet()
     {
         S4R_JpBoardMgr board = m_game.m_board;
         Assert.Equal(0, board.Grand);
@@ -165,7 +165,7 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J34_TopBarShowsCreditSwitchesCurrencyOpensSettingsHistoryAndTheGamesInfo()
+    public void TopBarShowsCreditSwitchesCurrencyOpensSettingsHistoryAndTheGamesInfo()
     {
         Assert.Equal("2000", Text("Credit/Number"));
         // config.xml turns the switch on, at a ratio of 0.25.
@@ -189,7 +189,7 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J35_CheatButtonReachesBothPanelsAndAnItemTheGame()
+    public void CheatButtonReachesBothPanelsAndAnItemTheGame()
     {
         Assert.False(Shown("JpItem") || Shown("JpScroll"));
         Run("click CheatBtn");
@@ -201,7 +201,7 @@ public class SlotAndJackpotTests : IDisposable, IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void J7_InAGameTheDialogTellsAWrongOldPasswordAndChangesItForTheNextLogin()
+    public void InAGameTheDialogTellsAWrongOldPasswordAndChangesItForTheNextLogin()
     {
         PointConfigAt(m_server);
         Slot.Program.Login("player2", "pass2");

@@ -1,4 +1,4 @@
-// J22-J25: the WelbeBex fish game online, through ClientNetwork logged in to the server stand-in
+// The WelbeBex fish game online, through ClientNetwork logged in to the server stand-in
 // started in this process: the five bonus fish, another seat, the boss and PASS scripts, room
 // match and leaving. Plus the rules that the game's own blasts and flame shots keep.
 using System;
@@ -136,7 +136,7 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 	[InlineData(103, ENUM_BONUS_STATE.BONUS_ELECTROJELLYFISH)]
 	[InlineData(104, ENUM_BONUS_STATE.BONUS_FROZEN_SCENE)]
 	[InlineData(105, ENUM_BONUS_STATE.BONUS_FLAME)]
-	public void J22_KillingABonusFishRunsItsBonusToItsEndAndPays(int sid, ENUM_BONUS_STATE bonus)
+	public void KillingABonusFishRunsItsBonusToItsEndAndPays(int sid, ENUM_BONUS_STATE bonus)
 	{
 		Enter("IG_WelbeBex_01");
 		Account demo = m_server.FindAccount("demo");
@@ -165,7 +165,7 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void J24_AnotherSeatJoinsShootsAndKills()
+	public void AnotherSeatJoinsShootsAndKills()
 	{
 		Enter("IG_WelbeBex_01");
 		Calls calls;
@@ -205,7 +205,7 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void J23_PassGoesToTheBossLevelWithItsNoticeAndBack()
+	public void PassGoesToTheBossLevelWithItsNoticeAndBack()
 	{
 		WelbeBexGame.LevelSeconds = 2f;
 		try
@@ -231,7 +231,7 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void J25_RoomMatchListsRoomsEntersTheChosenOneAndLeavesBackToTheList()
+	public void RoomMatchListsRoomsEntersTheChosenOneAndLeavesBackToTheList()
 	{
 		Enter("IG_WelbeBex_Room_01");
 		WaitFor(() => RoomId(2) == "03");
@@ -255,7 +255,7 @@ public class WelbeBexOnlineTests : IClassFixture<ServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void J25_LeavingAThemeReturnsToTheLobby()
+	public void LeavingAThemeReturnsToTheLobby()
 	{
 		Enter("IG_WelbeBex_01");
 		Click("UI/Canvas/gameMenu/mainMenu/btnHome");

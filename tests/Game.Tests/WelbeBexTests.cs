@@ -8,7 +8,7 @@ using WelbeBex.Data;
 using Xunit;
 using static EngineReset;
 
-// J19-J21, J24: the WelbeBex fish game in local mode, played through the player's scene with
+// The WelbeBex fish game in local mode, played through the player's scene with
 // touches: enter, shoot and win, the targeted cannon and auto shoot, supply fish.
 [Collection("Engine")]
 public class WelbeBexTests

@@ -9,7 +9,7 @@ using Bralefen.User.Message;
 using LanvaNix.Protocols;
 using Xunit;
 
-// J14: protocol classes written by Serializer/Command/Jsonlization and read back, byte for byte.
+// Protocol classes written by Serializer/Command/Jsonlization and read back, byte for byte.
 public class WireFormatTests
 {
 	public WireFormatTests()
@@ -124,7 +124,7 @@ public class WireFormatTests
 			Assert.Equal("中文", user.nickname);
 			Assert.Equal(3u, user.accountId.id);
 
-			// J16: a whisper's length counts the bytes that go on the wire, so what follows stays aligned.
+			// A whisper's length counts the bytes that go on the wire, so what follows stays aligned.
 			TalkData talk = new TalkData();
 			talk.content = "你好嗎";
 			MemoryStream stream = new MemoryStream();
