@@ -98,14 +98,14 @@ public class EVGame : MonoBehaviour {
         wwwForm.AddField("PlayerAccount", playerAccount);
 
         Dictionary<string, string> headers = wwwForm.headers;
-        byte[] rawDate = wwwForm.data;
-        byte[] aaa = Encoding.UTF8.GetBytes("BrandId=1&BrandSkin=1&Currency=CNY&GameCategory=" + LobbyLeble + "&Ip=203.0.113.151&Language=en&Mobile=true&PlayerAccount=" + playerAccount + "&PrivateKey=YOUR_PRIVATE_KEY");
+        byte[] rawData = wwwForm.data;
+        byte[] signedText = Encoding.UTF8.GetBytes("BrandId=1&BrandSkin=1&Currency=CNY&GameCategory=" + LobbyLeble + "&Ip=203.0.113.151&Language=en&Mobile=true&PlayerAccount=" + playerAccount + "&PrivateKey=YOUR_PRIVATE_KEY");
         SHA256Managed sha = new SHA256Managed();
-        byte[] bbb = sha.ComputeHash(aaa);
+        byte[] signature = sha.ComputeHash(signedText);
 
-        headers["sign"] = Convert.ToBase64String(bbb);
+        headers["sign"] = Convert.ToBase64String(signature);
         headers["merchantName"] = "iGaming";
-        WWW wwwGate = new WWW(url, rawDate, headers);
+        WWW wwwGate = new WWW(url, rawData, headers);
         DebugConsole.Log("before get lobby");
 
         yield return wwwGate;
@@ -120,8 +120,8 @@ public class EVGame : MonoBehaviour {
         else
         {
             JsonAnalysis json = new JsonAnalysis(wwwGate.text);
-            string ss = json.GetValue("data", 0); //先取回文字
-            JsonAnalysis urlJson = new JsonAnalysis(ss);//分析出来的文字在格式化
+            string dataText = json.GetValue("data", 0); //先取回文字
+            JsonAnalysis urlJson = new JsonAnalysis(dataText);//分析出来的文字在格式化
             s_LobbyUrl = urlJson.GetValue("entry", 0).Substring(1, urlJson.GetValue("entry", 0).Length - 2);
             CallWebview.EVLobbyUrl = s_LobbyUrl;
             DebugConsole.Log("Get EvLobby");            
@@ -221,26 +221,26 @@ public class EVGame : MonoBehaviour {
         WWWForm wwwForm = new WWWForm();
 
         wwwForm.AddField("PlayerAccount", playerAccount);
-        byte[] aaa;
+        byte[] signedText;
         if (EDB)//执行转账回真实账户余额
         {
             wwwForm.AddField("Action", "EDB");
-            aaa = Encoding.UTF8.GetBytes("Action=EDB&PlayerAccount=" + playerAccount + "&PrivateKey=YOUR_PRIVATE_KEY");
+            signedText = Encoding.UTF8.GetBytes("Action=EDB&PlayerAccount=" + playerAccount + "&PrivateKey=YOUR_PRIVATE_KEY");
         }
         else //执行转账从真实账户余额转至额度钱包
         {
             wwwForm.AddField("Action", "ECR");
-            aaa = Encoding.UTF8.GetBytes("Action=ECR&PlayerAccount=" + playerAccount + "&PrivateKey=YOUR_PRIVATE_KEY");
+            signedText = Encoding.UTF8.GetBytes("Action=ECR&PlayerAccount=" + playerAccount + "&PrivateKey=YOUR_PRIVATE_KEY");
         }
         Dictionary<string, string> headers = wwwForm.headers;
-        byte[] rawDate = wwwForm.data;
+        byte[] rawData = wwwForm.data;
 
         SHA256Managed sha = new SHA256Managed();
-        byte[] bbb = sha.ComputeHash(aaa);
+        byte[] signature = sha.ComputeHash(signedText);
 
-        headers["sign"] = Convert.ToBase64String(bbb);
+        headers["sign"] = Convert.ToBase64String(signature);
         headers["merchantName"] = "iGaming";
-        WWW wwwGate = new WWW(url, rawDate, headers);
+        WWW wwwGate = new WWW(url, rawData, headers);
 
         yield return wwwGate;
 
@@ -274,14 +274,14 @@ public class EVGame : MonoBehaviour {
         wwwForm.AddField("PlayerAccount", playerAccount);
 
         Dictionary<string, string> headers = wwwForm.headers;
-        byte[] rawDate = wwwForm.data;
-        byte[] aaa = Encoding.UTF8.GetBytes("PlayerAccount=" + playerAccount + "&PrivateKey=YOUR_PRIVATE_KEY");
+        byte[] rawData = wwwForm.data;
+        byte[] signedText = Encoding.UTF8.GetBytes("PlayerAccount=" + playerAccount + "&PrivateKey=YOUR_PRIVATE_KEY");
         SHA256Managed sha = new SHA256Managed();
-        byte[] bbb = sha.ComputeHash(aaa);
+        byte[] signature = sha.ComputeHash(signedText);
 
-        headers["sign"] = Convert.ToBase64String(bbb);
+        headers["sign"] = Convert.ToBase64String(signature);
         headers["merchantName"] = "iGaming";
-        WWW wwwGate = new WWW(url, rawDate, headers);
+        WWW wwwGate = new WWW(url, rawData, headers);
         yield return wwwGate;
 
         if (wwwGate.error != null)	 // is there an error?
@@ -315,14 +315,14 @@ public class EVGame : MonoBehaviour {
         wwwForm.AddField("PlayerAccount", playerAccount);
 
         Dictionary<string, string> headers = wwwForm.headers;
-        byte[] rawDate = wwwForm.data;
-        byte[] aaa = Encoding.UTF8.GetBytes("PlayerAccount=" + playerAccount + "&PrivateKey=YOUR_PRIVATE_KEY");
+        byte[] rawData = wwwForm.data;
+        byte[] signedText = Encoding.UTF8.GetBytes("PlayerAccount=" + playerAccount + "&PrivateKey=YOUR_PRIVATE_KEY");
         SHA256Managed sha = new SHA256Managed();
-        byte[] bbb = sha.ComputeHash(aaa);
+        byte[] signature = sha.ComputeHash(signedText);
 
-        headers["sign"] = Convert.ToBase64String(bbb);
+        headers["sign"] = Convert.ToBase64String(signature);
         headers["merchantName"] = "iGaming";
-        WWW wwwGate = new WWW(url, rawDate, headers);
+        WWW wwwGate = new WWW(url, rawData, headers);
         yield return wwwGate;
         CallWebview.getEvProvider = true;
         if (wwwGate.error != null)	 // is there an error?
@@ -333,9 +333,9 @@ public class EVGame : MonoBehaviour {
         else
         {
             Debug.Log("Provider text: " + wwwGate.text);
-            JsonAnalysis ss = new JsonAnalysis(wwwGate.text); //先取回文字
-            JsonAnalysis aaaa = new JsonAnalysis(ss.GetValue("data",1));//分析出来的文字在格式化
-            string status = aaaa.GetValue("Status" , 0);
+            JsonAnalysis response = new JsonAnalysis(wwwGate.text); //先取回文字
+            JsonAnalysis data = new JsonAnalysis(response.GetValue("data",1));//分析出来的文字在格式化
+            string status = data.GetValue("Status" , 0);
             if (status.Equals("0") || status.Equals("2"))
             {
                 Debug.Log("equal");
