@@ -95,8 +95,8 @@ public class OK2_FishPathWorker
 			m_pathMgr = pathMgr;
 			if (m_dataArray == null)
 			{
-				m_dataArray = new ControlManager.sFishStatus[3000];
-				m_workArray = new ControlManager.sFishStatus[3000];
+				m_dataArray = new ControlManager.sFishStatus[FISH_ARRAY_SIZE];
+				m_workArray = new ControlManager.sFishStatus[FISH_ARRAY_SIZE];
 			}
 			ClearDataQueue();
 			m_thread = new Thread(Run);

@@ -39,13 +39,9 @@ public class S4R_JpGameCtrl : MonoBehaviour
 		get{ return (m_sStu == State.EXIT) ? true : false; }
 	}
 	
-	/// <summary>
-	/// The settle step compares m_iNextStatus with the literals 4 and 0, which equal JP_GAME and
-	/// MAIN_GAME here.
-	/// </summary>
 	public enum GAME_STATE:int
 	{
-		MAIN_GAME = (int)0,
+		MAIN_GAME = 0,
 		FREE_GAME,
 		BONUS_GAME,
 		JP_GAME = 4,
@@ -271,7 +267,7 @@ public class S4R_JpGameCtrl : MonoBehaviour
 		if(m_bRecvSettleAck){
 			// Any status other than 4 or 0 leaves the state unchanged, and it is checked again
 			// each frame.
-			if(JpGameData.m_iNextStatus == 4){ // keep JP
+			if(JpGameData.m_iNextStatus == (int)GAME_STATE.JP_GAME){ // keep JP
 				_initFlag();
 				
 				// No picks left means the level is done, so a fresh start request loads the next
@@ -283,7 +279,7 @@ public class S4R_JpGameCtrl : MonoBehaviour
 					m_TreasureMgr.m_CDHnd.StartCD(DEF_CD_TIME,_onCountDownOut);
 					m_sStu = State.WAIT_CLICK;
 				}
-			}else if(JpGameData.m_iNextStatus == 0){ // quit JP
+			}else if(JpGameData.m_iNextStatus == (int)GAME_STATE.MAIN_GAME){ // quit JP
 				// Works on a copy so the shared server list is not changed. A final type of -1
 				// keeps every board value as sent.
 				List<int> lastJpValue = new List<int>();

@@ -185,16 +185,16 @@ namespace Slot
         }
 
         /// <summary>
-        /// Picks left, or the goal reached below the top level: go on (4). Otherwise the jackpot of
-        /// the level reached is won and its pool starts again (0).
+        /// Picks left, or the goal reached below the top level: go on (JP_GAME). Otherwise the jackpot of
+        /// the level reached is won and its pool starts again (MAIN_GAME).
         /// </summary>
         public void JpSettle()
         {
             S4R_GameData d = S4R_GameData.Instance;
-            d.m_iNextStatus = 4;
+            d.m_iNextStatus = (int)S4R_JpGameCtrl.GAME_STATE.JP_GAME;
             if (m_iRemain > 0) return;
             if (m_iTotal >= m_iTarget && m_iLevel < 3) { m_iLevel++; return; }
-            d.m_iNextStatus = 0;
+            d.m_iNextStatus = (int)S4R_JpGameCtrl.GAME_STATE.MAIN_GAME;
             d.m_iFinalWinJPType = m_iLevel;
             d.m_iFinalJPWin = m_vecPool[m_iLevel];
             m_iMoney += m_vecPool[m_iLevel];
