@@ -210,7 +210,7 @@ public class CheckVersion : MonoBehaviour {
 			{
 				TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Critical,
 					TopViewModel.MessageUI_BtnType.OnlyConfirm,
-					GameErrorCode.instance.GetMsg((uint)GameErrorCode.LOBBY_PROGRESS_PANEL_NULL),
+					GameErrorCode.instance.GetMsg(GameErrorCode.LOBBY_PROGRESS_PANEL_NULL),
 					Quit);
 			}
 			else
@@ -240,7 +240,7 @@ public class CheckVersion : MonoBehaviour {
 								{	
 									TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Critical,
 										TopViewModel.MessageUI_BtnType.YesNo,
-										GameErrorCode.instance.GetMsg((uint)GameErrorCode.LOBBY_NEW_VERSION_DETECTED),
+										GameErrorCode.instance.GetMsg(GameErrorCode.LOBBY_NEW_VERSION_DETECTED),
 										OpenBrowserToGetNewApp,
 										Quit);
 									break;
@@ -252,7 +252,7 @@ public class CheckVersion : MonoBehaviour {
 						{
 							TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Critical,
 										TopViewModel.MessageUI_BtnType.YesNo,
-										GameErrorCode.instance.GetMsg((uint)GameErrorCode.LOBBY_NEW_VERSION_DETECTED),
+										GameErrorCode.instance.GetMsg(GameErrorCode.LOBBY_NEW_VERSION_DETECTED),
 										OpenBrowserToGetNewApp,
 										Quit);
 						}

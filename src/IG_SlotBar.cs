@@ -435,7 +435,7 @@ public class IG_SlotBar : MonoBehaviour
 				
 				TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Warning,
 				                                      TopViewModel.MessageUI_BtnType.OnlyConfirm,
-				                                      GameErrorCode.instance.GetMsg((uint)GameErrorCode.ERRORID_COIN_NOT_ENOUGH),
+				                                      GameErrorCode.instance.GetMsg(GameErrorCode.ERRORID_COIN_NOT_ENOUGH),
 				                                      null, 
 				                                      null);
 			}
@@ -478,7 +478,7 @@ public class IG_SlotBar : MonoBehaviour
 					if(temp == 0){
 						TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Warning,
 						                                      TopViewModel.MessageUI_BtnType.OnlyConfirm,
-						                                      GameErrorCode.instance.GetMsg((uint)GameErrorCode.ERRORID_COIN_NOT_ENOUGH),
+						                                      GameErrorCode.instance.GetMsg(GameErrorCode.ERRORID_COIN_NOT_ENOUGH),
 						                                      null, 
 						                                      null);
 					}
@@ -759,7 +759,7 @@ public class IG_SlotBar : MonoBehaviour
 				{
 					TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Warning,
 					                                      TopViewModel.MessageUI_BtnType.OnlyConfirm,
-					                                      GameErrorCode.instance.GetMsg((uint)GameErrorCode.ERRORID_COIN_NOT_ENOUGH),
+					                                      GameErrorCode.instance.GetMsg(GameErrorCode.ERRORID_COIN_NOT_ENOUGH),
 					                                      null, 
 					                                      null);
 				}
@@ -909,7 +909,7 @@ public class IG_SlotBar : MonoBehaviour
 					m_TurboBtn.SetActive(m_bAutoSpinPanelOpened);
 				TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Warning,
 				                                      TopViewModel.MessageUI_BtnType.OnlyConfirm,
-				                                      GameErrorCode.instance.GetMsg((uint)GameErrorCode.ERRORID_COIN_NOT_ENOUGH),
+				                                      GameErrorCode.instance.GetMsg(GameErrorCode.ERRORID_COIN_NOT_ENOUGH),
 				                                      null, 
 				                                      null);
 			}

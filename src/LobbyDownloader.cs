@@ -460,7 +460,7 @@ public class LobbyDownloader : MonoBehaviour
 
     public bool IsDownloadFinished()
     {
-        return m_DownloadState == DOWNLOAD_STATE.STATE_COMBINED ? true : false;
+        return m_DownloadState == DOWNLOAD_STATE.STATE_COMBINED;
     }
 
     IEnumerator DownloadAssetbundleXml()

@@ -312,7 +312,7 @@ public class LobbyGameBtn : MonoBehaviour
         m_bIsDownloading = true;
         if (GameApp.m_bGameDownloading)
         {
-            TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Critical, TopViewModel.MessageUI_BtnType.OnlyConfirm, lannelio.GameErrorCode.instance.GetMsg((uint)lannelio.GameErrorCode.LOBBY_GAME_DOWNLOADING), null, null, 0, null);
+            TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Critical, TopViewModel.MessageUI_BtnType.OnlyConfirm, lannelio.GameErrorCode.instance.GetMsg(lannelio.GameErrorCode.LOBBY_GAME_DOWNLOADING), null, null, 0, null);
             return;
         }
 
@@ -332,7 +332,7 @@ public class LobbyGameBtn : MonoBehaviour
         {
             if (!m_bGameOpened)
             {
-                TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Critical, TopViewModel.MessageUI_BtnType.OnlyConfirm, lannelio.GameErrorCode.instance.GetMsg((uint)lannelio.GameErrorCode.LOBBY_GAME_LOCKED), null, null, 0, null);
+                TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Critical, TopViewModel.MessageUI_BtnType.OnlyConfirm, lannelio.GameErrorCode.instance.GetMsg(lannelio.GameErrorCode.LOBBY_GAME_LOCKED), null, null, 0, null);
                 return;
             }
                   
@@ -347,7 +347,7 @@ public class LobbyGameBtn : MonoBehaviour
                     }
                     else
                     {
-                        TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Critical, TopViewModel.MessageUI_BtnType.OnlyConfirm, lannelio.GameErrorCode.instance.GetMsg((uint)lannelio.GameErrorCode.LOBBY_GAME_MEM_REQ_1GB), null, null, 0, null);
+                        TopViewModel.Instance().ShowMessageUI(TopViewModel.MessageUI_Priority.Critical, TopViewModel.MessageUI_BtnType.OnlyConfirm, lannelio.GameErrorCode.instance.GetMsg(lannelio.GameErrorCode.LOBBY_GAME_MEM_REQ_1GB), null, null, 0, null);
                         return;
                     }
                 }

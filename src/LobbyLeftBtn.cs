@@ -102,7 +102,7 @@ public class LobbyLeftBtn : MonoBehaviour
 
     private bool _IsFarAway(GameObject page)
     {
-        return page.transform.localPosition.x == m_iPageFarAwayNumber ? true : false;
+        return page.transform.localPosition.x == m_iPageFarAwayNumber;
     }
 
     private void _SetActive(GameObject page, GameObject changePageBg)

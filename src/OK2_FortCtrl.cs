@@ -919,7 +919,7 @@ public class OK2_FortCtrl : MonoBehaviour {
 						return false;
 					}
 					if(usrCredit<Bet) {
-						showMsgBox((uint)lannelio.GameErrorCode.ERRORID_COIN_NOT_ENOUGH);
+						showMsgBox(lannelio.GameErrorCode.ERRORID_COIN_NOT_ENOUGH);
 						return false;
 					}
 				}

@@ -36,7 +36,7 @@ public class S4R_JpGameCtrl : MonoBehaviour
 	/// Becomes true only after the take press has run clear.
 	/// </summary>
 	public bool IsJpGameFinish{
-		get{ return (m_sStu == State.EXIT) ? true : false; }
+		get{ return m_sStu == State.EXIT; }
 	}
 	
 	public enum GAME_STATE:int
@@ -175,7 +175,7 @@ public class S4R_JpGameCtrl : MonoBehaviour
 	/*----------------- Game Function -----------------*/
 	public void Spin4RichStart(int totalBet){
 		m_sStu = State.NONE;
-		m_bWinFullJp = (totalBet >= DEF_FULL_JP_BET_GATE)? true : false;
+		m_bWinFullJp = totalBet >= DEF_FULL_JP_BET_GATE;
 		m_JpTitleMgr.showTitle(_onTitleShow);
 		m_SndMgr.Play(m_SndMgr.JP_TRANS,false,0.8f);
 	}

@@ -59,7 +59,7 @@ namespace WelbeBex.FSM
 
             Utility.SingletonMono<WelbeBex_GameData>.Instance.LocalPlayerID = data.m_iPlayerID;
             // Player IDs above 1 get the reversed camera; IDs 0 and 1 keep the normal view.
-            Utility.SingletonMono<WelbeBex_CameraManager>.Instance.ReverseGameCamera(data.m_iPlayerID > 1 ? true : false);
+            Utility.SingletonMono<WelbeBex_CameraManager>.Instance.ReverseGameCamera(data.m_iPlayerID > 1);
 
             // Only the first script entry is used; an empty list throws here.
             MainScriptInfo levelScript = data.m_vecMainScript[0];
