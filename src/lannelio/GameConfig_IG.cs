@@ -651,10 +651,10 @@ namespace lannelio
             string sURL = string.Empty;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/LinkURL/IGTransLog");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/LinkURL/IGTransLog");
+                if (configNode != null)
                 {
-                    sURL = IGGameLog.InnerText;
+                    sURL = configNode.InnerText;
                 }
             }
 
@@ -666,10 +666,10 @@ namespace lannelio
             string sURL = string.Empty;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/LinkURL/LobbyConfig");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/LinkURL/LobbyConfig");
+                if (configNode != null)
                 {
-                    sURL = IGGameLog.InnerText;
+                    sURL = configNode.InnerText;
                 }
             }
 
@@ -681,10 +681,10 @@ namespace lannelio
             string sURL = string.Empty;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/LinkURL/Lang");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/LinkURL/Lang");
+                if (configNode != null)
                 {
-                    sURL = IGGameLog.InnerText;
+                    sURL = configNode.InnerText;
                 }
             }
 
@@ -696,10 +696,10 @@ namespace lannelio
             string sURL = string.Empty;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/SetButton/Password");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/SetButton/Password");
+                if (configNode != null)
                 {
-                    sURL = IGGameLog.InnerText;
+                    sURL = configNode.InnerText;
                 }
             }
 
@@ -711,10 +711,10 @@ namespace lannelio
             string sURL = string.Empty;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/SetButton/CustomerService");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/SetButton/CustomerService");
+                if (configNode != null)
                 {
-                    sURL = IGGameLog.InnerText;
+                    sURL = configNode.InnerText;
                 }
             }
 
@@ -726,10 +726,10 @@ namespace lannelio
             string sURL = string.Empty;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/SetButton/Social");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/SetButton/Social");
+                if (configNode != null)
                 {
-                    sURL = IGGameLog.InnerText;
+                    sURL = configNode.InnerText;
                 }
             }
 
@@ -741,10 +741,10 @@ namespace lannelio
             string sURL = string.Empty;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/SetButton/ScoreWeb");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/SetButton/ScoreWeb");
+                if (configNode != null)
                 {
-                    sURL = IGGameLog.InnerText;
+                    sURL = configNode.InnerText;
                 }
             }
 
@@ -756,10 +756,10 @@ namespace lannelio
             string sURL = string.Empty;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/SetButton/TopViewBroadCast");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/SetButton/TopViewBroadCast");
+                if (configNode != null)
                 {
-                    sURL = IGGameLog.InnerText;
+                    sURL = configNode.InnerText;
                 }
             }
 
@@ -771,10 +771,10 @@ namespace lannelio
             string sURL = string.Empty;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/SetButton/MemoryView");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/SetButton/MemoryView");
+                if (configNode != null)
                 {
-                    sURL = IGGameLog.InnerText;
+                    sURL = configNode.InnerText;
                 }
             }
 
@@ -786,10 +786,10 @@ namespace lannelio
             string category = string.Empty;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/CategoryDefault");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/CategoryDefault");
+                if (configNode != null)
                 {
-                    category = IGGameLog.InnerText;
+                    category = configNode.InnerText;
                 }
             }
 
@@ -808,11 +808,11 @@ namespace lannelio
             int style = 0;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/EnableScoreCurrencyStyle");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/EnableScoreCurrencyStyle");
+                if (configNode != null)
                 {
                     // Non-numeric text throws. A missing node gives style 0.
-                    style = int.Parse(IGGameLog.InnerText);
+                    style = int.Parse(configNode.InnerText);
                 }
             }
 
@@ -824,10 +824,10 @@ namespace lannelio
             string groupName = string.Empty;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/GroupName");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/GroupName");
+                if (configNode != null)
                 {
-                    groupName = IGGameLog.InnerText;
+                    groupName = configNode.InnerText;
                 }
             }
 
@@ -840,12 +840,12 @@ namespace lannelio
             double ratio = 0.0;
             if (m_xml != null)
             {
-                XmlNode IGGameLog = m_xml.SelectSingleNode("/GameConfig/Ratio");
-                if (IGGameLog != null)
+                XmlNode configNode = m_xml.SelectSingleNode("/GameConfig/Ratio");
+                if (configNode != null)
                 {
                     // double.Parse uses the invariant culture, so the decimal separator is a
                     // point whatever the device locale. Invalid text throws to the caller.
-                    ratio = double.Parse(IGGameLog.InnerText, CultureInfo.InvariantCulture);
+                    ratio = double.Parse(configNode.InnerText, CultureInfo.InvariantCulture);
                 }
             }
 
