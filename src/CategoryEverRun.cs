@@ -42,9 +42,9 @@ public class CategoryEverRun : MonoBehaviour
     public GameObject[] Icon;
     public GameObject[] Icon2;
     private bool ReSetSVPosition = false; //判斷目前是否在重置ScrollView位置
-    private bool TempFirst = false;
+    private bool ChooseFirstCategory = false;
     private bool ScrollViewMoving = true;
-    private bool TempB = true;
+    private bool LoadIconLabel = true;
     private bool b_AllGameOpen = false;
 
     private List<int> OpenIconList = new List<int>();
@@ -52,7 +52,7 @@ public class CategoryEverRun : MonoBehaviour
   
     private static int Twink_Med = 0;
     private static int Twink_Med_return = 4;
-    private string TempName = string.Empty;
+    private string CategoryName = string.Empty;
     private static List<float> Category_pos = new List<float>();
     private static bool CategoryDefault = true;
 
@@ -134,7 +134,7 @@ public class CategoryEverRun : MonoBehaviour
 
         IconLabel();
 
-        TempFirst = true;
+        ChooseFirstCategory = true;
 
         // Twink_Med_return is static, so a reloaded lobby reopens with the last chosen tab; it is
         // 4 before any choice.
@@ -162,7 +162,7 @@ public class CategoryEverRun : MonoBehaviour
     {
         // The first category is chosen only after the list background reaches depth 0, and only
         // once per scene.
-        if (TempFirst == true)
+        if (ChooseFirstCategory == true)
         {
             if (LobbyMachineIconScrollView.MonoRef.m_background.depth == 0)
             {
@@ -170,24 +170,24 @@ public class CategoryEverRun : MonoBehaviour
 
                 if (b_AllGameOpen)
                 {
-                    TempName = "All";
+                    CategoryName = "All";
                     OpenSlot("All");
                     AllGameMode();
                 }
 
-                TempFirst = false;
+                ChooseFirstCategory = false;
             }
         }
 
-        if (TempB == true)
+        if (LoadIconLabel == true)
         {
             if (xml_file.isDone == true)
             {
                 if (xml_file.isDone == true && xml_file.error == null)
                 {
-                    // TempB is cleared only after a successful download, so the label file is read
+                    // LoadIconLabel is cleared only after a successful download, so the label file is read
                     // and applied once.
-                    TempB = false;
+                    LoadIconLabel = false;
                     try
                     {
                         string value = xml_file.text;
@@ -219,7 +219,7 @@ public class CategoryEverRun : MonoBehaviour
             ReSetSVPosition = false;
             // "All" and any unlisted name match no case, so the current layout is kept and only
             // the grid icons are returned.
-            switch (TempName)
+            switch (CategoryName)
             {
                 case "Lobby":
                     LobbyIconSVSetting();
@@ -762,11 +762,11 @@ public class CategoryEverRun : MonoBehaviour
     {
         // The enum name drives the switch, so the case strings must match LobbyMode member names
         // exactly.
-        TempName = m_LobbyMode.ToString();
+        CategoryName = m_LobbyMode.ToString();
 
-        Debug.Log("TempName : " + TempName);
+        Debug.Log("CategoryName : " + CategoryName);
 
-        switch (TempName)
+        switch (CategoryName)
         {
             case "Lobby":
                 GameLabel.SetActive(true);
