@@ -7,7 +7,7 @@ public class DownloadLabel : MonoBehaviour {
 
 	public static XmlDocument m_LoadingXml;
 
-	bool tempB=true;
+	bool waitForLabels=true;
 
 	// Use this for initialization
 	void Start () {
@@ -16,8 +16,8 @@ public class DownloadLabel : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (tempB && xml_file.isDone&&xml_file.error==null) {
-			tempB=false;
+		if (waitForLabels && xml_file.isDone&&xml_file.error==null) {
+			waitForLabels=false;
 			try{
 				string str=xml_file.text;
 				str=str.Substring(str.IndexOf("<LoadingLabel>"));
