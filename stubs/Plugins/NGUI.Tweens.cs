@@ -1,4 +1,4 @@
-// Stand-in for the NGUI plug-in, part 3: the tween components (UITweener, TweenAlpha/Color/Position/Rotation/Scale).
+// Stand-in for the NGUI plug-in: the tween components (UITweener, TweenAlpha/Color/Position/Rotation/Scale).
 // They are behaviours: each Update advances the tween by the frame's time and fires onFinished at the end.
 using System.Collections.Generic;
 using UnityEngine;

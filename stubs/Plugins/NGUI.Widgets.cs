@@ -1,4 +1,4 @@
-// Stand-in for the NGUI plug-in, part 1: widgets (sprites, labels, textures), atlases, fonts and sprite animation.
+// Stand-in for the NGUI plug-in: widgets (sprites, labels, textures), atlases, fonts and sprite animation.
 // Nothing is drawn; the widgets hold the values that the game sets and reads.
 using System;
 using System.Collections.Generic;

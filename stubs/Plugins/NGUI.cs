@@ -1,4 +1,4 @@
-// Stand-in for the NGUI plug-in, part 2: event delegates, buttons, event listeners, inputs, panels, grids,
+// Stand-in for the NGUI plug-in: event delegates, buttons, event listeners, inputs, panels, grids,
 // scroll views, progress bars, the UI root and NGUITools. Clicks arrive as the "OnClick"/"OnPress" messages.
 using System;
 using System.Collections.Generic;
