@@ -225,12 +225,12 @@ public class JsonAnalysis : MonoBehaviour
 	}
 
 }
-public struct Mystruct
+public struct JsonPair
 {
 	public string key;
 	public string value;
 
-	public Mystruct(string _key,string _value)
+	public JsonPair(string _key,string _value)
 	{
 		key = _key;
 		value = _value;
