@@ -27,7 +27,7 @@ namespace WelbeBex
         int maxOdds;
 
         UTask _utask;
-        int _dyingToken;
+        Tween _dyingCall;
 
         public BigFish(sFishInfo info, float startTime, PathData pathData, WelbeBex_FishSystem fishSystem)
             : base(info, startTime, pathData, fishSystem){
@@ -38,12 +38,7 @@ namespace WelbeBex
         /// </summary>
         protected override void ToDying()
         {
-            int token = ++_dyingToken;
-            DoTweenExtension.DelayCall(1f, () => {
-                if (token == _dyingToken) {
-                    dying();
-                }
-            });
+            _dyingCall = DoTweenExtension.DelayCall(1f, dying);
         }
 
         protected override void ToGetting()
@@ -223,7 +218,11 @@ namespace WelbeBex
             if (_utask != null && _utask.Running) {
                 _utask.Stop();
             }
-            _dyingToken++;
+            // Stops a pending shrink so it cannot scale, fade or finish a recycled fish.
+            if (_dyingCall != null) {
+                _dyingCall.Kill();
+                _dyingCall = null;
+            }
 
             m_FishSpriteCtrl = null;
             m_AnimCtrl = null;
