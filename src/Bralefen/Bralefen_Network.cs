@@ -404,6 +404,7 @@ namespace Bralefen
 				Serializer.Serialize( this.m_buffer, header );
 				
 				this.m_sendCommand( new Command(this.m_sendingCommand, this.m_buffer.ToArray()) );
+				this.m_buffer.SetLength( 0 );
 				this.m_itemCount = 0;
 				this.m_writtenLength = 0;
 				
@@ -445,6 +446,7 @@ namespace Bralefen
 			Serializer.Serialize( this.m_buffer, this.m_extends );
 			
 			this.m_sendCommand( new Command(this.m_sendingCommand, this.m_buffer.ToArray()) );
+			this.m_buffer.SetLength( 0 );
 		}
 
 	#endregion // Private methods
@@ -541,7 +543,7 @@ namespace Bralefen
 		
 		public void AssignTo( List<Item> items ) {
 			// Appends to the caller's list; existing entries are kept.
-			items.Capacity = this.m_items.Count;
+			items.Capacity = items.Count + this.m_items.Count;
 			items.AddRange( this.m_items );
 		}
 		

@@ -103,5 +103,13 @@ public class ChatAndSequenceTests
 		Assert.True(receiver.Receive(pieces[0]));
 		Assert.False(receiver.Receive(new Command(77, stale[0].contentData)));
 		Assert.Equal(2, receiver.GetCount());
+		// A sequence sent after a longer one carries none of its bytes.
+		List<Command> fresh = new List<Command>();
+		new SequenceCommandSender<RemovePrizeResult, AttainIcoin>(fresh.Add, 77).Send(items.GetRange(0, 2));
+		Assert.Equal(fresh[0].contentLength, pieces[0].contentLength);
+		// Joining onto a list that already holds more entries keeps them.
+		receiver.AssignTo(joined);
+		Assert.Equal(602, joined.Count);
+		Assert.Equal(1u, joined[601].prizeId);
 	}
 }
