@@ -15,7 +15,7 @@ namespace WelbeBex {
 
 		/// <summary>
 		/// Rows are read by (int)fish kind, so their order must follow enumFishKind. The two
-		/// numbers are min and max odds.
+		/// numbers are min and max odds. Kinds past the last row are not counted.
 		/// </summary>
 		public static FishDataRecoder.FishData[]DataArray = new FishDataRecoder.FishData[] {
 			new FishDataRecoder.FishData("迦魶魚", "小", 2, 2),
@@ -121,7 +121,7 @@ namespace WelbeBex {
 				if (fish.transform == null)
 					continue;
 
-				if ((int)fish.Info.Kind < threshold1 || (int)fish.Info.Kind >= threshold2)
+				if ((int)fish.Info.Kind < threshold1 || (int)fish.Info.Kind >= threshold2 || (int)fish.Info.Kind >= DataArray.Length)
 					continue;
 
 				Vector3 pos = fish.transform.localPosition;

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using Utility;
 using WelbeBex;
 using WelbeBex.Data;
+using WelbeBex.Event;
 using Xunit;
 using static EngineReset;
 
@@ -131,6 +132,11 @@ public class WelbeBexTests
 		credit = Credit();
 		Frames(30);
 		Assert.Equal(credit, Credit());
+
+		// A destroyed menu no longer hears auto being switched off.
+		UnityEngine.Object.Destroy(GameObject.Find("UI/Canvas/gameMenu"));
+		Frames(1);
+		WelbeBex_EventSystem.Instance.PostEvent(ENUM_EVENT_ID.EVENT_TOGGLE_AUTO_SHOOT, null, false);
 	}
 
 	[Fact]

@@ -79,6 +79,7 @@ namespace WelbeBex.UI
             // Stops the rules scroll without completing it, so _InfoRollBack is not started on a
             // destroyed object.
             this.infoScroll.DOKill(false);
+            WelbeBex_EventSystem.Instance.UnregisterEvent(ENUM_EVENT_ID.EVENT_TOGGLE_AUTO_SHOOT, this);
             this.btnToggleZone              = null;
             this.btnAuto                    = null;
             this.btnHome                    = null;
