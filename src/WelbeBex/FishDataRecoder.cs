@@ -83,8 +83,8 @@ namespace WelbeBex {
 			if (m_isStop)
 				return;
 
-			// The file is written once, when time passes 30. Clearing the list lets the next round
-			// start empty.
+			// The file is written once, when time passes 30, if anything was recorded. Clearing the
+			// list lets the next round start empty.
 			if (gameTime > TOTAL_TIME) {
 				m_isStop = true;
 				WriteFile("Odds.txt");
@@ -143,6 +143,8 @@ namespace WelbeBex {
 		}
 
 		public void WriteFile(string file_path) {
+			if (m_oddsList.Count == 0)
+				return;
 			StreamWriter fout = new StreamWriter(file_path);
 			string temp;
 			temp = "Time";
