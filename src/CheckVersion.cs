@@ -227,10 +227,10 @@ public class CheckVersion : MonoBehaviour {
 						{
 							string[] sverlist = m_sVersionFromWeb.Split ('.');
 							string[] locallist = lannelio.Version.MB_VERSION.Split ('.');	
-							for(int i = 0;i<locallist.Length;i++)
+							for(int i = 0;i<Math.Max(locallist.Length, sverlist.Length);i++)
 							{							
-								int locali = int.Parse(locallist[i]);		
-								int site = int.Parse(sverlist[i]);
+								int locali = i < locallist.Length ? int.Parse(locallist[i]) : 0;
+								int site = i < sverlist.Length ? int.Parse(sverlist[i]) : 0;
 								if(locali > site)
 								{
 									m_bCheckVersionSuccess = true;

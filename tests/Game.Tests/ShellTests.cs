@@ -67,6 +67,17 @@ public class ShellTests : IClassFixture<ServerFixture>
             Frames(30);
             Assert.False(LobbyLoginBtn.m_bLoginBtnClick);
             Assert.Null(ClientNetwork.Instance.m_userClient);
+
+            // Free play compares part by part; a missing part counts as 0.
+            foreach (string version in new[] { "3.40", "3.40.757.1" })
+            {
+                m_fixture.Server.Version = version;
+                TopViewModel.Instance().ShowHideMessageUI(false);
+                CheckVersion.m_bCheckVersionSuccess = false;
+                SceneManager.LoadScene("Login");
+                WaitFor(() => CheckVersion.m_bCheckVersionSuccess || Message() != null);
+                Assert.Equal(version == "3.40", CheckVersion.m_bCheckVersionSuccess);
+            }
         }
         finally
         {
