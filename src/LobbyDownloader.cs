@@ -775,6 +775,11 @@ public class LobbyDownloader : MonoBehaviour
             GC.Collect();
         }
 
+        // A bundle still held from a game left without the exit scene would make this load fail.
+        if (m_bundle != null)
+            m_bundle.Unload(true);
+        m_bundle = null;
+
         ThisAB = AssetBundle.LoadFromMemory(this.ABBuffer);
 
         if (ThisAB == null)

@@ -156,6 +156,14 @@ public class LobbyTests : IClassFixture<ServerFixture>
         Assert.True(m_fixture.Logged("WelbeBex/WelbeBex_1.bin -> 200"));
         Assert.False(m_fixture.Logged("WelbeBex_0.bin") || m_fixture.Logged("WelbeBex_2.bin"));
         Assert.Equal(4096, new FileInfo(Downloads("WelbeBex") + "/WelbeBex_1.bin").Length);
+
+        // The fish game that keeps the other bundles opens again after a way back through login.
+        for (int i = 0; i < 2; i++)
+        {
+            EnterLobby("demo", "demo1234");
+            Click("Grid/OceanKing2");
+            WaitFor(() => EngineHost.ActiveScene == "LoadingGame");
+        }
     }
 
     [Fact]
