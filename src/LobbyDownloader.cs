@@ -775,10 +775,13 @@ public class LobbyDownloader : MonoBehaviour
             GC.Collect();
         }
 
-        // A bundle still held from a game left without the exit scene would make this load fail.
+        // The bundle held from the last game goes before this load: one left without the exit scene
+        // would make the load fail.
         if (m_bundle != null)
+        {
             m_bundle.Unload(true);
-        m_bundle = null;
+            m_bundle = null;
+        }
 
         ThisAB = AssetBundle.LoadFromMemory(this.ABBuffer);
 
@@ -797,11 +800,6 @@ public class LobbyDownloader : MonoBehaviour
 
             if (iCrc == m_iAssetbundleCrc)
             {
-                if (m_bundle != null)
-                {
-                    m_bundle.Unload(true);
-                    m_bundle = null;
-                }
                 m_bundle = ThisAB;
 
                 m_DownloadState = DOWNLOAD_STATE.STATE_COMBINED;
